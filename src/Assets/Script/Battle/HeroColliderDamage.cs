@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class HeroColliderDamage : MonoBehaviour
+{
+	public	Collider		capsuleCollider;
+
+	public void SetIgnore( bool val )
+	{
+		capsuleCollider.enabled	= !val;
+	}
+}

@@ -1,0 +1,33 @@
+using UnityEngine;
+
+public class UIMissionScrollView : MonoBehaviour {
+	public GameObject missionItem;
+	public UIGrid grid;
+
+	public void OnEnable()
+	{
+		if (null == GameMgr.Instance.missionMgr)
+		{
+			return;
+		}
+		if (0 == grid.transform.childCount) {
+			for (int i = 0; i < GameMgr.Instance.missionMgr.playMissions.Count; ++i) {
+				StageMission stageMission = GameMgr.Instance.missionMgr.playMissions [i];
+				GameObject goItem = GameObject.Instantiate (missionItem, Vector3.zero, Quaternion.identity) as GameObject;
+				goItem.transform.SetParent (grid.transform);
+				goItem.transform.localScale = Vector3.one;
+				goItem.transform.localPosition = new Vector3 (0, grid.cellHeight * -1 * i, 0);
+				UIMissionItem1 item = goItem.GetComponent<UIMissionItem1> ();
+				item.Ready (stageMission.missionData);
+			}
+			grid.Reposition();
+		}
+		if (0 < grid.transform.childCount) {
+			foreach (Transform invenSlotTr in grid.transform) {
+				UIMissionItem1 invenSlot = invenSlotTr.GetComponent<UIMissionItem1> ();
+				UIReadyPanel1.SetMissionFiled (invenSlot.missionField, invenSlot.missionData);
+			}		
+		}
+	}
+
+}

@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+
+namespace fastJSON
+{
+	public sealed class DatasetSchema
+    {
+        public List<string> Info;
+        public string Name;
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEngine;
+
+public class PropItemGasoline : PropItem
+{
+	public override void ApplyPropItem()
+	{
+		Singleton<GameMgr>.Instance.reuseMgr.Disuse(gameObject);
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+using UnityEngine;
+
+public class PropItemHealthSmall : PropItem
+{
+	public override void ApplyPropItem()
+	{
+		ApplyPropItemHealthSmall();
+		Singleton<GameMgr>.Instance.reuseMgr.Disuse(transform.parent.gameObject);
+	}
+}

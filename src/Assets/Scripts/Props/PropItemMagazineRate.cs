@@ -1,0 +1,11 @@
+using UnityEngine;
+using UnityEngine;
+
+public class PropItemMagazineRate : PropItem
+{
+	public override void ApplyPropItem()
+	{
+		ApplyPropItemMagazineRate();
+		Singleton<GameMgr>.Instance.reuseMgr.Disuse(transform.parent.gameObject);
+	}
+}

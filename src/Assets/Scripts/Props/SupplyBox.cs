@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class SupplyBox : MonoBehaviour
+{
+	public void Ready(int supplyBoxID) {}
+}

@@ -1,0 +1,72 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class ZombieAICrawler : ZombieAIBase
+{
+    public CapsuleCollider capsulCollider;
+
+    public float _standHeight = 2f;
+    public float _normalHeight = 0.1f;
+
+    public override void OnDamaged()
+    {
+        BeHitParams beh = _zpc.health.beHitParams;
+
+        if(beh.dmgOwner1 == GameEnums.eDamageOwnerKick)
+        {
+            _zpc.anim.SetTrigger(hashIsBeHitMelee);
+        }
+        else if(beh.dmgOwner1 == GameEnums.eDamageOwnerBullet)
+        {
+            if(_baseLayerInfo.fullPathHash == stateIdle ||
+                _baseLayerInfo.fullPathHash == stateBeHitMelee ||
+                _baseLayerInfo.fullPathHash == stateWalk)
+            {
+                _zpc.anim.SetTrigger(hashIsBeHitRange);
+            }
+        }
+    }
+
+    public override void ProcessAI()
+    {
+        if (_baseLayerInfo.fullPathHash == stateIdle)
+        {
+            TryTurnHeroDir();
+        }
+        else if(_baseLayerInfo.fullPathHash == stateWalk)
+        {
+            _zpc.motor.MoveForward(Time.deltaTime);
+        }
+
+
+        if (_prevBaseLayerState != _baseLayerInfo.fullPathHash)
+        {
+            if (_baseLayerInfo.fullPathHash == stateIdle)
+            {
+                _zpc.skillCommander.CancleAll();
+            }
+            else if (_baseLayerInfo.fullPathHash == stateAttack)
+            {
+                _zpc.skillCommander.ActivateByName("Crawler_Attack1", out GCVs.FLOAT_EMPTY); 
+            }
+            else if(_baseLayerInfo.fullPathHash == stateBeHitMelee)
+            {
+                capsulCollider.height = _standHeight;
+                Vector3 center = capsulCollider.center;
+                center.y = _standHeight * 0.5f;
+                capsulCollider.center = center;
+
+                _zpc.skillCommander.CancleAll();
+            }
+
+            if(_baseLayerInfo.fullPathHash != stateBeHitMelee)
+            {
+                capsulCollider.height = _normalHeight;
+                Vector3 center = capsulCollider.center;
+                center.y = 0.5f;
+                capsulCollider.center = center;
+            }
+        }
+    }
+}

@@ -1,0 +1,10 @@
+[System.Serializable]
+public class UIMissionField
+{
+    public int              missionID;
+    public UISprite         spriteStar;
+    public UILabel          labelMissionName;
+    public UISprite         spriteHardCurrency;
+    public UISprite         spriteSoftCurrency;
+    public UILabel          labelQty;
+}

@@ -1,0 +1,25 @@
+using UnityEngine;
+
+public class StageMissionDamage : StageMission
+{
+    float _percentage;
+
+	public StageMissionDamage()
+	{
+	}
+
+	protected override void SetParams(params string[] param)
+	{
+        _percentage = float.Parse(param[0]);
+	}
+
+	public void OnWrite(int curHealth, int maxHealth)
+    {
+        float value = 1f - ((float)curHealth / (float)maxHealth);
+
+        if ( _percentage >= value )
+		{
+            IncludeStatus( MissionStatus.eComplete );
+        }
+	}
+}

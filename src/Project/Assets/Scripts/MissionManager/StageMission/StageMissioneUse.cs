@@ -1,0 +1,31 @@
+using UnityEngine;
+
+public class StageMissioneUse : StageMission
+{
+    GameEnums what = GameEnums.None;
+
+    public StageMissioneUse()
+    {
+    }
+
+    protected override void SetParams(params string[] param)
+    {
+        what = GameEnumUtil.StringToEnum(param[0]);
+        this.goalAmt = int.Parse(param[1]);
+    }
+
+	public void OnWrite(GameEnums useType)
+    {
+        if (GameEnums.eBoostAny != what && what != useType)
+        {
+            return;
+        }
+
+        ++this.currentAmt;
+        
+        if (this.goalAmt <= this.currentAmt)
+        {
+            IncludeStatus( MissionStatus.eComplete );
+        }
+    }
+}

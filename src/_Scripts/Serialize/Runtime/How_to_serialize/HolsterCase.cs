@@ -1,0 +1,5 @@
+public class HolsterCase
+{
+	public RngWpn left;
+	public RngWpn right;
+}
