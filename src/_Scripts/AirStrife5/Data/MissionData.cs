@@ -3,17 +3,17 @@ using System.Collections.Generic;
 
 public static class MSUtil
 {
-    public static bool Has(int status, MissionStatus flag)
+    public static bool Has(this int status, MissionStatus flag)
     {
         return (0 != (status & (int)(flag)));
     }
 
-    public static int Inc(int status, MissionStatus flag)
+    public static int Inc(this int status, MissionStatus flag)
     {
         return (status | ((int)(flag)));
     }
 
-    public static int Rem(int status, MissionStatus flag)
+    public static int Rem(this int status, MissionStatus flag)
     {
         return (status & (~((int)(flag))));
     }

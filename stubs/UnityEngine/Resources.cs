@@ -1,0 +1,113 @@
+// Stand-in for UnityEngine.Resources: reads what the game loads from src/Assets/Resources.
+using System;
+using System.IO;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public class TextAsset : Object
+    {
+        readonly byte[] _bytes;
+
+        public TextAsset(byte[] bytes)
+        {
+            _bytes = bytes;
+        }
+
+        public byte[] bytes
+        {
+            get { return _bytes; }
+        }
+
+        public string text
+        {
+            get { return System.Text.Encoding.UTF8.GetString(_bytes); }
+        }
+    }
+
+    public class ResourceRequest : AsyncOperation
+    {
+        public Object asset { get; internal set; }
+    }
+
+    public static class Resources
+    {
+        static string _root;
+        static readonly string[] TextExtensions = { ".bytes", ".txt", ".xml", ".json", ".csv" };
+        public static Func<string, Type, Object> loader;
+
+        public static string root
+        {
+            get
+            {
+                if (_root == null)
+                {
+                    _root = Environment.GetEnvironmentVariable("UNITY_RESOURCES") ?? FindRoot(AppContext.BaseDirectory) ?? FindRoot(Directory.GetCurrentDirectory());
+                }
+                return _root;
+            }
+            set { _root = value; }
+        }
+
+        static string FindRoot(string from)
+        {
+            for (DirectoryInfo d = new DirectoryInfo(from); d != null; d = d.Parent)
+            {
+                string candidate = Path.Combine(d.FullName, "src", "Assets", "Resources");
+                if (Directory.Exists(candidate))
+                {
+                    return candidate;
+                }
+            }
+            return null;
+        }
+
+        public static T Load<T>(string path) where T : Object
+        {
+            return Load(path, typeof(T)) as T;
+        }
+
+        public static Object Load(string path)
+        {
+            return Load(path, typeof(Object));
+        }
+
+        public static Object Load(string path, Type type)
+        {
+            Object custom = loader?.Invoke(path, type);
+            if (custom != null)
+            {
+                return custom;
+            }
+            if (root == null || !(type == typeof(Object) || type == typeof(TextAsset)))
+            {
+                return null;
+            }
+            string file = TextExtensions.Select(e => Path.Combine(root, path + e)).FirstOrDefault(File.Exists);
+            if (file == null)
+            {
+                return null;
+            }
+            return new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileName(path) };
+        }
+
+        public static ResourceRequest LoadAsync<T>(string path) where T : Object
+        {
+            return LoadAsync(path, typeof(T));
+        }
+
+        public static ResourceRequest LoadAsync(string path, Type type)
+        {
+            return new ResourceRequest { asset = Load(path, type), isDone = true, progress = 1f };
+        }
+
+        public static AsyncOperation UnloadUnusedAssets()
+        {
+            return new AsyncOperation { isDone = true, progress = 1f };
+        }
+
+        public static void UnloadAsset(Object assetToUnload)
+        {
+        }
+    }
+}

@@ -1,0 +1,46 @@
+// Stand-in for UnityEngine.Time: simulated time, one frame each Engine.Tick.
+namespace UnityEngine
+{
+    public static class Time
+    {
+        static float _timeScale = 1f;
+        public static float time { get; private set; }
+        public static float deltaTime { get; private set; }
+        public static float unscaledTime { get; private set; }
+        public static float unscaledDeltaTime { get; private set; }
+        public static float realtimeSinceStartup { get; private set; }
+        public static float timeSinceLevelLoad { get; internal set; }
+        public static float fixedTime { get; private set; }
+        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float maximumDeltaTime { get; set; } = 0.3333333f;
+        public static float smoothDeltaTime
+        {
+            get { return deltaTime; }
+        }
+        public static int frameCount { get; private set; }
+
+        public static float timeScale
+        {
+            get { return _timeScale; }
+            set { _timeScale = value < 0f ? 0f : value; }
+        }
+
+        internal static void Advance(float dt)
+        {
+            frameCount++;
+            unscaledDeltaTime = dt;
+            unscaledTime += dt;
+            realtimeSinceStartup += dt;
+            deltaTime = dt * _timeScale;
+            time += deltaTime;
+            fixedTime = time;
+        }
+
+        internal static void Reset()
+        {
+            time = deltaTime = unscaledTime = unscaledDeltaTime = realtimeSinceStartup = fixedTime = 0f;
+            frameCount = 0;
+            _timeScale = 1f;
+        }
+    }
+}

@@ -1,0 +1,27 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    public abstract class EngineTest : IDisposable
+    {
+        protected readonly string dataDir;
+
+        protected EngineTest()
+        {
+            Engine.Reset();
+            dataDir = Path.Combine(Path.GetTempPath(), "zs-tests-" + Guid.NewGuid().ToString("N"));
+            Application.persistentDataPath = dataDir;
+        }
+
+        public void Dispose()
+        {
+            Engine.Reset();
+            Directory.Delete(dataDir, true);
+        }
+    }
+}
