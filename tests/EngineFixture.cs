@@ -21,7 +21,10 @@ namespace Tests
         public void Dispose()
         {
             Engine.Reset();
-            Directory.Delete(dataDir, true);
+            if (Directory.Exists(dataDir))
+            {
+                Directory.Delete(dataDir, true);
+            }
         }
     }
 }
