@@ -12,11 +12,7 @@ namespace Tests
         [Fact]
         public void LoadXmlFillsEveryTableFromTheShippedData()
         {
-            DataMgr dataMgr = new GameObject("DataMgr").AddComponent<DataMgr>();
-            dataMgr.LoadLanguage();
-            bool loaded = false;
-            dataMgr.StartCoroutine(Then(dataMgr.LoadXML(), () => loaded = true));
-            Assert.True(Engine.RunUntil(() => loaded, 10f));
+            DataMgr dataMgr = LoadData();
 
             Assert.True(dataMgr.conf.staminaChargeTime > 0);
             Assert.NotNull(dataMgr.GetHeroByID(1));
@@ -39,12 +35,6 @@ namespace Tests
             Assert.NotEmpty(dataMgr.loadingTipPack);
             Assert.NotNull(dataMgr.GetPopupTableData("POPUP_CONFLICT_PLAY_DATA"));
             Assert.NotEqual("POPUP_CONFLICT_PLAY_DATA", dataMgr.GetLang(dataMgr.GetPopupTableData("POPUP_CONFLICT_PLAY_DATA").titleKey));
-        }
-
-        static IEnumerator Then(IEnumerator routine, Action done)
-        {
-            yield return routine;
-            done();
         }
 
         [Fact]

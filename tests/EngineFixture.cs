@@ -1,5 +1,7 @@
 using System;
+using System.Collections;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -14,6 +16,8 @@ namespace Tests
         protected EngineTest()
         {
             Engine.Reset();
+            typeof(Singleton<GameMgr>).GetProperty("isQuitting").SetValue(null, false);
+            typeof(Singleton<GameMgr>).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             dataDir = Path.Combine(Path.GetTempPath(), "zs-tests-" + Guid.NewGuid().ToString("N"));
             Application.persistentDataPath = dataDir;
         }
@@ -25,6 +29,22 @@ namespace Tests
             {
                 Directory.Delete(dataDir, true);
             }
+        }
+
+        protected static IEnumerator Then(IEnumerator routine, Action done)
+        {
+            yield return routine;
+            done();
+        }
+
+        protected static DataMgr LoadData()
+        {
+            DataMgr dataMgr = new GameObject("DataMgr").AddComponent<DataMgr>();
+            dataMgr.LoadLanguage();
+            bool loaded = false;
+            dataMgr.StartCoroutine(Then(dataMgr.LoadXML(), () => loaded = true));
+            Assert.True(Engine.RunUntil(() => loaded, 10f));
+            return dataMgr;
         }
     }
 }

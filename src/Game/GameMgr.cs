@@ -331,7 +331,7 @@ public class GameMgr : Singleton<GameMgr> {
 		Singleton<GameMgr>.Instance.staminaCharger.enabled = true;
 	}
 
-	public bool TryPlayStage(string sceneName, int consumeStamina, bool isRetryPlay) {
+	public bool TryPlayStage(string sceneName, int consumeStamina, bool isRetryPlay = false) {
 		bool isUnlimitedStamina = false;
 		if(!Singleton<GameMgr>.Instance.savedData.HasStamina(consumeStamina, out isUnlimitedStamina)) {
 			return false;	

@@ -681,14 +681,6 @@ namespace UnityEngine
         public float frameRate { get; set; } = 30f;
     }
 
-    public enum AnimatorControllerParameterType
-    {
-        Float = 1,
-        Int = 3,
-        Bool = 4,
-        Trigger = 9
-    }
-
     public enum AnimatorCullingMode
     {
         AlwaysAnimate,

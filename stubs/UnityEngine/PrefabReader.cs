@@ -202,7 +202,13 @@ namespace UnityEngine
             }
             if (!text.StartsWith("@"))
             {
-                throw new InvalidDataException("A reference must start with @ or res: " + text);
+                if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+                {
+                    throw new InvalidDataException("A reference must start with @ or res: " + text);
+                }
+                var blank = (Object)Activator.CreateInstance(type, true);
+                blank.name = text;
+                return blank;
             }
             string path = text.Substring(1);
             string typeName = null;

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Resources: reads what the game loads from src/Assets/Resources.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 
@@ -34,7 +35,7 @@ namespace UnityEngine
     {
         static string _root;
         static readonly string[] TextExtensions = { ".bytes", ".txt", ".xml", ".json", ".csv" };
-        public static Func<string, Type, Object> loader;
+        static readonly Dictionary<string, GameObject> _prefabs = new Dictionary<string, GameObject>();
 
         public static string root
         {
@@ -74,12 +75,19 @@ namespace UnityEngine
 
         public static Object Load(string path, Type type)
         {
-            Object custom = loader?.Invoke(path, type);
-            if (custom != null)
+            if (root == null)
             {
-                return custom;
+                return null;
             }
-            if (root == null || !(type == typeof(Object) || type == typeof(TextAsset)))
+            if (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+            {
+                GameObject prefab = LoadPrefab(path);
+                if (prefab != null)
+                {
+                    return type == typeof(Object) || type == typeof(GameObject) ? prefab : prefab.GetComponent(type);
+                }
+            }
+            if (!(type == typeof(Object) || type == typeof(TextAsset)))
             {
                 return null;
             }
@@ -89,6 +97,17 @@ namespace UnityEngine
                 return null;
             }
             return new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileName(path) };
+        }
+
+        static GameObject LoadPrefab(string path)
+        {
+            if (!_prefabs.TryGetValue(path, out GameObject prefab))
+            {
+                string file = Path.Combine(root, path + ".prefab.json");
+                prefab = File.Exists(file) ? PrefabReader.Read(file) : null;
+                _prefabs[path] = prefab;
+            }
+            return prefab;
         }
 
         public static ResourceRequest LoadAsync<T>(string path) where T : Object

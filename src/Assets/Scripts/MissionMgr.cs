@@ -463,7 +463,7 @@ public class MissionMgr : MonoBehaviour {
 
         if (null != cachedSAM) {
             if (!MSUtil.Has(cachedSAM.status, MissionStatus.eComplete)) {
-                cachedSAM.status |= MissionStatus.eComplete;
+                cachedSAM.status = MSUtil.Inc(cachedSAM.status, MissionStatus.eComplete);
                 Singleton<GameMgr>.Instance.savedData.SetSavedAttendanceMission(cachedSAM);
                 OnChangedAlarm();
             }

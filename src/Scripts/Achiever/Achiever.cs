@@ -70,7 +70,7 @@ public class AchieverKilledZombie : Achiever
     public void Achieve(GameEnums zombieType, int killedAmt)
     {
         // Complete 상태에서 요청이 온 작업은 서버 전송 후 DB에서 제거 = 완료후 보상 받기.
-        if(this.cachedData.HasState(AchieverState.eAchieverStateComplete))
+        if(this.cachedData.HasState(AchieverStatus.eCompleted))
             return;
 
         if (targetZombieType != GameEnums.eZombieAny && targetZombieType != zombieType)
@@ -110,7 +110,7 @@ public class AchieverClearedEpisode : Achiever
     public void Achieve(int episodeID, int clearedStageID)
     {
         // Complete 상태에서 요청이 온 작업은 서버 전송 후 DB에서 제거 = 완료후 보상 받기.
-        if(this.cachedData.HasState(AchieverState.eAchieverStateComplete))
+        if(this.cachedData.HasState(AchieverStatus.eCompleted))
             return;
 
         if(this.clearedEpsiodeID != episodeID)
@@ -145,7 +145,7 @@ public class AchieverAcquiredStar : Achiever
     public void Achieve(int amt)
     {
         // Complete 상태에서 요청이 온 작업은 서버 전송 후 DB에서 제거 = 완료후 보상 받기.
-        if(this.cachedData.HasState(AchieverState.eAchieverStateComplete))
+        if(this.cachedData.HasState(AchieverStatus.eCompleted))
             return;
             
         TryCompleteWithCheck();
@@ -174,7 +174,7 @@ public partial class AchieverGunCollector : Achiever
     public void Achieve(int weaponID)
     {
         // Complete 상태에서 요청이 온 작업은 서버 전송 후 DB에서 제거 = 완료후 보상 받기.
-        if(this.cachedData.HasState(AchieverState.eAchieverStateComplete))
+        if(this.cachedData.HasState(AchieverStatus.eCompleted))
             return;
 
         TryCompleteWithCheck();
@@ -201,7 +201,7 @@ public partial class AchieverGunCateCollector : Achiever
     public void Achieve(int weaponID)
     {
         // Complete 상태에서 요청이 온 작업은 서버 전송 후 DB에서 제거 = 완료후 보상 받기.
-        if(this.cachedData.HasState(AchieverState.eAchieverStateComplete))
+        if(this.cachedData.HasState(AchieverStatus.eCompleted))
             return;
 
         var itemData = Singleton<GameMgr>.Instance.dataMgr.GetItemDataByID<ItemData>(weaponID);

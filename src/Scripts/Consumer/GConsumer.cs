@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using GameEnums;
 
 public class GConsumer
 {
@@ -29,31 +28,31 @@ public class GConsumer
 		var p = GameMgr.Instance.dataMgr.products[skuIndex];
 
 		// Not a product items
-		if (ePayType.REAL != p.payType)
+		if (GameEnums.eRealCurrency != p.payType)
 			return false;
 		
 		var item = GameMgr.Instance.dataMgr.GetItemDataByID<ItemData>(p.itemID);
 
 		// Checking product type and add
-		if (item.HasProperty(ePropertyType.HARD_CURRENCY))
+		if (item.HasProperty(GameEnums.eHardCurrency))
 		{
 			GameMgr.Instance.gaMgr.LogEvent("EconomyStats", "HardCurrencyPurchase", p.qty.GetValue().ToString(), GameMgr.Instance.savedData.hardCurrency);
 			GameMgr.Instance.savedData.AddHardCurrency(p.qty.GetValue());
 			GameMgr.Instance.achieveKeeper.BoughtProductItem(p.itemID, p.qty.GetValue());
 		}
-		else if (item.HasProperty(ePropertyType.STAMINA_UNLIMITED))
+		else if (item.HasProperty(GameEnums.eStaminaUL))
 		{
 			GameMgr.Instance.gaMgr.LogEvent("EconomyStats", "FoodUnlimitPurchase", p.itemID.ToString(), GameMgr.Instance.savedData.heroLv);
 			GameMgr.Instance.savedData.AddItem(p.itemID, 1, 1, p.qty.GetValue());
 			GameMgr.Instance.achieveKeeper.BoughtProductItem(p.itemID, p.qty.GetValue());
 		}
-		else if (item.HasPropertyByRange(ePropertyType.BATTLE_BUFF_REWARD_BEGIN, ePropertyType.BATTLE_BUFF_REWARD_END))
+		else if (item.HasPropertyByRange(GameEnums.eBuffRewardBegin, GameEnums.eBuffRewardEnd))
 		{
 			GameMgr.Instance.gaMgr.LogEvent("EconomyStats", "BuffPurchase", p.itemID.ToString(), GameMgr.Instance.savedData.heroLv);
 			GameMgr.Instance.savedData.AddItem(p.itemID, 1, 1, p.qty.GetValue());
 			GameMgr.Instance.achieveKeeper.BoughtProductItem(p.itemID, p.qty.GetValue());
 		}
-		else if (item.HasProperty(ePropertyType.PROMOTION_PACK))
+		else if (item.HasProperty(GameEnums.ePromotionPack))
 		{
 			var pack = item as PromotionPack;
 			if (null != pack)
@@ -65,7 +64,7 @@ public class GConsumer
 					if (null == pdItem)
 						continue;
 
-					if (pdItem.HasPropertyByRange(ePropertyType.GUN_BEGIN, ePropertyType.GUN_END))
+					if (pdItem.HasPropertyByRange(GameEnums.eGunBegin, GameEnums.eGunEnd))
 					{
 						// Save a gun if we don't the one
 						if (null == GameMgr.Instance.savedData.FindInvItemByID(pdItem.id))
@@ -73,27 +72,27 @@ public class GConsumer
 							GameMgr.Instance.savedData.AddItem(pdItem.id, 1, 1, 0);
 						}
 					}
-					else if (pdItem.HasProperty(ePropertyType.HARD_CURRENCY))
+					else if (pdItem.HasProperty(GameEnums.eHardCurrency))
 					{
 						// Add HC
 						GameMgr.Instance.savedData.AddHardCurrency(pd.qty.GetValue());
 					}
-					else if (pdItem.HasProperty(ePropertyType.SOFT_CURRENCY))
+					else if (pdItem.HasProperty(GameEnums.eSoftCurrency))
 					{
 						// Add SC
 						GameMgr.Instance.savedData.AddSoftCurrency(pd.qty.GetValue());
 					}
-					else if (pdItem.HasPropertyByRange(ePropertyType.BOOST_BEGIN, ePropertyType.BOOST_END))
+					else if (pdItem.HasPropertyByRange(GameEnums.eBoostBegin, GameEnums.eBoostEnd))
 					{
 						// Add Boost
 						GameMgr.Instance.savedData.AddItem(pdItem.id, 1, pd.qty.GetValue(), 0);
 					}
-					else if (pdItem.HasProperty(ePropertyType.STAMINA_EX))
+					else if (pdItem.HasProperty(GameEnums.eStaminaEX))
 					{
 						GameMgr.Instance.savedData.ExpandStamina(pd.qty.GetValue());
 						GameMgr.Instance.savedData.ChargeStamina(pd.qty.GetValue(), -1);
 					}
-					else if (pdItem.HasPropertyByRange(ePropertyType.BATTLE_BUFF_REWARD_BEGIN, ePropertyType.BATTLE_BUFF_REWARD_END))
+					else if (pdItem.HasPropertyByRange(GameEnums.eBuffRewardBegin, GameEnums.eBuffRewardEnd))
 					{
 						GameMgr.Instance.savedData.AddItem(pd.itemID, 1, 1, pd.qty.GetValue());
 					}

@@ -306,7 +306,7 @@ public class HeroBehaviour : MonoBehaviour
         _hpc.ragdollHelper.Ready();
         _hpc.stateMachine.Ready();
 
-        _hpc.holster.LoadByRate(1.0f);
+        _hpc.holster.LoadByRate(1.0f, true);
         var gunPropertyEnums = _hpc.holster.curRngWpn.weaponData.GetPropertyByRange(GameEnums.eGunBegin, GameEnums.eGunEnd);
         _hpc.holster.ChangeWeaponAnim(gunPropertyEnums);
 
@@ -433,7 +433,7 @@ public class HeroBehaviour : MonoBehaviour
         {
             return false;
         }
-        var ret = _hpc.holster.curRngWpn.TryReload();
+        var ret = _hpc.holster.curRngWpn.TryReload(false);
         if (ret)
         {
             Singleton<GameMgr>.Instance.missionMgr.WirteAboutControl(GameEnums.eControlReload);

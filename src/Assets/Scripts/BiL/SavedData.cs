@@ -96,7 +96,7 @@ public class SavedData
 		}
 	}
 
-	public void OnChangedSoftCurrency(long changedValue)
+	public void OnChangedSoftCurrency(long changedValue = 0L)
 	{
 		if (null != onChangedSoftCurrency)
 		{
@@ -104,7 +104,7 @@ public class SavedData
 		}
 	}
 
-	public void OnChangedHardCurrency(long changedValue)
+	public void OnChangedHardCurrency(long changedValue = 0L)
 	{
 		if (null != onChangedHardCurrency)
 		{
@@ -1066,7 +1066,7 @@ public class SavedData
 		return invItem;
 	}
 
-	public IReadOnlyInvItem AddItem(int id, int lv, int num, long expiration)
+	public IReadOnlyInvItem AddItem(int id, int lv, int num, long expiration = 0L)
 	{
 		ItemData itemData = GameMgr.Instance.dataMgr.GetItemDataByID<ItemData>(id);
 		if (null == itemData) return null;

@@ -10,7 +10,7 @@ public class PropEscapeArea : MonoBehaviour
 			return;
 		}
 
-		if(	StageMgr.eMode.SceneStage == Singleton<GameMgr>.Instance.stageMgr.state)
+		if(	StageState.ePlay == Singleton<GameMgr>.Instance.stageMgr.state)
 		{
 			if (c.CompareTag("PlayerExistence")) 
 			{

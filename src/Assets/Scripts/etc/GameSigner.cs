@@ -19,6 +19,11 @@ public class GameSigner : MonoBehaviour
     SyncTaskStatus _syncTaskStatus;
 
     public event Action<GameDataResponseBody> onSyncResult = (GameDataResponseBody a) => { };
+
+    public static class SyncStatus
+    {
+        public const SyncTaskStatus eSyncStatusFinish = SyncTaskStatus.eSyncNone;
+    }
     //================================================================//
 
     // Static Member Variables

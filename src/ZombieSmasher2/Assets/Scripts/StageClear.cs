@@ -32,7 +32,7 @@ public class StageClearHunt : StageClear
     {
         switch (thatArgs.e)
         {
-            case StageClearArg.EventEnums.eKillZombie:
+            case StageClearArg.EventEnums.eKilledZombie:
                 CountKilledZombie(thatArgs as ArgsByKilledZombie);
                 break;
         }
@@ -116,7 +116,7 @@ public class StageClearDefence : StageClear
     {
         switch (thatArgs.e)
         {
-        case StageClearArg.EventEnums.eKillZombie:
+        case StageClearArg.EventEnums.eKilledZombie:
             CountKilledZombie(thatArgs as ArgsByKilledZombie);
             break;
         }

@@ -164,7 +164,7 @@ public class StageMgr : MonoBehaviour
         int counter = 0;
         foreach (var zombieMark in zombieMarkList)
         {
-            if (zombieMark._zombieTag == ZombieEnums.eZombieRobber) continue; 
+            if (zombieMark.zombieEnum == GameEnums.eZombieRobber) continue; 
             counter += zombieMark.spawnNumberOfTime;
         }
 

@@ -241,7 +241,7 @@ public class UIRootPlay5 : MonoBehaviour
             {
                 continue;
             }
-            else if ( null != Singleton<GameMgr>.Instance.stageMgr && StageMgr.eStageState.eStageInitializing != Singleton<GameMgr>.Instance.stageMgr.state )
+            else if ( null != Singleton<GameMgr>.Instance.stageMgr && StageState.ePlay != Singleton<GameMgr>.Instance.stageMgr.state )
             {
                 continue;
             }

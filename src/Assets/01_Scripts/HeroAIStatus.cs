@@ -1,0 +1,9 @@
+public enum HeroAIStatus
+{
+    AINone = 0,
+    AIMove,
+    AIFire,
+    AIReload,
+    AISwap,
+    AIKick,
+}

@@ -1,0 +1,7 @@
+public enum SceneLoadMode
+{
+    eSceneLogo,
+    eSceneTitle,
+    eSceneMain,
+    eScenePlay
+}

@@ -1,0 +1,14 @@
+public enum GameDataResponseStatus
+{
+    SuccessLoadSave,
+    TimeoutError,
+    InternalError,
+    AuthenticationError,
+    BadInputError,
+    SavedGameSelected,
+    UserClosedUI,
+    Unknown,
+    AlreadySynchronization,
+    ConflictSession,
+    ToJsonError
+}

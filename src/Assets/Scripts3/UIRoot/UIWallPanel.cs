@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class UIWallPanel : UIPlayWallPanel
+{
+    public void LockWithAnim()
+    {
+        LockPanel();
+        gameObject.BeginUITweener();
+    }
+
+    public void UnlockWithAnim()
+    {
+        UnlockPanel();
+    }
+}

@@ -1,0 +1,6 @@
+public enum StageState
+{
+    ePlay = 0,
+    eSucess,
+    eFail,
+}

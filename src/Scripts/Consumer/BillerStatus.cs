@@ -1,0 +1,6 @@
+[System.Flags]
+public enum BillerStatus
+{
+    eBillerInitFailure = 1,
+    eBillerQueryFailure = 2
+}

@@ -1,0 +1,6 @@
+[System.Flags]
+public enum TutorStatus
+{
+    eTutorTraining = 1,
+    eTutorFinish = 2
+}

@@ -1,0 +1,8 @@
+// Stand-in for NGUI's SpinWithMouse: holds the transform a drag would spin (no input arrives here).
+using UnityEngine;
+
+public class SpinWithMouse : MonoBehaviour
+{
+    public Transform target;
+    public float speed = 1f;
+}

@@ -1,0 +1,36 @@
+// Stand-in for NGUI's TweenAlpha: tweens the alpha of the widget or panel on its object.
+using UnityEngine;
+
+public class TweenAlpha : UITweener
+{
+    public float from = 1f;
+    public float to = 1f;
+
+    UIRect Target()
+    {
+        UIRect rect = GetComponent<UIRect>();
+        return rect != null ? rect : GetComponentInChildren<UIRect>(true);
+    }
+
+    public float value
+    {
+        get
+        {
+            UIRect rect = Target();
+            return rect != null ? rect.alpha : 1f;
+        }
+        set
+        {
+            UIRect rect = Target();
+            if (rect != null)
+            {
+                rect.alpha = value;
+            }
+        }
+    }
+
+    protected override void OnUpdate(float factor, bool isFinished)
+    {
+        value = Mathf.LerpUnclamped(from, to, factor);
+    }
+}

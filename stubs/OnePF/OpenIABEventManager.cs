@@ -1,0 +1,58 @@
+// Stand-in for OnePF.OpenIABEventManager: the billing events OpenIAB raises (on a later frame, as the store answers).
+using System;
+using UnityEngine;
+
+namespace OnePF
+{
+    public class OpenIABEventManager : MonoBehaviour
+    {
+        public static event Action billingSupportedEvent;
+        public static event Action<string> billingNotSupportedEvent;
+        public static event Action<Inventory> queryInventorySucceededEvent;
+        public static event Action<string> queryInventoryFailedEvent;
+        public static event Action<Purchase> purchaseSucceededEvent;
+        public static event Action<int, string> purchaseFailedEvent;
+        public static event Action<Purchase> consumePurchaseSucceededEvent;
+        public static event Action<string> consumePurchaseFailedEvent;
+
+        internal static void RaiseBillingSupported()
+        {
+            billingSupportedEvent?.Invoke();
+        }
+
+        internal static void RaiseBillingNotSupported(string error)
+        {
+            billingNotSupportedEvent?.Invoke(error);
+        }
+
+        internal static void RaiseQueryInventorySucceeded(Inventory inventory)
+        {
+            queryInventorySucceededEvent?.Invoke(inventory);
+        }
+
+        internal static void RaiseQueryInventoryFailed(string error)
+        {
+            queryInventoryFailedEvent?.Invoke(error);
+        }
+
+        internal static void RaisePurchaseSucceeded(Purchase purchase)
+        {
+            purchaseSucceededEvent?.Invoke(purchase);
+        }
+
+        internal static void RaisePurchaseFailed(int errorCode, string error)
+        {
+            purchaseFailedEvent?.Invoke(errorCode, error);
+        }
+
+        internal static void RaiseConsumePurchaseSucceeded(Purchase purchase)
+        {
+            consumePurchaseSucceededEvent?.Invoke(purchase);
+        }
+
+        internal static void RaiseConsumePurchaseFailed(string error)
+        {
+            consumePurchaseFailedEvent?.Invoke(error);
+        }
+    }
+}

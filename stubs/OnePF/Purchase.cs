@@ -1,0 +1,17 @@
+// Stand-in for OnePF.Purchase and OnePF.SkuDetails: a store purchase and a product's store details.
+namespace OnePF
+{
+    public class Purchase
+    {
+        public string Sku { get; internal set; }
+        public string OrderId { get; internal set; }
+        public string DeveloperPayload { get; internal set; }
+        public string Token { get; internal set; }
+    }
+
+    public class SkuDetails
+    {
+        public string Sku { get; internal set; }
+        public string Price { get; internal set; }
+    }
+}

@@ -1,0 +1,68 @@
+// Stand-in for UnityEngine.AndroidJavaObject and AndroidJavaClass: Java calls are recorded in AndroidPlugins.calls and answer defaults.
+using System;
+
+namespace UnityEngine
+{
+    public class AndroidJavaObject : IDisposable
+    {
+        internal readonly string className;
+
+        public AndroidJavaObject(string className, params object[] args) : this(className)
+        {
+            AndroidPlugins.Record(className, "<init>", args);
+        }
+
+        internal AndroidJavaObject(string className)
+        {
+            this.className = className;
+        }
+
+        public void Call(string methodName, params object[] args)
+        {
+            AndroidPlugins.Record(className, methodName, args);
+            AndroidPlugins.Answer(className, methodName, args);
+        }
+
+        public T Call<T>(string methodName, params object[] args)
+        {
+            Call(methodName, args);
+            return Default<T>();
+        }
+
+        public void CallStatic(string methodName, params object[] args)
+        {
+            Call(methodName, args);
+        }
+
+        public T CallStatic<T>(string methodName, params object[] args)
+        {
+            return Call<T>(methodName, args);
+        }
+
+        public T GetStatic<T>(string fieldName)
+        {
+            AndroidPlugins.Record(className, fieldName, new object[0]);
+            return Default<T>();
+        }
+
+        T Default<T>()
+        {
+            if (typeof(T) == typeof(AndroidJavaObject))
+            {
+                return (T)(object)new AndroidJavaObject(className);
+            }
+            return default(T);
+        }
+
+        public void Dispose()
+        {
+        }
+    }
+
+    public class AndroidJavaClass : AndroidJavaObject
+    {
+        public AndroidJavaClass(string className) : base(className)
+        {
+        }
+    }
+}

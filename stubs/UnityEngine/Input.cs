@@ -1,0 +1,241 @@
+// Stand-in for UnityEngine.Input: no device; a key pressed through Input.PressKey reads as down for the next frame.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum KeyCode
+    {
+        None = 0,
+        Backspace = 8,
+        Tab = 9,
+        Clear = 12,
+        Return = 13,
+        Pause = 19,
+        Escape = 27,
+        Space = 32,
+        Alpha0 = 48,
+        Alpha1 = 49,
+        Alpha2 = 50,
+        Alpha3 = 51,
+        Alpha4 = 52,
+        Alpha5 = 53,
+        Alpha6 = 54,
+        Alpha7 = 55,
+        Alpha8 = 56,
+        Alpha9 = 57,
+        A = 97,
+        B = 98,
+        C = 99,
+        D = 100,
+        E = 101,
+        F = 102,
+        G = 103,
+        H = 104,
+        I = 105,
+        J = 106,
+        K = 107,
+        L = 108,
+        M = 109,
+        N = 110,
+        O = 111,
+        P = 112,
+        Q = 113,
+        R = 114,
+        S = 115,
+        T = 116,
+        U = 117,
+        V = 118,
+        W = 119,
+        X = 120,
+        Y = 121,
+        Z = 122,
+        Delete = 127,
+        UpArrow = 273,
+        DownArrow = 274,
+        RightArrow = 275,
+        LeftArrow = 276,
+        Insert = 277,
+        Home = 278,
+        End = 279,
+        PageUp = 280,
+        PageDown = 281,
+        F1 = 282,
+        F2 = 283,
+        F3 = 284,
+        F4 = 285,
+        F5 = 286,
+        F6 = 287,
+        F7 = 288,
+        F8 = 289,
+        F9 = 290,
+        F10 = 291,
+        F11 = 292,
+        F12 = 293,
+        RightShift = 303,
+        LeftShift = 304,
+        RightControl = 305,
+        LeftControl = 306,
+        RightAlt = 307,
+        LeftAlt = 308,
+        Menu = 319,
+        Mouse0 = 323,
+        Mouse1 = 324,
+        Mouse2 = 325
+    }
+
+    public enum TouchPhase
+    {
+        Began,
+        Moved,
+        Stationary,
+        Ended,
+        Canceled
+    }
+
+    public struct Touch
+    {
+        public int fingerId { get; set; }
+        public Vector2 position { get; set; }
+        public Vector2 deltaPosition { get; set; }
+        public float deltaTime { get; set; }
+        public int tapCount { get; set; }
+        public TouchPhase phase { get; set; }
+    }
+
+    public static class Input
+    {
+        static readonly Dictionary<KeyCode, int> _downFrame = new Dictionary<KeyCode, int>();
+
+        public static Vector3 mousePosition { get; set; }
+        public static bool multiTouchEnabled { get; set; } = true;
+        public static bool touchSupported { get; set; }
+        public static bool mousePresent { get; set; }
+        public static Vector3 acceleration { get; set; }
+        public static string inputString { get; set; } = "";
+
+        public static void PressKey(KeyCode key)
+        {
+            _downFrame[key] = Time.frameCount + 1;
+        }
+
+        public static bool GetKeyDown(KeyCode key)
+        {
+            return _downFrame.TryGetValue(key, out int frame) && frame == Time.frameCount;
+        }
+
+        public static bool GetKey(KeyCode key)
+        {
+            return GetKeyDown(key);
+        }
+
+        public static bool GetKeyUp(KeyCode key)
+        {
+            return _downFrame.TryGetValue(key, out int frame) && frame + 1 == Time.frameCount;
+        }
+
+        public static bool GetKeyDown(string name)
+        {
+            return GetKeyDown(KeyFromName(name));
+        }
+
+        public static bool GetKey(string name)
+        {
+            return GetKey(KeyFromName(name));
+        }
+
+        public static bool GetKeyUp(string name)
+        {
+            return GetKeyUp(KeyFromName(name));
+        }
+
+        static KeyCode KeyFromName(string name)
+        {
+            string n = (name ?? "").Replace(" ", "");
+            if (n.ToLowerInvariant() == "esc")
+            {
+                return KeyCode.Escape;
+            }
+            return System.Enum.TryParse(n, true, out KeyCode key) ? key : KeyCode.None;
+        }
+
+        public static bool anyKey
+        {
+            get { return anyKeyDown; }
+        }
+
+        public static bool anyKeyDown
+        {
+            get
+            {
+                foreach (KeyCode key in _downFrame.Keys)
+                {
+                    if (GetKeyDown(key))
+                    {
+                        return true;
+                    }
+                }
+                return false;
+            }
+        }
+
+        public static bool GetMouseButton(int button)
+        {
+            return GetKey(KeyCode.Mouse0 + button);
+        }
+
+        public static bool GetMouseButtonDown(int button)
+        {
+            return GetKeyDown(KeyCode.Mouse0 + button);
+        }
+
+        public static bool GetMouseButtonUp(int button)
+        {
+            return GetKeyUp(KeyCode.Mouse0 + button);
+        }
+
+        public static float GetAxis(string axisName)
+        {
+            return 0f;
+        }
+
+        public static float GetAxisRaw(string axisName)
+        {
+            return 0f;
+        }
+
+        public static bool GetButton(string buttonName)
+        {
+            return false;
+        }
+
+        public static bool GetButtonDown(string buttonName)
+        {
+            return false;
+        }
+
+        public static bool GetButtonUp(string buttonName)
+        {
+            return false;
+        }
+
+        public static int touchCount
+        {
+            get { return 0; }
+        }
+
+        public static Touch[] touches
+        {
+            get { return new Touch[0]; }
+        }
+
+        public static Touch GetTouch(int index)
+        {
+            throw new System.ArgumentException("Index out of bounds.");
+        }
+
+        public static void ResetInputAxes()
+        {
+            _downFrame.Clear();
+        }
+    }
+}
