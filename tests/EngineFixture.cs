@@ -15,11 +15,16 @@ namespace Tests
 
         protected EngineTest()
         {
+            ResetEngine();
+            dataDir = Path.Combine(Path.GetTempPath(), "zs-tests-" + Guid.NewGuid().ToString("N"));
+            Application.persistentDataPath = dataDir;
+        }
+
+        protected static void ResetEngine()
+        {
             Engine.Reset();
             typeof(Singleton<GameMgr>).GetProperty("isQuitting").SetValue(null, false);
             typeof(Singleton<GameMgr>).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-            dataDir = Path.Combine(Path.GetTempPath(), "zs-tests-" + Guid.NewGuid().ToString("N"));
-            Application.persistentDataPath = dataDir;
         }
 
         public void Dispose()

@@ -7,7 +7,7 @@ namespace UnityEngine
 {
     public sealed class Ping
     {
-        public static string redirectHost = Environment.GetEnvironmentVariable("STANDIN_NET_HOST");
+        public static string redirectHost = Environment.GetEnvironmentVariable("STANDIN_NET_HOST") ?? "127.0.0.1";
         readonly Task<int> _task;
 
         public Ping(string address)

@@ -9,7 +9,7 @@ namespace UnityEngine
 {
     public class WWW : CustomYieldInstruction, IDisposable
     {
-        public static string redirectHost = Environment.GetEnvironmentVariable("STANDIN_NET_HOST");
+        public static string redirectHost = Environment.GetEnvironmentVariable("STANDIN_NET_HOST") ?? "127.0.0.1";
         static readonly HttpClient _client = new HttpClient { Timeout = TimeSpan.FromSeconds(20) };
         readonly Task _task;
         byte[] _bytes;

@@ -118,6 +118,7 @@ public class SavedData
         Dictionary<string, object> dicSaveData = new Dictionary<string, object>();
 		dicSaveData.Add( "GameVer", SecurityPlayerPrefs.GetString("GameVer", string.Empty) );
 		dicSaveData.Add("CloudOwnerID", SecurityPlayerPrefs.GetString("CloudOwnerID", string.Empty));
+		dicSaveData.Add("LastSyncTime", SecurityPlayerPrefs.GetLong("LastSyncTime", 0L));
         dicSaveData.Add("UserID", SecurityPlayerPrefs.GetString("UserID", GHelper.GetUniqueSerialKey()));
 		dicSaveData.Add("SessionID", SecurityPlayerPrefs.GetString("SessionID", GHelper.GetUniqueSerialKey()));
 		dicSaveData.Add("HeroID", SecurityPlayerPrefs.GetInt("HeroID", (int)1));
@@ -247,6 +248,7 @@ public class SavedData
 
     public void FromDictionary(Dictionary<string, object> dic)
     {
+		GHelper.DicToObject<string>(dic, "CloudOwnerID", string.Empty, out _cloudOwnerID);
 		GHelper.DicToObject<string>(dic, "UserID", string.Empty, out _userID);
 		GHelper.DicToObject<string>(dic, "SessionID", GHelper.GetUniqueSerialKey(), out _sessionID);
 		GHelper.DicToObject<long>(dic, "LastSyncTime", 0L, out _lastSyncTime);

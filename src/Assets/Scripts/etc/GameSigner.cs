@@ -19,11 +19,6 @@ public class GameSigner : MonoBehaviour
     SyncTaskStatus _syncTaskStatus;
 
     public event Action<GameDataResponseBody> onSyncResult = (GameDataResponseBody a) => { };
-
-    public static class SyncStatus
-    {
-        public const SyncTaskStatus eSyncStatusFinish = SyncTaskStatus.eSyncNone;
-    }
     //================================================================//
 
     // Static Member Variables
@@ -360,7 +355,7 @@ public class GameSigner : MonoBehaviour
         // 오브젝트이 json 화
         Dictionary<string, object> localToDicts = Singleton<GameMgr>.Instance.savedData.LocaclToDictionary();
         long lastSyncTime = GHelper.GetUnixTimestampWithUtc();
-        localToDicts.Add("LastSyncTime", lastSyncTime);
+        localToDicts["LastSyncTime"] = lastSyncTime;
 
         string json = fastJSON.JSON.ToJSON(localToDicts);
         if (string.IsNullOrEmpty(json))

@@ -274,7 +274,7 @@ public class UISettingPanel1 : MonoBehaviour
 
 		Singleton<GameMgr>.Instance.gameSigner.SyncToCloud ();
 		
-		while (Singleton<GameMgr>.Instance.gameSigner.syncTaskStatus != GameSigner.SyncStatus.eSyncStatusFinish) 
+		while (Singleton<GameMgr>.Instance.gameSigner.syncTaskStatus != SyncTaskStatus.eSyncNone) 
 		{
 			// wait. cloud update task finish...
 			yield return null;
