@@ -42,6 +42,14 @@ namespace Tests
             done();
         }
 
+        protected static GameMgr GameMgrWithData()
+        {
+            GameMgr gameMgr = Singleton<GameMgr>.Instance;
+            typeof(GameMgr).GetProperty("dataMgr").SetValue(gameMgr, LoadData());
+            typeof(GameMgr).GetProperty("savedData").SetValue(gameMgr, new SavedData());
+            return gameMgr;
+        }
+
         protected static DataMgr LoadData()
         {
             DataMgr dataMgr = new GameObject("DataMgr").AddComponent<DataMgr>();

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -9,22 +8,6 @@ namespace Tests
 {
     public class PlayTests : EngineTest
     {
-        static GameMgr MakeGameMgr()
-        {
-            GameMgr gameMgr = Singleton<GameMgr>.Instance;
-
-            DataMgr dataMgr = LoadData();
-
-            SetProperty(gameMgr, "dataMgr", dataMgr);
-            SetProperty(gameMgr, "savedData", new SavedData());
-            return gameMgr;
-        }
-
-        static void SetProperty(object target, string name, object value)
-        {
-            target.GetType().GetProperty(name, BindingFlags.Instance | BindingFlags.Public).SetValue(target, value);
-        }
-
         static GameObject Child(GameObject parent, string name, string tag = "Untagged")
         {
             GameObject go = new GameObject(name);
@@ -179,7 +162,7 @@ namespace Tests
         [Fact]
         public void BulletTriggerOnMonsterDamageHitsTheZombieHealth()
         {
-            MakeGameMgr();
+            GameMgrWithData();
             ZombiePropertyCache zpc = MakeZombie(100);
             Bullet bullet = FireBullet(25);
 
@@ -195,7 +178,7 @@ namespace Tests
         [Fact]
         public void BulletPassesCollidersThatAreNotMonsterDamage()
         {
-            MakeGameMgr();
+            GameMgrWithData();
             ZombiePropertyCache zpc = MakeZombie(100);
             Bullet bullet = FireBullet(25);
 
@@ -208,7 +191,7 @@ namespace Tests
         [Fact]
         public void KilledZombieDiesOnceAndFurtherBulletsFlyThrough()
         {
-            MakeGameMgr();
+            GameMgrWithData();
             ZombiePropertyCache zpc = MakeZombie(30);
             int deaths = 0;
             zpc.health.onDie += () => deaths++;
@@ -226,7 +209,7 @@ namespace Tests
         [Fact]
         public void SkillCommanderRunsACommandAfterItsDelayAndHoldsItForTheCoolTime()
         {
-            MakeGameMgr();
+            GameMgrWithData();
             ZombiePropertyCache zpc = MakeZombie(100);
             zpc.skillCommander.Init();
             SkillCommand cmd = zpc.skillCommander.GetSkillCommand<SkillCommand>("Worker_Attack1");
@@ -253,7 +236,7 @@ namespace Tests
         [Fact]
         public void CancelBeforeTheDelayStopsTheCommand()
         {
-            MakeGameMgr();
+            GameMgrWithData();
             ZombiePropertyCache zpc = MakeZombie(100);
             zpc.skillCommander.Init();
             SkillCommand cmd = zpc.skillCommander.GetSkillCommand<SkillCommand>("Worker_Attack1");
@@ -272,7 +255,7 @@ namespace Tests
         [Fact]
         public void ZombieSkillHitsTheHeroOnlyWhileItIsLive()
         {
-            MakeGameMgr();
+            GameMgrWithData();
             HeroPropertyCache hpc = MakeHero(100);
             ZombiePropertyCache zpc = MakeZombie(100);
             zpc.skillCommander.Init();

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -9,15 +8,6 @@ namespace Tests
 {
     public class UITests : EngineTest
     {
-        static void MakeGameMgr()
-        {
-            GameMgr gameMgr = Singleton<GameMgr>.Instance;
-
-            DataMgr dataMgr = LoadData();
-
-            typeof(GameMgr).GetProperty("dataMgr").SetValue(gameMgr, dataMgr);
-        }
-
         static T Child<T>(GameObject parent, string name) where T : Component
         {
             GameObject go = new GameObject(name);
@@ -130,7 +120,7 @@ namespace Tests
         [Fact]
         public void PopupWithAnUnknownIdIsNotOpened()
         {
-            MakeGameMgr();
+            GameMgrWithData();
             UICommonPopupPanel popup = MakePopup();
 
             Assert.False(popup.Open("POPUP_NO_SUCH_ID"));
@@ -140,7 +130,7 @@ namespace Tests
         [Fact]
         public void PopupShowsTheButtonsOfItsTableRowAndTheReward()
         {
-            MakeGameMgr();
+            GameMgrWithData();
             UICommonPopupPanel popup = MakePopup();
             DataMgr dataMgr = Singleton<GameMgr>.Instance.dataMgr;
 
@@ -159,7 +149,7 @@ namespace Tests
         [Fact]
         public void PopupReopenedByItsOwnHandlerKeepsTheNewHandlersForLater()
         {
-            MakeGameMgr();
+            GameMgrWithData();
             UICommonPopupPanel popup = MakePopup();
             var calls = new List<string>();
 
@@ -183,7 +173,7 @@ namespace Tests
         [Fact]
         public void PopupCountDownClosesItWhenTheTimeRunsOut()
         {
-            MakeGameMgr();
+            GameMgrWithData();
             UICommonPopupPanel popup = MakePopup();
             var calls = new List<string>();
 
@@ -228,7 +218,7 @@ namespace Tests
         [Fact]
         public void ChangeLanguageLocalisesKeyNamedLabelsOnly()
         {
-            MakeGameMgr();
+            GameMgrWithData();
             GameObject root = new GameObject("root");
             UILabel keyLabel = Child<UILabel>(root, "BTN_CLOSE");
             keyLabel.gameObject.SetActive(false);

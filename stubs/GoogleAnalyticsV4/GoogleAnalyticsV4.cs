@@ -1,5 +1,4 @@
-// Stand-in for the GoogleAnalyticsV4 component: hits are logged with Debug.Log and recorded in GoogleAnalyticsV4.hits.
-using System.Collections.Generic;
+// Stand-in for the GoogleAnalyticsV4 component: hits are logged with Debug.Log.
 using UnityEngine;
 
 public class GoogleAnalyticsV4 : MonoBehaviour
@@ -26,7 +25,6 @@ public class GoogleAnalyticsV4 : MonoBehaviour
         }
     }
 
-    public static readonly List<Hit> hits = new List<Hit>();
     public string androidTrackingCode;
     public string IOSTrackingCode;
     public string productName;
@@ -36,37 +34,29 @@ public class GoogleAnalyticsV4 : MonoBehaviour
     public bool UncaughtExceptionReporting;
     public bool sendLaunchEvent;
     public bool enableAdId;
-    public string userIdOverride { get; private set; }
-    public bool isReady { get; private set; }
-    public bool sessionStarted { get; private set; }
 
     void Record(string kind, string category, string action, string label, long value)
     {
         var hit = new Hit { kind = kind, category = category, action = action, label = label, value = value };
-        hits.Add(hit);
         Debug.Log("GA: " + hit);
     }
 
     public void SetUserIDOverride(string userID)
     {
-        userIdOverride = userID;
     }
 
     public void Ready()
     {
-        isReady = true;
         Debug.Log("GA: ready (" + androidTrackingCode + ", " + productName + " " + bundleVersion + ")");
     }
 
     public void StartSession()
     {
-        sessionStarted = true;
         Record("session", "start", "", "", 0);
     }
 
     public void StopSession()
     {
-        sessionStarted = false;
         Record("session", "stop", "", "", 0);
     }
 

@@ -1,5 +1,4 @@
 // Stand-in for GooglePlayGames.PlayGamesPlatform: the Google Play Games social platform (sign-in, achievements, saved games as files).
-using System;
 using System.IO;
 using GooglePlayGames.BasicApi;
 using GooglePlayGames.BasicApi.SavedGame;
@@ -58,17 +57,6 @@ namespace GooglePlayGames
         {
             signedIn = false;
             Debug.Log("PlayGamesPlatform: signed out");
-        }
-
-        public void IncrementAchievement(string achievementID, int steps, Action<bool> callback)
-        {
-            if (signedIn)
-            {
-                achievementSteps.TryGetValue(achievementID, out int before);
-                achievementSteps[achievementID] = before + steps;
-                Debug.Log("PlayGamesPlatform: achievement " + achievementID + " +" + steps + " steps");
-            }
-            Answer(callback, signedIn);
         }
     }
 }

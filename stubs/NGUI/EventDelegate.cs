@@ -20,12 +20,6 @@ public class EventDelegate
         {
         }
 
-        public Parameter(UnityEngine.Object obj, string field)
-        {
-            this.obj = obj;
-            this.field = field;
-        }
-
         public object GetValue(Type expected)
         {
             object v = obj ? obj : null;
@@ -99,12 +93,6 @@ public class EventDelegate
         _callback = call;
     }
 
-    public EventDelegate(MonoBehaviour target, string methodName)
-    {
-        this.target = target;
-        this.methodName = methodName;
-    }
-
     public bool isValid
     {
         get
@@ -174,19 +162,6 @@ public class EventDelegate
         return fallback;
     }
 
-    bool Same(EventDelegate other)
-    {
-        if (other == null)
-        {
-            return false;
-        }
-        if (_callback != null || other._callback != null)
-        {
-            return _callback != null && _callback.Equals(other._callback);
-        }
-        return ReferenceEquals(target, other.target) && methodName == other.methodName;
-    }
-
     public static void Execute(List<EventDelegate> list)
     {
         if (list == null)
@@ -230,52 +205,5 @@ public class EventDelegate
     {
         list.Clear();
         list.Add(del);
-    }
-
-    public static EventDelegate Add(List<EventDelegate> list, Callback callback)
-    {
-        return Add(list, callback, false);
-    }
-
-    public static EventDelegate Add(List<EventDelegate> list, Callback callback, bool oneShot)
-    {
-        return Add(list, new EventDelegate(callback), oneShot);
-    }
-
-    public static EventDelegate Add(List<EventDelegate> list, EventDelegate del)
-    {
-        return Add(list, del, del.oneShot);
-    }
-
-    public static EventDelegate Add(List<EventDelegate> list, EventDelegate del, bool oneShot)
-    {
-        foreach (EventDelegate d in list)
-        {
-            if (d != null && d.Same(del))
-            {
-                return d;
-            }
-        }
-        del.oneShot = oneShot;
-        list.Add(del);
-        return del;
-    }
-
-    public static bool Remove(List<EventDelegate> list, Callback callback)
-    {
-        return Remove(list, new EventDelegate(callback));
-    }
-
-    public static bool Remove(List<EventDelegate> list, EventDelegate del)
-    {
-        for (int i = 0; i < list.Count; i++)
-        {
-            if (list[i] != null && list[i].Same(del))
-            {
-                list.RemoveAt(i);
-                return true;
-            }
-        }
-        return false;
     }
 }

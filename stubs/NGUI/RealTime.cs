@@ -7,9 +7,4 @@ public static class RealTime
     {
         get { return Time.realtimeSinceStartup; }
     }
-
-    public static float deltaTime
-    {
-        get { return Time.unscaledDeltaTime; }
-    }
 }

@@ -4,5 +4,4 @@ using UnityEngine;
 public class SpinWithMouse : MonoBehaviour
 {
     public Transform target;
-    public float speed = 1f;
 }

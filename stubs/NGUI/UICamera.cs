@@ -5,8 +5,6 @@ public class UICamera : MonoBehaviour
 {
     public class MouseOrTouch
     {
-        public Vector2 pos;
-        public Vector2 delta;
         public Vector2 totalDelta;
     }
 

@@ -13,10 +13,4 @@ public class UIPanel : UIRect
         get { return _alpha; }
         set { _alpha = Mathf.Clamp01(value); }
     }
-
-    public int depth
-    {
-        get { return _depth; }
-        set { _depth = value; }
-    }
 }

@@ -28,7 +28,6 @@ public abstract class UITweener : MonoBehaviour
     public bool ignoreTimeScale = true;
     public float delay;
     public float duration = 1f;
-    public int tweenGroup;
     public List<EventDelegate> onFinished = new List<EventDelegate>();
 
     bool _started;
@@ -39,12 +38,6 @@ public abstract class UITweener : MonoBehaviour
     public float amountPerDelta
     {
         get { return _direction * (duration > 0f ? 1f / duration : 1000f); }
-    }
-
-    public float tweenFactor
-    {
-        get { return _factor; }
-        set { _factor = Mathf.Clamp01(value); }
     }
 
     void Update()
@@ -107,43 +100,18 @@ public abstract class UITweener : MonoBehaviour
                 val -= Mathf.Sin(val * 2f * Mathf.PI) / (2f * Mathf.PI);
                 break;
             case Method.BounceIn:
-                val = 1f - Bounce(1f - val);
+                val = 1f - DG.Tweening.EaseCurve.Evaluate(DG.Tweening.Ease.OutBounce, 1f - val);
                 break;
             case Method.BounceOut:
-                val = Bounce(val);
+                val = DG.Tweening.EaseCurve.Evaluate(DG.Tweening.Ease.OutBounce, val);
                 break;
         }
         OnUpdate(val, isFinished);
     }
 
-    static float Bounce(float x)
-    {
-        if (x < 1f / 2.75f)
-        {
-            return 7.5625f * x * x;
-        }
-        if (x < 2f / 2.75f)
-        {
-            x -= 1.5f / 2.75f;
-            return 7.5625f * x * x + 0.75f;
-        }
-        if (x < 2.5f / 2.75f)
-        {
-            x -= 2.25f / 2.75f;
-            return 7.5625f * x * x + 0.9375f;
-        }
-        x -= 2.625f / 2.75f;
-        return 7.5625f * x * x + 0.984375f;
-    }
-
     public void PlayForward()
     {
         Play(true);
-    }
-
-    public void PlayReverse()
-    {
-        Play(false);
     }
 
     public void Play(bool forward)
@@ -162,16 +130,6 @@ public abstract class UITweener : MonoBehaviour
     public void SetOnFinished(EventDelegate.Callback del)
     {
         EventDelegate.Set(onFinished, del);
-    }
-
-    public void SetOnFinished(EventDelegate del)
-    {
-        EventDelegate.Set(onFinished, del);
-    }
-
-    public void AddOnFinished(EventDelegate.Callback del)
-    {
-        EventDelegate.Add(onFinished, del);
     }
 
     protected abstract void OnUpdate(float factor, bool isFinished);

@@ -1,4 +1,4 @@
-// Stand-in for NGUI's UIWidget: holds color, alpha, size, depth and pivot (nothing is drawn).
+// Stand-in for NGUI's UIWidget: holds color, alpha and size (nothing is drawn).
 using UnityEngine;
 
 public class UIWidget : UIRect
@@ -29,10 +29,6 @@ public class UIWidget : UIRect
     int _width = 100;
     [SerializeField]
     int _height = 100;
-    [SerializeField]
-    int _depth;
-    [SerializeField]
-    Pivot _pivot = Pivot.Center;
 
     public AspectRatioSource keepAspectRatio = AspectRatioSource.Free;
 
@@ -58,18 +54,6 @@ public class UIWidget : UIRect
     {
         get { return _height; }
         set { _height = value; }
-    }
-
-    public int depth
-    {
-        get { return _depth; }
-        set { _depth = value; }
-    }
-
-    public Pivot pivot
-    {
-        get { return _pivot; }
-        set { _pivot = value; }
     }
 
     public virtual void MakePixelPerfect()

@@ -14,30 +14,9 @@ namespace OnePF
             return d;
         }
 
-        public bool HasDetails(string sku)
-        {
-            return details.ContainsKey(sku);
-        }
-
-        public Purchase GetPurchase(string sku)
-        {
-            purchases.TryGetValue(sku, out Purchase p);
-            return p;
-        }
-
-        public bool HasPurchase(string sku)
-        {
-            return purchases.ContainsKey(sku);
-        }
-
         public List<Purchase> GetAllPurchases()
         {
             return new List<Purchase>(purchases.Values);
-        }
-
-        public List<SkuDetails> GetAllAvailableSkus()
-        {
-            return new List<SkuDetails>(details.Values);
         }
     }
 }

@@ -12,12 +12,9 @@ namespace OnePF
         public static bool inventoryAvailable = true;
         public static string defaultPrice = "$0.99";
         public static readonly Dictionary<string, string> prices = new Dictionary<string, string>();
-        public static readonly List<string> purchaseRequests = new List<string>();
-        public static readonly List<Purchase> consumed = new List<Purchase>();
         static readonly Dictionary<string, Purchase> _owned = new Dictionary<string, Purchase>();
         static readonly HashSet<string> _mappedSkus = new HashSet<string>();
         static bool _initialized;
-        static int _orders;
 
         public static void init(Options options)
         {
@@ -40,11 +37,6 @@ namespace OnePF
             _mappedSkus.Add(sku);
         }
 
-        public static void queryInventory()
-        {
-            queryInventory(new string[0]);
-        }
-
         public static void queryInventory(string[] skus)
         {
             ServiceRunner.Later(() =>
@@ -60,7 +52,7 @@ namespace OnePF
                 foreach (string sku in wanted)
                 {
                     prices.TryGetValue(sku, out string price);
-                    inventory.details[sku] = new SkuDetails { Sku = sku, Price = price ?? defaultPrice };
+                    inventory.details[sku] = new SkuDetails { Price = price ?? defaultPrice };
                 }
                 foreach (var owned in _owned)
                 {
@@ -72,7 +64,6 @@ namespace OnePF
 
         public static void purchaseProduct(string sku, string developerPayload = "")
         {
-            purchaseRequests.Add(sku);
             Debug.Log("OpenIAB: purchase requested " + sku);
             ServiceRunner.Later(() =>
             {
@@ -86,8 +77,7 @@ namespace OnePF
                     OpenIABEventManager.RaisePurchaseFailed(7, "Item already owned");
                     return;
                 }
-                _orders++;
-                var purchase = new Purchase { Sku = sku, DeveloperPayload = developerPayload, OrderId = "standin-order-" + _orders, Token = "standin-token-" + _orders };
+                var purchase = new Purchase { Sku = sku };
                 _owned[sku] = purchase;
                 OpenIABEventManager.RaisePurchaseSucceeded(purchase);
             });
@@ -102,14 +92,8 @@ namespace OnePF
                     OpenIABEventManager.RaiseConsumePurchaseFailed("Item not owned");
                     return;
                 }
-                consumed.Add(purchase);
                 OpenIABEventManager.RaiseConsumePurchaseSucceeded(purchase);
             });
-        }
-
-        public static void unbindService()
-        {
-            _initialized = false;
         }
     }
 }

@@ -4,14 +4,10 @@ namespace OnePF
     public class Purchase
     {
         public string Sku { get; internal set; }
-        public string OrderId { get; internal set; }
-        public string DeveloperPayload { get; internal set; }
-        public string Token { get; internal set; }
     }
 
     public class SkuDetails
     {
-        public string Sku { get; internal set; }
         public string Price { get; internal set; }
     }
 }

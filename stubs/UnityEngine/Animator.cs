@@ -15,12 +15,10 @@ namespace UnityEngine
         [SerializeField]
         RuntimeAnimatorController _controller;
         readonly Dictionary<int, float> _floats = new Dictionary<int, float>();
-        readonly Dictionary<int, int> _ints = new Dictionary<int, int>();
         readonly Dictionary<int, bool> _bools = new Dictionary<int, bool>();
         readonly HashSet<int> _triggers = new HashSet<int>();
         readonly Dictionary<int, AnimatorStateInfo> _states = new Dictionary<int, AnimatorStateInfo>();
         readonly Dictionary<string, int> _layerIndices = new Dictionary<string, int> { { "Base Layer", 0 } };
-        readonly Dictionary<int, float> _layerWeights = new Dictionary<int, float>();
         List<StateMachineBehaviour> _behaviours;
         readonly Dictionary<AnimatorControllerState, List<StateMachineBehaviour>> _stateBehaviours = new Dictionary<AnimatorControllerState, List<StateMachineBehaviour>>();
         AnimatorControllerState _machineState;
@@ -28,10 +26,6 @@ namespace UnityEngine
 
         public float speed { get; set; } = 1f;
         public bool applyRootMotion { get; set; }
-        public bool logWarnings { get; set; } = true;
-        public bool fireEvents { get; set; } = true;
-        public AnimatorCullingMode cullingMode { get; set; }
-        public AnimatorUpdateMode updateMode { get; set; }
 
         Animator()
         {
@@ -58,21 +52,6 @@ namespace UnityEngine
             }
         }
 
-        public bool hasBoundPlayables
-        {
-            get { return _controller != null; }
-        }
-
-        public bool isInitialized
-        {
-            get { return _controller != null; }
-        }
-
-        public int layerCount
-        {
-            get { return _layerIndices.Count; }
-        }
-
         public static int StringToHash(string name)
         {
             uint crc = 0xFFFFFFFFu;
@@ -89,29 +68,9 @@ namespace UnityEngine
             return hash;
         }
 
-        public void SetFloat(string name, float value)
-        {
-            SetFloat(StringToHash(name), value);
-        }
-
         public void SetFloat(int id, float value)
         {
             _floats[id] = value;
-        }
-
-        public void SetFloat(string name, float value, float dampTime, float deltaTime)
-        {
-            SetFloat(StringToHash(name), value);
-        }
-
-        public void SetFloat(int id, float value, float dampTime, float deltaTime)
-        {
-            SetFloat(id, value);
-        }
-
-        public float GetFloat(string name)
-        {
-            return GetFloat(StringToHash(name));
         }
 
         public float GetFloat(int id)
@@ -119,39 +78,13 @@ namespace UnityEngine
             return _floats.TryGetValue(id, out float v) ? v : 0f;
         }
 
-        public void SetInteger(string name, int value)
-        {
-            SetInteger(StringToHash(name), value);
-        }
-
         public void SetInteger(int id, int value)
         {
-            _ints[id] = value;
-        }
-
-        public int GetInteger(string name)
-        {
-            return GetInteger(StringToHash(name));
-        }
-
-        public int GetInteger(int id)
-        {
-            return _ints.TryGetValue(id, out int v) ? v : 0;
-        }
-
-        public void SetBool(string name, bool value)
-        {
-            SetBool(StringToHash(name), value);
         }
 
         public void SetBool(int id, bool value)
         {
             _bools[id] = value;
-        }
-
-        public bool GetBool(string name)
-        {
-            return GetBool(StringToHash(name));
         }
 
         public bool GetBool(int id)
@@ -163,49 +96,9 @@ namespace UnityEngine
             return _bools.TryGetValue(id, out bool v) && v;
         }
 
-        public void SetTrigger(string name)
-        {
-            SetTrigger(StringToHash(name));
-        }
-
         public void SetTrigger(int id)
         {
             _triggers.Add(id);
-        }
-
-        public void ResetTrigger(string name)
-        {
-            ResetTrigger(StringToHash(name));
-        }
-
-        public void ResetTrigger(int id)
-        {
-            _triggers.Remove(id);
-        }
-
-        public bool IsTriggerSet(int id)
-        {
-            return _triggers.Contains(id);
-        }
-
-        public bool IsParameterControlledByCurve(int id)
-        {
-            return false;
-        }
-
-        public void Play(string stateName)
-        {
-            Play(StringToHash(stateName), -1, float.NegativeInfinity);
-        }
-
-        public void Play(string stateName, int layer)
-        {
-            Play(StringToHash(stateName), layer, float.NegativeInfinity);
-        }
-
-        public void Play(string stateName, int layer, float normalizedTime)
-        {
-            Play(StringToHash(stateName), layer, normalizedTime);
         }
 
         public void Play(int stateNameHash)
@@ -213,62 +106,12 @@ namespace UnityEngine
             Play(stateNameHash, -1, float.NegativeInfinity);
         }
 
-        public void Play(int stateNameHash, int layer)
-        {
-            Play(stateNameHash, layer, float.NegativeInfinity);
-        }
-
         public void Play(int stateNameHash, int layer, float normalizedTime)
         {
-            SetState(stateNameHash, layer, float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime);
+            SetState(stateNameHash, layer);
         }
 
-        public void PlayInFixedTime(int stateNameHash, int layer = -1, float fixedTime = float.NegativeInfinity)
-        {
-            SetState(stateNameHash, layer, 0f);
-        }
-
-        public void CrossFade(string stateName, float transitionDuration)
-        {
-            CrossFade(StringToHash(stateName), transitionDuration, -1, float.NegativeInfinity);
-        }
-
-        public void CrossFade(string stateName, float transitionDuration, int layer)
-        {
-            CrossFade(StringToHash(stateName), transitionDuration, layer, float.NegativeInfinity);
-        }
-
-        public void CrossFade(string stateName, float transitionDuration, int layer, float normalizedTime)
-        {
-            CrossFade(StringToHash(stateName), transitionDuration, layer, normalizedTime);
-        }
-
-        public void CrossFade(int stateNameHash, float transitionDuration)
-        {
-            CrossFade(stateNameHash, transitionDuration, -1, float.NegativeInfinity);
-        }
-
-        public void CrossFade(int stateNameHash, float transitionDuration, int layer)
-        {
-            CrossFade(stateNameHash, transitionDuration, layer, float.NegativeInfinity);
-        }
-
-        public void CrossFade(int stateNameHash, float transitionDuration, int layer, float normalizedTime)
-        {
-            Play(stateNameHash, layer, normalizedTime);
-        }
-
-        public void CrossFadeInFixedTime(string stateName, float transitionDuration, int layer = -1)
-        {
-            CrossFade(StringToHash(stateName), transitionDuration, layer, float.NegativeInfinity);
-        }
-
-        public void CrossFadeInFixedTime(int stateNameHash, float transitionDuration, int layer = -1)
-        {
-            CrossFade(stateNameHash, transitionDuration, layer, float.NegativeInfinity);
-        }
-
-        void SetState(int hash, int layer, float normalizedTime)
+        void SetState(int hash, int layer)
         {
             string name;
             _names.TryGetValue(hash, out name);
@@ -288,7 +131,7 @@ namespace UnityEngine
                     fullPath = StringToHash(LayerName(index) + "." + name);
                 }
             }
-            _states[index] = new AnimatorStateInfo(fullPath, shortName, normalizedTime, speed);
+            _states[index] = new AnimatorStateInfo(fullPath);
             if (index == 0)
             {
                 EnterMachineState(_controller?.FindState(fullPath, shortName));
@@ -317,51 +160,9 @@ namespace UnityEngine
             return index == 0 ? "Base Layer" : "Layer " + index;
         }
 
-        public int GetLayerIndex(string layerName)
-        {
-            return _layerIndices.TryGetValue(layerName, out int index) ? index : -1;
-        }
-
-        public string GetLayerName(int layerIndex)
-        {
-            return LayerName(layerIndex);
-        }
-
-        public float GetLayerWeight(int layerIndex)
-        {
-            return _layerWeights.TryGetValue(layerIndex, out float w) ? w : layerIndex == 0 ? 1f : 0f;
-        }
-
-        public void SetLayerWeight(int layerIndex, float weight)
-        {
-            _layerWeights[layerIndex] = weight;
-        }
-
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             return _states.TryGetValue(layerIndex, out AnimatorStateInfo info) ? info : default(AnimatorStateInfo);
-        }
-
-        public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex)
-        {
-            return default(AnimatorStateInfo);
-        }
-
-        public bool IsInTransition(int layerIndex)
-        {
-            return false;
-        }
-
-        public void Rebind()
-        {
-            _floats.Clear();
-            _ints.Clear();
-            _bools.Clear();
-            _triggers.Clear();
-            _states.Clear();
-            ExitMachineState();
-            _machineState = null;
-            _machineEntered = false;
         }
 
         public void Update(float deltaTime)
@@ -380,11 +181,6 @@ namespace UnityEngine
         public T GetBehaviour<T>() where T : StateMachineBehaviour
         {
             return Behaviours().OfType<T>().FirstOrDefault();
-        }
-
-        public T[] GetBehaviours<T>() where T : StateMachineBehaviour
-        {
-            return Behaviours().OfType<T>().ToArray();
         }
 
         List<StateMachineBehaviour> Behaviours()
@@ -455,8 +251,7 @@ namespace UnityEngine
             ExitMachineState();
             _machineState = state;
             int full = StringToHash(state.name.Contains(".") ? state.name : "Base Layer." + state.name);
-            int shortName = StringToHash(state.name.Substring(state.name.LastIndexOf('.') + 1));
-            AnimatorStateInfo info = new AnimatorStateInfo(full, shortName, 0f, speed);
+            AnimatorStateInfo info = new AnimatorStateInfo(full);
             _states[0] = info;
             _machineEntered = true;
             foreach (StateMachineBehaviour b in StateBehaviours(state))
@@ -525,91 +320,20 @@ namespace UnityEngine
     public struct AnimatorStateInfo
     {
         readonly int _fullPathHash;
-        readonly int _shortNameHash;
-        readonly float _normalizedTime;
-        readonly float _speed;
 
-        internal AnimatorStateInfo(int fullPathHash, int shortNameHash, float normalizedTime, float speed)
+        internal AnimatorStateInfo(int fullPathHash)
         {
             _fullPathHash = fullPathHash;
-            _shortNameHash = shortNameHash;
-            _normalizedTime = normalizedTime;
-            _speed = speed;
         }
 
         public int fullPathHash
         {
             get { return _fullPathHash; }
         }
-
-        public int nameHash
-        {
-            get { return _fullPathHash; }
-        }
-
-        public int shortNameHash
-        {
-            get { return _shortNameHash; }
-        }
-
-        public float normalizedTime
-        {
-            get { return _normalizedTime; }
-        }
-
-        public float length
-        {
-            get { return 1f; }
-        }
-
-        public float speed
-        {
-            get { return _speed; }
-        }
-
-        public float speedMultiplier
-        {
-            get { return 1f; }
-        }
-
-        public int tagHash
-        {
-            get { return 0; }
-        }
-
-        public bool loop
-        {
-            get { return false; }
-        }
-
-        public bool IsName(string name)
-        {
-            int hash = Animator.StringToHash(name);
-            return hash == _fullPathHash || hash == _shortNameHash;
-        }
-
-        public bool IsTag(string tag)
-        {
-            return false;
-        }
     }
 
     public class ScriptableObject : Object
     {
-        public static T CreateInstance<T>() where T : ScriptableObject
-        {
-            return (T)CreateInstance(typeof(T));
-        }
-
-        public static ScriptableObject CreateInstance(Type type)
-        {
-            var so = (ScriptableObject)Activator.CreateInstance(type, true);
-            foreach (string message in new[] { "Awake", "OnEnable" })
-            {
-                type.GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null)?.Invoke(so, null);
-            }
-            return so;
-        }
     }
 
     public abstract class StateMachineBehaviour : ScriptableObject
@@ -633,25 +357,12 @@ namespace UnityEngine
         public virtual void OnStateIK(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
         {
         }
-
-        public virtual void OnStateMachineEnter(Animator animator, int stateMachinePathHash)
-        {
-        }
-
-        public virtual void OnStateMachineExit(Animator animator, int stateMachinePathHash)
-        {
-        }
     }
 
     public class RuntimeAnimatorController : Object
     {
         public List<AnimatorControllerState> states = new List<AnimatorControllerState>();
         public List<StateMachineBehaviour> behaviours = new List<StateMachineBehaviour>();
-
-        public AnimationClip[] animationClips
-        {
-            get { return new AnimationClip[0]; }
-        }
 
         internal AnimatorControllerState FindState(int fullPathHash, int shortNameHash)
         {
@@ -673,26 +384,6 @@ namespace UnityEngine
         public string name = "";
         public string trigger = "";
         public List<StateMachineBehaviour> behaviours = new List<StateMachineBehaviour>();
-    }
-
-    public class AnimationClip : Object
-    {
-        public float length { get; set; } = 1f;
-        public float frameRate { get; set; } = 30f;
-    }
-
-    public enum AnimatorCullingMode
-    {
-        AlwaysAnimate,
-        CullUpdateTransforms,
-        CullCompletely
-    }
-
-    public enum AnimatorUpdateMode
-    {
-        Normal,
-        AnimatePhysics,
-        UnscaledTime
     }
 
     public enum HumanBodyBones

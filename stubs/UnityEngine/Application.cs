@@ -4,53 +4,18 @@ using System.IO;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform
-    {
-        OSXEditor = 0,
-        OSXPlayer = 1,
-        WindowsPlayer = 2,
-        WindowsEditor = 7,
-        IPhonePlayer = 8,
-        Android = 11,
-        LinuxPlayer = 13,
-        LinuxEditor = 16
-    }
-
-    public enum NetworkReachability
-    {
-        NotReachable,
-        ReachableViaCarrierDataNetwork,
-        ReachableViaLocalAreaNetwork
-    }
-
     public static class Application
     {
         static string _persistentDataPath;
         public static string version { get; set; } = "1.0.0";
         public static string productName { get; set; } = "ZombieShooter";
         public static string bundleIdentifier { get; set; } = "com.game.zombieshooter";
-        public static string identifier
-        {
-            get { return bundleIdentifier; }
-        }
         public static int targetFrameRate { get; set; } = 50;
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
-        public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
         public static bool isEditor
         {
             get { return false; }
         }
-        public static bool isMobilePlatform
-        {
-            get { return false; }
-        }
-        public static bool isPlaying
-        {
-            get { return true; }
-        }
-        public static bool runInBackground { get; set; }
-        public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
-        public static string lastOpenedURL { get; private set; }
 
         public static string persistentDataPath
         {
@@ -67,16 +32,6 @@ namespace UnityEngine
             set { _persistentDataPath = value; }
         }
 
-        public static string temporaryCachePath
-        {
-            get { return Path.Combine(persistentDataPath, "cache"); }
-        }
-
-        public static string dataPath
-        {
-            get { return Resources.root; }
-        }
-
         public static string streamingAssetsPath
         {
             get { return Resources.root; }
@@ -90,23 +45,12 @@ namespace UnityEngine
 
         public static void OpenURL(string url)
         {
-            lastOpenedURL = url;
             Debug.Log("OpenURL: " + url);
         }
 
         public static AsyncOperation LoadLevelAsync(string levelName)
         {
             return SceneManagement.SceneManager.LoadSceneAsync(levelName);
-        }
-
-        public static void LoadLevel(string levelName)
-        {
-            SceneManagement.SceneManager.LoadScene(levelName);
-        }
-
-        public static string loadedLevelName
-        {
-            get { return Engine.activeScene; }
         }
     }
 

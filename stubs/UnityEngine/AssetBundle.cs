@@ -14,7 +14,6 @@ namespace UnityEngine
     public class AssetBundleRequest : AsyncOperation
     {
         public Object asset { get; internal set; }
-        public Object[] allAssets { get; internal set; } = new Object[0];
     }
 
     public class AssetBundle : Object
@@ -25,21 +24,6 @@ namespace UnityEngine
 
         AssetBundle()
         {
-        }
-
-        public string folder
-        {
-            get { return _folder; }
-        }
-
-        public static AssetBundle LoadFromFile(string path)
-        {
-            return LoadFromFile(path, 0u, 0ul);
-        }
-
-        public static AssetBundle LoadFromFile(string path, uint crc)
-        {
-            return LoadFromFile(path, crc, 0ul);
         }
 
         public static AssetBundle LoadFromFile(string path, uint crc, ulong offset)
@@ -68,30 +52,9 @@ namespace UnityEngine
             return LoadFromFileAsync(path, 0u, 0ul);
         }
 
-        public static AssetBundleCreateRequest LoadFromFileAsync(string path, uint crc)
-        {
-            return LoadFromFileAsync(path, crc, 0ul);
-        }
-
         public static AssetBundleCreateRequest LoadFromFileAsync(string path, uint crc, ulong offset)
         {
             return new AssetBundleCreateRequest { assetBundle = LoadFromFile(path, crc, offset), isDone = true, progress = 1f };
-        }
-
-        public static AssetBundle[] GetAllLoadedAssetBundles()
-        {
-            lock (_loaded)
-            {
-                return _loaded.ToArray();
-            }
-        }
-
-        public static void UnloadAllAssetBundles(bool unloadAllObjects)
-        {
-            foreach (AssetBundle b in GetAllLoadedAssetBundles())
-            {
-                b.Unload(unloadAllObjects);
-            }
         }
 
         static string ResolveFolder(string path)
@@ -125,16 +88,6 @@ namespace UnityEngine
             return Extensions.Contains(ext.ToLowerInvariant()) ? name.Substring(0, name.Length - ext.Length) : name;
         }
 
-        public Object LoadAsset(string name)
-        {
-            return LoadAsset(name, typeof(Object));
-        }
-
-        public T LoadAsset<T>(string name) where T : Object
-        {
-            return LoadAsset(name, typeof(T)) as T;
-        }
-
         public Object LoadAsset(string name, Type type)
         {
             if (_folder == null || string.IsNullOrEmpty(name))
@@ -150,11 +103,6 @@ namespace UnityEngine
             return found;
         }
 
-        public AssetBundleRequest LoadAssetAsync(string name)
-        {
-            return LoadAssetAsync(name, typeof(Object));
-        }
-
         public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object
         {
             return LoadAssetAsync(name, typeof(T));
@@ -163,54 +111,7 @@ namespace UnityEngine
         public AssetBundleRequest LoadAssetAsync(string name, Type type)
         {
             Object asset = LoadAsset(name, type);
-            return new AssetBundleRequest { asset = asset, allAssets = asset != null ? new[] { asset } : new Object[0], isDone = true, progress = 1f };
-        }
-
-        public Object[] LoadAllAssets()
-        {
-            return LoadAllAssets(typeof(Object));
-        }
-
-        public T[] LoadAllAssets<T>() where T : Object
-        {
-            return LoadAllAssets(typeof(T)).OfType<T>().ToArray();
-        }
-
-        public Object[] LoadAllAssets(Type type)
-        {
-            return GetAllAssetNames().Select(n => LoadAsset(n, type)).Where(o => o != null).ToArray();
-        }
-
-        public AssetBundleRequest LoadAllAssetsAsync()
-        {
-            Object[] all = LoadAllAssets();
-            return new AssetBundleRequest { asset = all.FirstOrDefault(), allAssets = all, isDone = true, progress = 1f };
-        }
-
-        public string[] GetAllAssetNames()
-        {
-            if (_folder == null || Resources.root == null)
-            {
-                return new string[0];
-            }
-            string dir = Path.Combine(Resources.root, _folder);
-            if (!Directory.Exists(dir))
-            {
-                return new string[0];
-            }
-            return Directory.GetFiles(dir, "*", SearchOption.AllDirectories)
-                .Where(f => !f.EndsWith(".meta", StringComparison.Ordinal))
-                .Select(f => Path.GetRelativePath(dir, f).Replace('\\', '/'))
-                .Select(f => f.Substring(0, f.Length - Path.GetExtension(f).Length))
-                .Distinct()
-                .OrderBy(f => f, StringComparer.Ordinal)
-                .ToArray();
-        }
-
-        public bool Contains(string name)
-        {
-            string asset = StripExtension((name ?? "").Replace('\\', '/'));
-            return GetAllAssetNames().Any(n => n == asset || n.EndsWith("/" + asset, StringComparison.Ordinal));
+            return new AssetBundleRequest { asset = asset, isDone = true, progress = 1f };
         }
 
         public void Unload(bool unloadAllLoadedObjects)

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Bounds and Plane: axis-aligned boxes and planes in world space.
+// Stand-in for UnityEngine.Bounds: axis-aligned boxes in world space.
 using System;
 
 namespace UnityEngine
@@ -14,22 +14,10 @@ namespace UnityEngine
             _extents = size * 0.5f;
         }
 
-        public Vector3 center
-        {
-            get { return _center; }
-            set { _center = value; }
-        }
-
         public Vector3 size
         {
             get { return _extents * 2f; }
             set { _extents = value * 0.5f; }
-        }
-
-        public Vector3 extents
-        {
-            get { return _extents; }
-            set { _extents = value; }
         }
 
         public Vector3 min
@@ -48,55 +36,6 @@ namespace UnityEngine
         {
             _extents = (max - min) * 0.5f;
             _center = min + _extents;
-        }
-
-        public void Encapsulate(Vector3 point)
-        {
-            SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point));
-        }
-
-        public void Encapsulate(Bounds bounds)
-        {
-            Encapsulate(bounds.min);
-            Encapsulate(bounds.max);
-        }
-
-        public void Expand(float amount)
-        {
-            _extents += Vector3.one * (amount * 0.5f);
-        }
-
-        public void Expand(Vector3 amount)
-        {
-            _extents += amount * 0.5f;
-        }
-
-        public bool Contains(Vector3 point)
-        {
-            Vector3 lo = min, hi = max;
-            return point.x >= lo.x && point.x <= hi.x && point.y >= lo.y && point.y <= hi.y && point.z >= lo.z && point.z <= hi.z;
-        }
-
-        public bool Intersects(Bounds bounds)
-        {
-            Vector3 lo = min, hi = max, olo = bounds.min, ohi = bounds.max;
-            return lo.x <= ohi.x && hi.x >= olo.x && lo.y <= ohi.y && hi.y >= olo.y && lo.z <= ohi.z && hi.z >= olo.z;
-        }
-
-        public Vector3 ClosestPoint(Vector3 point)
-        {
-            Vector3 lo = min, hi = max;
-            return new Vector3(Mathf.Clamp(point.x, lo.x, hi.x), Mathf.Clamp(point.y, lo.y, hi.y), Mathf.Clamp(point.z, lo.z, hi.z));
-        }
-
-        public float SqrDistance(Vector3 point)
-        {
-            return (ClosestPoint(point) - point).sqrMagnitude;
-        }
-
-        public bool IntersectRay(Ray ray)
-        {
-            return IntersectRay(ray, out float distance);
         }
 
         public bool IntersectRay(Ray ray, out float distance)
@@ -150,47 +89,6 @@ namespace UnityEngine
         public override string ToString()
         {
             return "Center: " + _center + ", Extents: " + _extents;
-        }
-    }
-
-    public struct Plane
-    {
-        public Plane(Vector3 inNormal, Vector3 inPoint)
-        {
-            normal = inNormal.normalized;
-            distance = -Vector3.Dot(normal, inPoint);
-        }
-
-        public Plane(Vector3 inNormal, float d)
-        {
-            normal = inNormal.normalized;
-            distance = d;
-        }
-
-        public Vector3 normal { get; set; }
-        public float distance { get; set; }
-
-        public float GetDistanceToPoint(Vector3 point)
-        {
-            return Vector3.Dot(normal, point) + distance;
-        }
-
-        public bool GetSide(Vector3 point)
-        {
-            return GetDistanceToPoint(point) > 0f;
-        }
-
-        public bool Raycast(Ray ray, out float enter)
-        {
-            float denom = Vector3.Dot(ray.direction, normal);
-            float num = -Vector3.Dot(ray.origin, normal) - distance;
-            if (Math.Abs(denom) < 1e-8f)
-            {
-                enter = 0f;
-                return false;
-            }
-            enter = num / denom;
-            return enter > 0f;
         }
     }
 }

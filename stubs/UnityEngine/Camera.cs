@@ -4,15 +4,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum CameraClearFlags
-    {
-        Skybox = 1,
-        Color = 2,
-        SolidColor = 2,
-        Depth = 3,
-        Nothing = 4
-    }
-
     public class Camera : Behaviour
     {
         static readonly List<Camera> _enabled = new List<Camera>();
@@ -24,43 +15,12 @@ namespace UnityEngine
         [SerializeField]
         float _fieldOfView = 60f;
         [SerializeField]
-        float _nearClipPlane = 0.3f;
-        [SerializeField]
-        float _farClipPlane = 1000f;
-        [SerializeField]
-        float _depth;
-        [SerializeField]
-        int _cullingMask = -1;
-        [SerializeField]
         Rect _rect = new Rect(0f, 0f, 1f, 1f);
         float? _aspect;
-
-        public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
-        public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
-        public Texture targetTexture { get; set; }
-        public bool useOcclusionCulling { get; set; } = true;
-        public bool allowHDR { get; set; }
-        public bool allowMSAA { get; set; }
-        public int eventMask { get; set; } = -1;
 
         public static Camera main
         {
             get { return _enabled.FirstOrDefault(c => c != null && c.isActiveAndEnabled && c.CompareTag("MainCamera")); }
-        }
-
-        public static Camera current
-        {
-            get { return null; }
-        }
-
-        public static Camera[] allCameras
-        {
-            get { return _enabled.Where(c => c != null && c.isActiveAndEnabled).ToArray(); }
-        }
-
-        public static int allCamerasCount
-        {
-            get { return allCameras.Length; }
         }
 
         void OnEnable()
@@ -74,54 +34,6 @@ namespace UnityEngine
         void OnDisable()
         {
             _enabled.Remove(this);
-        }
-
-        public bool orthographic
-        {
-            get { return _orthographic; }
-            set { _orthographic = value; }
-        }
-
-        public float orthographicSize
-        {
-            get { return _orthographicSize; }
-            set { _orthographicSize = value; }
-        }
-
-        public float fieldOfView
-        {
-            get { return _fieldOfView; }
-            set { _fieldOfView = value; }
-        }
-
-        public float nearClipPlane
-        {
-            get { return _nearClipPlane; }
-            set { _nearClipPlane = value; }
-        }
-
-        public float farClipPlane
-        {
-            get { return _farClipPlane; }
-            set { _farClipPlane = value; }
-        }
-
-        public float depth
-        {
-            get { return _depth; }
-            set { _depth = value; }
-        }
-
-        public int cullingMask
-        {
-            get { return _cullingMask; }
-            set { _cullingMask = value; }
-        }
-
-        public Rect rect
-        {
-            get { return _rect; }
-            set { _rect = value; }
         }
 
         public Rect pixelRect
@@ -144,15 +56,6 @@ namespace UnityEngine
         {
             get { return _aspect ?? (pixelHeight > 0 ? (float)pixelWidth / pixelHeight : 1f); }
             set { _aspect = value; }
-        }
-
-        public void ResetAspect()
-        {
-            _aspect = null;
-        }
-
-        public void Render()
-        {
         }
 
         float HalfHeightAt(float z)
@@ -200,18 +103,6 @@ namespace UnityEngine
         public Vector3 ScreenToWorldPoint(Vector3 position)
         {
             return ViewportToWorldPoint(ScreenToViewportPoint(position));
-        }
-
-        public Ray ViewportPointToRay(Vector3 position)
-        {
-            Vector3 near = ViewportToWorldPoint(new Vector3(position.x, position.y, _nearClipPlane));
-            Vector3 far = ViewportToWorldPoint(new Vector3(position.x, position.y, _nearClipPlane + 1f));
-            return new Ray(near, far - near);
-        }
-
-        public Ray ScreenPointToRay(Vector3 position)
-        {
-            return ViewportPointToRay(ScreenToViewportPoint(position));
         }
     }
 }

@@ -1,7 +1,5 @@
 // Stand-in for UnityEngine.Component, Behaviour and MonoBehaviour.
-using System;
 using System.Collections;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -31,12 +29,6 @@ namespace UnityEngine
             }
         }
 
-        public string tag
-        {
-            get { return _gameObject.tag; }
-            set { _gameObject.tag = value; }
-        }
-
         public bool CompareTag(string t)
         {
             return _gameObject.tag == t;
@@ -47,24 +39,9 @@ namespace UnityEngine
             return _gameObject.GetComponent<T>();
         }
 
-        public Component GetComponent(Type type)
-        {
-            return _gameObject.GetComponent(type);
-        }
-
-        public Component GetComponent(string type)
-        {
-            return _gameObject.GetComponent(type);
-        }
-
         public T[] GetComponents<T>()
         {
             return _gameObject.GetComponents<T>();
-        }
-
-        public Component[] GetComponents(Type type)
-        {
-            return _gameObject.GetComponents(type);
         }
 
         public T GetComponentInChildren<T>()
@@ -77,11 +54,6 @@ namespace UnityEngine
             return transform.GetComponentInChildren<T>(includeInactive);
         }
 
-        public Component GetComponentInChildren(Type type)
-        {
-            return transform.GetComponentInChildren(type);
-        }
-
         public T[] GetComponentsInChildren<T>()
         {
             return transform.GetComponentsInChildren<T>(false);
@@ -92,30 +64,9 @@ namespace UnityEngine
             return transform.GetComponentsInChildren<T>(includeInactive);
         }
 
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> result)
-        {
-            result.Clear();
-            result.AddRange(transform.GetComponentsInChildren<T>(includeInactive));
-        }
-
         public T GetComponentInParent<T>()
         {
             return transform.GetComponentInParent<T>();
-        }
-
-        public T[] GetComponentsInParent<T>()
-        {
-            return transform.GetComponentsInParent<T>(false);
-        }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive)
-        {
-            return transform.GetComponentsInParent<T>(includeInactive);
-        }
-
-        public void SendMessage(string methodName)
-        {
-            _gameObject.SendMessage(methodName);
         }
 
         public void SendMessage(string methodName, object value)
@@ -123,19 +74,9 @@ namespace UnityEngine
             _gameObject.SendMessage(methodName, value);
         }
 
-        public void SendMessage(string methodName, SendMessageOptions options)
-        {
-            _gameObject.SendMessage(methodName, null, options);
-        }
-
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
             _gameObject.SendMessage(methodName, value, options);
-        }
-
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            _gameObject.SendMessageUpwards(methodName, value, options);
         }
 
         public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
@@ -184,8 +125,6 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        public bool useGUILayout { get; set; }
-
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (routine == null)
@@ -197,32 +136,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
                 return null;
             }
-            return Engine.StartRoutine(this, routine, null);
-        }
-
-        public Coroutine StartCoroutine(string methodName)
-        {
-            return StartCoroutine(methodName, null);
-        }
-
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            IEnumerator e = Engine.CallEnumerator(this, methodName, value);
-            if (e == null || _gameObject == null || !_gameObject.activeInHierarchy)
-            {
-                return null;
-            }
-            return Engine.StartRoutine(this, e, methodName);
-        }
-
-        public Coroutine StartCoroutine_Auto(IEnumerator routine)
-        {
-            return StartCoroutine(routine);
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            Engine.StopRoutines(this, r => r.root == routine);
+            return Engine.StartRoutine(this, routine);
         }
 
         public void StopCoroutine(Coroutine routine)
@@ -230,70 +144,9 @@ namespace UnityEngine
             Engine.StopRoutines(this, r => r == routine);
         }
 
-        public void StopCoroutine(string methodName)
-        {
-            Engine.StopRoutines(this, r => r.methodName == methodName);
-        }
-
         public void StopAllCoroutines()
         {
             Engine.StopRoutines(this, r => true);
-        }
-
-        public void Invoke(string methodName, float time)
-        {
-            StartInvoke(methodName, time, -1f);
-        }
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            StartInvoke(methodName, time, repeatRate);
-        }
-
-        void StartInvoke(string methodName, float time, float repeatRate)
-        {
-            if (_gameObject != null && _gameObject.activeInHierarchy)
-            {
-                Engine.StartRoutine(this, InvokeRoutine(methodName, time, repeatRate), "__invoke:" + methodName);
-            }
-        }
-
-        IEnumerator InvokeRoutine(string methodName, float time, float repeatRate)
-        {
-            if (time > 0f)
-            {
-                yield return new WaitForSeconds(time);
-            }
-            else
-            {
-                yield return null;
-            }
-            Engine.Invoke(this, methodName, null, false);
-            while (repeatRate >= 0f)
-            {
-                yield return new WaitForSeconds(repeatRate);
-                Engine.Invoke(this, methodName, null, false);
-            }
-        }
-
-        public void CancelInvoke()
-        {
-            Engine.StopRoutines(this, r => r.methodName != null && r.methodName.StartsWith("__invoke:"));
-        }
-
-        public void CancelInvoke(string methodName)
-        {
-            Engine.StopRoutines(this, r => r.methodName == "__invoke:" + methodName);
-        }
-
-        public bool IsInvoking(string methodName)
-        {
-            return Engine.HasRoutine(this, "__invoke:" + methodName);
-        }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
         }
     }
 }

@@ -19,7 +19,6 @@ namespace UnityEngine
         static readonly Dictionary<(Type, string), MethodInfo> _methods = new Dictionary<(Type, string), MethodInfo>();
         static float _fixedTime;
         static bool _inEndOfFrame;
-        internal static string activeScene = "";
         public static bool quitRequested { get; internal set; }
 
         public static void Reset()
@@ -36,7 +35,6 @@ namespace UnityEngine
             _routines.Clear();
             _destroyQueue.Clear();
             _scenes.Clear();
-            activeScene = "";
             quitRequested = false;
             _fixedTime = 0f;
             Time.Reset();
@@ -45,11 +43,6 @@ namespace UnityEngine
         public static void RegisterScene(string name, Action build)
         {
             _scenes[name] = build;
-        }
-
-        public static bool HasScene(string name)
-        {
-            return _scenes.ContainsKey(name);
         }
 
         internal static void LoadScene(string name)
@@ -66,13 +59,11 @@ namespace UnityEngine
                     DestroyNow(go);
                 }
             }
-            activeScene = name;
             build();
         }
 
         internal static void Register(GameObject go)
         {
-            go._scene = activeScene;
             _objects.Add(go);
         }
 
@@ -351,7 +342,7 @@ namespace UnityEngine
                 object result = mi.Invoke(target, args);
                 if (result is IEnumerator e && target is MonoBehaviour mb && mb.gameObject.activeInHierarchy)
                 {
-                    StartRoutine(mb, e, name);
+                    StartRoutine(mb, e);
                 }
             }
             catch (TargetInvocationException ex)
@@ -365,21 +356,9 @@ namespace UnityEngine
             return true;
         }
 
-        internal static IEnumerator CallEnumerator(MonoBehaviour target, string name, object arg)
+        internal static Coroutine StartRoutine(MonoBehaviour owner, IEnumerator routine)
         {
-            MethodInfo mi = FindMethod(target.GetType(), name);
-            if (mi == null)
-            {
-                Debug.LogError("Coroutine '" + name + "' couldn't be started!");
-                return null;
-            }
-            object[] args = mi.GetParameters().Length == 1 ? new[] { arg } : null;
-            return mi.Invoke(target, args) as IEnumerator;
-        }
-
-        internal static Coroutine StartRoutine(MonoBehaviour owner, IEnumerator routine, string methodName)
-        {
-            var co = new Coroutine { owner = owner, root = routine, methodName = methodName };
+            var co = new Coroutine { owner = owner };
             co.stack.Push(routine);
             _routines.Add(co);
             Step(co);
@@ -396,11 +375,6 @@ namespace UnityEngine
                     _routines.Remove(co);
                 }
             }
-        }
-
-        internal static bool HasRoutine(MonoBehaviour owner, string methodName)
-        {
-            return _routines.Any(r => ReferenceEquals(r.owner, owner) && r.methodName == methodName && !r.done);
         }
 
         static void StepRoutines(bool endOfFrame)
@@ -475,8 +449,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
-        internal IEnumerator root;
-        internal string methodName;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal bool done;
         object _wait;
@@ -490,10 +462,6 @@ namespace UnityEngine
             if (y is WaitForSeconds ws)
             {
                 _until = Time.time + ws.seconds;
-            }
-            else if (y is WaitForSecondsRealtime wr)
-            {
-                _until = Time.realtimeSinceStartup + wr.waitTime;
             }
         }
 
@@ -511,8 +479,6 @@ namespace UnityEngine
             {
                 case WaitForSeconds _:
                     return Time.time >= _until - 0.00001f;
-                case WaitForSecondsRealtime _:
-                    return Time.realtimeSinceStartup >= _until - 0.00001f;
                 case Coroutine c:
                     return c.done;
                 case AsyncOperation op:
@@ -539,10 +505,6 @@ namespace UnityEngine
     {
     }
 
-    public sealed class WaitForFixedUpdate : YieldInstruction
-    {
-    }
-
     public abstract class CustomYieldInstruction : IEnumerator
     {
         public abstract bool keepWaiting { get; }
@@ -562,59 +524,10 @@ namespace UnityEngine
         }
     }
 
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        public float waitTime { get; set; }
-        readonly float _until;
-
-        public WaitForSecondsRealtime(float time)
-        {
-            waitTime = time;
-            _until = Time.realtimeSinceStartup + time;
-        }
-
-        public override bool keepWaiting
-        {
-            get { return Time.realtimeSinceStartup < _until - 0.00001f; }
-        }
-    }
-
-    public class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> _predicate;
-
-        public WaitUntil(Func<bool> predicate)
-        {
-            _predicate = predicate;
-        }
-
-        public override bool keepWaiting
-        {
-            get { return !_predicate(); }
-        }
-    }
-
-    public class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> _predicate;
-
-        public WaitWhile(Func<bool> predicate)
-        {
-            _predicate = predicate;
-        }
-
-        public override bool keepWaiting
-        {
-            get { return _predicate(); }
-        }
-    }
-
     public class AsyncOperation : YieldInstruction
     {
-        internal Action onComplete;
         public bool isDone { get; internal set; }
         public float progress { get; internal set; }
         public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
     }
 }

@@ -83,35 +83,9 @@ namespace UnityEngine
         Mouse2 = 325
     }
 
-    public enum TouchPhase
-    {
-        Began,
-        Moved,
-        Stationary,
-        Ended,
-        Canceled
-    }
-
-    public struct Touch
-    {
-        public int fingerId { get; set; }
-        public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
-        public float deltaTime { get; set; }
-        public int tapCount { get; set; }
-        public TouchPhase phase { get; set; }
-    }
-
     public static class Input
     {
         static readonly Dictionary<KeyCode, int> _downFrame = new Dictionary<KeyCode, int>();
-
-        public static Vector3 mousePosition { get; set; }
-        public static bool multiTouchEnabled { get; set; } = true;
-        public static bool touchSupported { get; set; }
-        public static bool mousePresent { get; set; }
-        public static Vector3 acceleration { get; set; }
-        public static string inputString { get; set; } = "";
 
         public static void PressKey(KeyCode key)
         {
@@ -123,119 +97,9 @@ namespace UnityEngine
             return _downFrame.TryGetValue(key, out int frame) && frame == Time.frameCount;
         }
 
-        public static bool GetKey(KeyCode key)
-        {
-            return GetKeyDown(key);
-        }
-
         public static bool GetKeyUp(KeyCode key)
         {
             return _downFrame.TryGetValue(key, out int frame) && frame + 1 == Time.frameCount;
-        }
-
-        public static bool GetKeyDown(string name)
-        {
-            return GetKeyDown(KeyFromName(name));
-        }
-
-        public static bool GetKey(string name)
-        {
-            return GetKey(KeyFromName(name));
-        }
-
-        public static bool GetKeyUp(string name)
-        {
-            return GetKeyUp(KeyFromName(name));
-        }
-
-        static KeyCode KeyFromName(string name)
-        {
-            string n = (name ?? "").Replace(" ", "");
-            if (n.ToLowerInvariant() == "esc")
-            {
-                return KeyCode.Escape;
-            }
-            return System.Enum.TryParse(n, true, out KeyCode key) ? key : KeyCode.None;
-        }
-
-        public static bool anyKey
-        {
-            get { return anyKeyDown; }
-        }
-
-        public static bool anyKeyDown
-        {
-            get
-            {
-                foreach (KeyCode key in _downFrame.Keys)
-                {
-                    if (GetKeyDown(key))
-                    {
-                        return true;
-                    }
-                }
-                return false;
-            }
-        }
-
-        public static bool GetMouseButton(int button)
-        {
-            return GetKey(KeyCode.Mouse0 + button);
-        }
-
-        public static bool GetMouseButtonDown(int button)
-        {
-            return GetKeyDown(KeyCode.Mouse0 + button);
-        }
-
-        public static bool GetMouseButtonUp(int button)
-        {
-            return GetKeyUp(KeyCode.Mouse0 + button);
-        }
-
-        public static float GetAxis(string axisName)
-        {
-            return 0f;
-        }
-
-        public static float GetAxisRaw(string axisName)
-        {
-            return 0f;
-        }
-
-        public static bool GetButton(string buttonName)
-        {
-            return false;
-        }
-
-        public static bool GetButtonDown(string buttonName)
-        {
-            return false;
-        }
-
-        public static bool GetButtonUp(string buttonName)
-        {
-            return false;
-        }
-
-        public static int touchCount
-        {
-            get { return 0; }
-        }
-
-        public static Touch[] touches
-        {
-            get { return new Touch[0]; }
-        }
-
-        public static Touch GetTouch(int index)
-        {
-            throw new System.ArgumentException("Index out of bounds.");
-        }
-
-        public static void ResetInputAxes()
-        {
-            _downFrame.Clear();
         }
     }
 }

@@ -45,31 +45,6 @@ namespace UnityEngine
             return Prefs.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
         }
 
-        public static void SetInt(string key, int value)
-        {
-            Prefs[key] = (long)value;
-        }
-
-        public static int GetInt(string key, int defaultValue = 0)
-        {
-            return Prefs.TryGetValue(key, out object v) && v is long l ? (int)l : defaultValue;
-        }
-
-        public static void SetFloat(string key, float value)
-        {
-            Prefs[key] = (double)value;
-        }
-
-        public static float GetFloat(string key, float defaultValue = 0f)
-        {
-            return Prefs.TryGetValue(key, out object v) && v is double d ? (float)d : defaultValue;
-        }
-
-        public static bool HasKey(string key)
-        {
-            return Prefs.ContainsKey(key);
-        }
-
         public static void DeleteKey(string key)
         {
             Prefs.Remove(key);

@@ -19,11 +19,6 @@ namespace UnityEngine
         {
             get { return _bytes; }
         }
-
-        public string text
-        {
-            get { return System.Text.Encoding.UTF8.GetString(_bytes); }
-        }
     }
 
     public class ResourceRequest : AsyncOperation
@@ -66,11 +61,6 @@ namespace UnityEngine
         public static T Load<T>(string path) where T : Object
         {
             return Load(path, typeof(T)) as T;
-        }
-
-        public static Object Load(string path)
-        {
-            return Load(path, typeof(Object));
         }
 
         public static Object Load(string path, Type type)
@@ -118,15 +108,6 @@ namespace UnityEngine
         public static ResourceRequest LoadAsync(string path, Type type)
         {
             return new ResourceRequest { asset = Load(path, type), isDone = true, progress = 1f };
-        }
-
-        public static AsyncOperation UnloadUnusedAssets()
-        {
-            return new AsyncOperation { isDone = true, progress = 1f };
-        }
-
-        public static void UnloadAsset(Object assetToUnload)
-        {
         }
     }
 }

@@ -45,8 +45,6 @@ namespace UnityEngine
             get { return _height; }
         }
 
-        public static float dpi { get; set; } = 320f;
-        public static bool fullScreen { get; set; } = true;
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
         public static bool autorotateToPortrait { get; set; } = true;
         public static bool autorotateToPortraitUpsideDown { get; set; } = true;
@@ -58,11 +56,6 @@ namespace UnityEngine
         public static Resolution currentResolution
         {
             get { return new Resolution { width = _width, height = _height, refreshRate = nativeResolution.refreshRate }; }
-        }
-
-        public static Resolution[] resolutions
-        {
-            get { return new[] { nativeResolution }; }
         }
 
         public static void SetResolution(int width, int height, bool fullscreen)
@@ -78,39 +71,16 @@ namespace UnityEngine
             }
             _width = width;
             _height = height;
-            fullScreen = fullscreen;
         }
-    }
-
-    public enum DeviceType
-    {
-        Unknown,
-        Handheld,
-        Console,
-        Desktop
     }
 
     public static class SystemInfo
     {
         public static string deviceModel { get; set; } = "PC";
-        public static string deviceName { get; set; } = "localhost";
-        public static string deviceUniqueIdentifier { get; set; } = "00000000000000000000000000000000";
-        public static DeviceType deviceType { get; set; } = DeviceType.Desktop;
-        public static string operatingSystem { get; set; } = System.Runtime.InteropServices.RuntimeInformation.OSDescription;
-        public static int systemMemorySize { get; set; } = 4096;
-        public static int graphicsMemorySize { get; set; } = 1024;
-        public static string graphicsDeviceName { get; set; } = "Null Device";
-        public static int processorCount { get; set; } = System.Environment.ProcessorCount;
-        public static bool supportsVibration { get; set; }
     }
 
     public static class Caching
     {
-        public static bool ready
-        {
-            get { return true; }
-        }
-
         public static bool CleanCache()
         {
             return true;

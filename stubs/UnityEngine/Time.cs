@@ -9,14 +9,7 @@ namespace UnityEngine
         public static float unscaledTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
-        public static float timeSinceLevelLoad { get; internal set; }
-        public static float fixedTime { get; private set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float maximumDeltaTime { get; set; } = 0.3333333f;
-        public static float smoothDeltaTime
-        {
-            get { return deltaTime; }
-        }
         public static int frameCount { get; private set; }
 
         public static float timeScale
@@ -33,12 +26,11 @@ namespace UnityEngine
             realtimeSinceStartup += dt;
             deltaTime = dt * _timeScale;
             time += deltaTime;
-            fixedTime = time;
         }
 
         internal static void Reset()
         {
-            time = deltaTime = unscaledTime = unscaledDeltaTime = realtimeSinceStartup = fixedTime = 0f;
+            time = deltaTime = unscaledTime = unscaledDeltaTime = realtimeSinceStartup = 0f;
             frameCount = 0;
             _timeScale = 1f;
         }

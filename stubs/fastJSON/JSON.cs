@@ -38,16 +38,6 @@ namespace fastJSON
             return JsonConvert.DeserializeObject<T>(json, _settings);
         }
 
-        public static object ToObject(string json, Type type)
-        {
-            return JsonConvert.DeserializeObject(json, type, _settings);
-        }
-
-        public static object Parse(string json)
-        {
-            return JsonConvert.DeserializeObject<object>(json, _settings);
-        }
-
         sealed class FieldsAndPropertiesResolver : DefaultContractResolver
         {
             protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)

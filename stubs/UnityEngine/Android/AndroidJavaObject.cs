@@ -7,11 +7,6 @@ namespace UnityEngine
     {
         internal readonly string className;
 
-        public AndroidJavaObject(string className, params object[] args) : this(className)
-        {
-            AndroidPlugins.Record(className, "<init>", args);
-        }
-
         internal AndroidJavaObject(string className)
         {
             this.className = className;
@@ -37,12 +32,6 @@ namespace UnityEngine
         public T CallStatic<T>(string methodName, params object[] args)
         {
             return Call<T>(methodName, args);
-        }
-
-        public T GetStatic<T>(string fieldName)
-        {
-            AndroidPlugins.Record(className, fieldName, new object[0]);
-            return Default<T>();
         }
 
         T Default<T>()

@@ -10,26 +10,7 @@ namespace UnityEngine
         public const string adHelperClass = "com.evsatia.helper.UnityAdHelper";
         public static string countryCode = EnvOr("COUNTRY_CODE", "US");
         public static readonly List<string> calls = new List<string>();
-        static readonly HashSet<string> _pendingAdLoads = new HashSet<string>();
         static string _adReceiver = "AdMgr";
-        static bool _adsFill;
-
-        public static bool adsFill
-        {
-            get { return _adsFill; }
-            set
-            {
-                _adsFill = value;
-                if (value)
-                {
-                    foreach (string load in _pendingAdLoads)
-                    {
-                        AnswerAdLoad(load);
-                    }
-                    _pendingAdLoads.Clear();
-                }
-            }
-        }
 
         static string EnvOr(string name, string fallback)
         {
@@ -62,26 +43,10 @@ namespace UnityEngine
             {
                 _adReceiver = args[0]?.ToString() ?? _adReceiver;
             }
-            else if (methodName == "loadInterstitial" || methodName == "loadRewardVideo")
-            {
-                if (_adsFill)
-                {
-                    AnswerAdLoad(methodName);
-                }
-                else
-                {
-                    _pendingAdLoads.Add(methodName);
-                }
-            }
             else if (methodName == "showRewardVideo")
             {
                 UnitySendMessage(_adReceiver, "OnRewardVideoClosed", "1");
             }
-        }
-
-        static void AnswerAdLoad(string methodName)
-        {
-            UnitySendMessage(_adReceiver, methodName == "loadInterstitial" ? "OnInterstitialLoaded" : "OnRewardVideoLoaded", "");
         }
 
         public static void UnitySendMessage(string objectName, string methodName, string message)

@@ -12,12 +12,9 @@ namespace UnityEngine
 
         public Ping(string address)
         {
-            ip = address;
             string target = string.IsNullOrEmpty(redirectHost) ? address : redirectHost;
             _task = Task.Run(() => Echo(target));
         }
-
-        public string ip { get; private set; }
 
         public bool isDone
         {

@@ -15,7 +15,6 @@ namespace UnityEngine
             {
                 _pending.Clear();
                 var go = new GameObject("ServiceRunner");
-                go.hideFlags = HideFlags.HideAndDontSave;
                 DontDestroyOnLoad(go);
                 _instance = go.AddComponent<ServiceRunner>();
             }

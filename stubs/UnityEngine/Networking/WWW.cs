@@ -15,27 +15,14 @@ namespace UnityEngine
         byte[] _bytes;
         string _error;
 
-        public WWW(string url) : this(url, null, null)
-        {
-        }
-
         public WWW(string url, WWWForm form) : this(url, form.data, form.headers)
-        {
-        }
-
-        public WWW(string url, byte[] postData) : this(url, postData, new Dictionary<string, string>())
         {
         }
 
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
-            this.url = url;
-            responseHeaders = new Dictionary<string, string>();
             _task = Send(Redirect(url), postData, headers);
         }
-
-        public string url { get; private set; }
-        public Dictionary<string, string> responseHeaders { get; private set; }
 
         public bool isDone
         {
@@ -47,11 +34,6 @@ namespace UnityEngine
                 }
                 return _task.IsCompleted;
             }
-        }
-
-        public float progress
-        {
-            get { return isDone ? 1f : 0f; }
         }
 
         public string error
@@ -106,10 +88,6 @@ namespace UnityEngine
                 using (HttpResponseMessage response = await _client.SendAsync(request).ConfigureAwait(false))
                 {
                     _bytes = await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
-                    foreach (var h in response.Headers)
-                    {
-                        responseHeaders[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
-                    }
                     if (!response.IsSuccessStatusCode)
                     {
                         _error = (int)response.StatusCode + " " + response.ReasonPhrase;

@@ -1,39 +1,8 @@
 // Stand-in for UnityEngine.SceneManagement: scenes are the roots that the Player registered for each name.
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
-    {
-        readonly string _name;
-
-        internal Scene(string name)
-        {
-            _name = name ?? "";
-        }
-
-        public string name
-        {
-            get { return _name; }
-        }
-
-        public bool IsValid()
-        {
-            return !string.IsNullOrEmpty(_name);
-        }
-    }
-
-    public enum LoadSceneMode
-    {
-        Single,
-        Additive
-    }
-
     public static class SceneManager
     {
-        public static Scene GetActiveScene()
-        {
-            return new Scene(Engine.activeScene);
-        }
-
         public static void LoadScene(string sceneName)
         {
             Engine.LoadScene(sceneName);

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.SocialPlatforms.Local: sign-in answers from a setting, achievements and scores recorded, answers on a later frame.
+// Stand-in for UnityEngine.SocialPlatforms.Local: sign-in answers from a setting, achievements recorded, scores logged, answers on a later frame.
 using System;
 using System.Collections.Generic;
 
@@ -8,10 +8,7 @@ namespace UnityEngine.SocialPlatforms
     {
         public static bool signInSucceeds = !IsOff(Environment.GetEnvironmentVariable("GPGS_SIGNED_IN"));
         public static string userId = EnvOr("GPGS_USER_ID", "local-player");
-        public static string userName = EnvOr("GPGS_USER_NAME", "Local Player");
         public static readonly Dictionary<string, double> achievementProgress = new Dictionary<string, double>();
-        public static readonly Dictionary<string, int> achievementSteps = new Dictionary<string, int>();
-        public static readonly List<KeyValuePair<string, long>> reportedScores = new List<KeyValuePair<string, long>>();
         readonly LocalUser _localUser = new LocalUser();
 
         public ILocalUser localUser
@@ -59,7 +56,6 @@ namespace UnityEngine.SocialPlatforms
         {
             if (signedIn)
             {
-                reportedScores.Add(new KeyValuePair<string, long>(board, score));
                 Debug.Log("Social: score " + score + " on " + board);
             }
             Answer(callback, signedIn);
@@ -82,11 +78,6 @@ namespace UnityEngine.SocialPlatforms
             public string id
             {
                 get { return authenticated ? userId : ""; }
-            }
-
-            public string userName
-            {
-                get { return authenticated ? Local.userName : ""; }
             }
 
             public void Authenticate(Action<bool> callback)

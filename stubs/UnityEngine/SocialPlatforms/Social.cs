@@ -19,11 +19,6 @@ namespace UnityEngine
             get { return Active.localUser; }
         }
 
-        public static void ReportProgress(string achievementID, double progress, Action<bool> callback)
-        {
-            Active.ReportProgress(achievementID, progress, callback);
-        }
-
         public static void ReportScore(long score, string board, Action<bool> callback)
         {
             Active.ReportScore(score, board, callback);
