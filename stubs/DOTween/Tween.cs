@@ -204,15 +204,7 @@ namespace DG.Tweening
 
         internal static Tweener Float(object target, Func<float> getter, Action<float> setter, float endValue, float duration)
         {
-            float from = 0f, to = endValue;
-            Tweener t = new Tweener(target, duration, null, null);
-            t._startup = () =>
-            {
-                from = getter();
-                to = t._isRelative ? from + endValue : endValue;
-            };
-            t._setter = r => setter(from + (to - from) * r);
-            return t;
+            return Vector(target, () => new Vector3(getter(), 0f, 0f), v => setter(v.x), new Vector3(endValue, 0f, 0f), duration);
         }
 
         internal static Tweener Vector(object target, Func<Vector3> getter, Action<Vector3> setter, Vector3 endValue, float duration)

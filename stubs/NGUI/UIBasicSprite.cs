@@ -12,18 +12,10 @@ public class UIBasicSprite : UIWidget
         Advanced
     }
 
-    [SerializeField]
-    Type _type = Type.Simple;
+    public Type type = Type.Simple;
     [SerializeField]
     float _fillAmount = 1f;
-    [SerializeField]
-    bool _invert;
-
-    public Type type
-    {
-        get { return _type; }
-        set { _type = value; }
-    }
+    public bool invert;
 
     public float fillAmount
     {
@@ -31,9 +23,4 @@ public class UIBasicSprite : UIWidget
         set { _fillAmount = Mathf.Clamp01(value); }
     }
 
-    public bool invert
-    {
-        get { return _invert; }
-        set { _invert = value; }
-    }
 }

@@ -3,12 +3,6 @@ using UnityEngine;
 
 public class UISprite : UIBasicSprite
 {
-    [SerializeField]
-    string _spriteName = "";
+    public string spriteName = "";
 
-    public string spriteName
-    {
-        get { return _spriteName; }
-        set { _spriteName = value; }
-    }
 }

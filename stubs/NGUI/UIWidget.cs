@@ -23,37 +23,16 @@ public class UIWidget : UIRect
         BasedOnHeight
     }
 
-    [SerializeField]
-    Color _color = Color.white;
-    [SerializeField]
-    int _width = 100;
-    [SerializeField]
-    int _height = 100;
+    public Color color = Color.white;
+    public int width = 100;
+    public int height = 100;
 
     public AspectRatioSource keepAspectRatio = AspectRatioSource.Free;
 
-    public Color color
-    {
-        get { return _color; }
-        set { _color = value; }
-    }
-
     public override float alpha
     {
-        get { return _color.a; }
-        set { _color.a = Mathf.Clamp01(value); }
-    }
-
-    public int width
-    {
-        get { return _width; }
-        set { _width = value; }
-    }
-
-    public int height
-    {
-        get { return _height; }
-        set { _height = value; }
+        get { return color.a; }
+        set { color.a = Mathf.Clamp01(value); }
     }
 
     public virtual void MakePixelPerfect()

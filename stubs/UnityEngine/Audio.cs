@@ -20,24 +20,15 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        [SerializeField]
-        AudioClip _clip;
+        public AudioClip clip;
         [SerializeField]
         float _volume = 1f;
         [SerializeField]
         float _pitch = 1f;
-        [SerializeField]
-        bool _loop;
-        [SerializeField]
-        bool _playOnAwake = true;
+        public bool loop;
+        public bool playOnAwake = true;
         bool _playing;
         float _startTime;
-
-        public AudioClip clip
-        {
-            get { return _clip; }
-            set { _clip = value; }
-        }
 
         public float volume
         {
@@ -45,27 +36,15 @@ namespace UnityEngine
             set { _volume = Mathf.Clamp01(value); }
         }
 
-        public bool loop
-        {
-            get { return _loop; }
-            set { _loop = value; }
-        }
-
-        public bool playOnAwake
-        {
-            get { return _playOnAwake; }
-            set { _playOnAwake = value; }
-        }
-
         public bool isPlaying
         {
             get
             {
-                if (!_playing || _clip == null)
+                if (!_playing || clip == null)
                 {
                     return false;
                 }
-                if (!_loop && Elapsed() >= _clip.length)
+                if (!loop && Elapsed() >= clip.length)
                 {
                     _playing = false;
                 }
@@ -80,7 +59,7 @@ namespace UnityEngine
 
         void OnEnable()
         {
-            if (_playOnAwake && _clip != null)
+            if (playOnAwake && clip != null)
             {
                 Play();
             }
@@ -93,7 +72,7 @@ namespace UnityEngine
 
         public void Play()
         {
-            if (_clip == null)
+            if (clip == null)
             {
                 return;
             }

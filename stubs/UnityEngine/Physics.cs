@@ -137,22 +137,8 @@ namespace UnityEngine
 
     public class Collider : Component
     {
-        [SerializeField]
-        bool _enabled = true;
-        [SerializeField]
-        bool _isTrigger;
-
-        public bool enabled
-        {
-            get { return _enabled; }
-            set { _enabled = value; }
-        }
-
-        public bool isTrigger
-        {
-            get { return _isTrigger; }
-            set { _isTrigger = value; }
-        }
+        public bool enabled = true;
+        public bool isTrigger;
 
         public Rigidbody attachedRigidbody
         {
@@ -182,7 +168,7 @@ namespace UnityEngine
         public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
         {
             hitInfo = default(RaycastHit);
-            if (!_enabled || !bounds.IntersectRay(ray, out float distance) || distance > maxDistance)
+            if (!enabled || !bounds.IntersectRay(ray, out float distance) || distance > maxDistance)
             {
                 return false;
             }
@@ -229,36 +215,22 @@ namespace UnityEngine
 
     public class CapsuleCollider : Collider
     {
-        [SerializeField]
-        Vector3 _center;
+        public Vector3 center;
         [SerializeField]
         float _radius = 0.5f;
-        [SerializeField]
-        float _height = 2f;
+        public float height = 2f;
         [SerializeField]
         int _direction = 1;
 
-        public Vector3 center
-        {
-            get { return _center; }
-            set { _center = value; }
-        }
-
-        public float height
-        {
-            get { return _height; }
-            set { _height = value; }
-        }
-
         internal override Vector3 LocalCenter()
         {
-            return _center;
+            return center;
         }
 
         internal override Vector3 LocalSize()
         {
             Vector3 size = Vector3.one * (_radius * 2f);
-            size[_direction] = Mathf.Max(_height, _radius * 2f);
+            size[_direction] = Mathf.Max(height, _radius * 2f);
             return size;
         }
     }

@@ -35,18 +35,11 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        [SerializeField]
-        bool _enabled = true;
+        public bool enabled = true;
         [SerializeField]
         Material[] _materials = { new Material("Default-Material") };
 
         public bool useLightProbes { get; set; } = true;
-
-        public bool enabled
-        {
-            get { return _enabled; }
-            set { _enabled = value; }
-        }
 
         public Material sharedMaterial
         {
