@@ -1,4 +1,6 @@
 // Reads the views (prefabs) that stand in for Unity's: a JSON hierarchy of objects, components and field values.
+// A node may name another view as its "base" (a Resources path): it is that view with the node's changes (a prefab variant),
+// and references inside it are relative to the node.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -13,6 +15,7 @@ namespace UnityEngine
     {
         static readonly Dictionary<string, Type> _types = new Dictionary<string, Type>();
         static readonly string[] Reserved = { "type", "enabled" };
+        static readonly string[] Merged = { "components", "children" };
 
         internal static GameObject Read(string file)
         {
@@ -34,10 +37,54 @@ namespace UnityEngine
             }
         }
 
+        static JObject WithBase(JObject node)
+        {
+            if (node["base"] == null)
+            {
+                return node;
+            }
+            return MergeNode(WithBase(JObject.Parse(File.ReadAllText(Path.Combine(Resources.root, (string)node["base"] + ".prefab.json")))), node);
+        }
+
+        static JObject MergeNode(JObject baseNode, JObject change)
+        {
+            var merged = (JObject)baseNode.DeepClone();
+            foreach (JProperty p in change.Properties().Where(x => x.Name != "base" && !Merged.Contains(x.Name)))
+            {
+                merged[p.Name] = p.Value.DeepClone();
+            }
+            MergeList(merged, change, "components", "type", (b, o) => b.Merge(o, new JsonMergeSettings { MergeArrayHandling = MergeArrayHandling.Replace }));
+            MergeList(merged, change, "children", "name", (b, o) => b.Replace(MergeNode(b, o)));
+            return merged;
+        }
+
+        static void MergeList(JObject merged, JObject change, string list, string key, Action<JObject, JObject> merge)
+        {
+            if (change[list] == null)
+            {
+                return;
+            }
+            var items = (JArray)(merged[list] ?? (merged[list] = new JArray()));
+            foreach (JObject c in change[list].Children<JObject>())
+            {
+                JObject match = items.Children<JObject>().FirstOrDefault(x => (string)x[key] == (string)c[key]);
+                if (match == null)
+                {
+                    items.Add(c.DeepClone());
+                }
+                else
+                {
+                    merge(match, c);
+                }
+            }
+        }
+
         static GameObject Build(JObject node, Transform parent, GameObject root, List<Action> fills)
         {
+            bool variant = node["base"] != null;
+            node = WithBase(node);
             var go = new GameObject((string)node["name"] ?? "GameObject", true);
-            root = root ?? go;
+            root = variant ? go : root ?? go;
             go._activeSelf = (bool?)node["active"] ?? true;
             go.tag = (string)node["tag"] ?? "Untagged";
             go.layer = (int?)node["layer"] ?? 0;
