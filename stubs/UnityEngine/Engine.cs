@@ -79,6 +79,7 @@ namespace UnityEngine
 
         public static void Tick()
         {
+            ProcessDestroyQueue();
             Time.Advance(FrameTime);
             RunStarts();
             _fixedTime += Time.deltaTime;
@@ -268,7 +269,7 @@ namespace UnityEngine
                     t.gameObject._destroyed = true;
                     _objects.Remove(t.gameObject);
                 }
-                go.transform._parent?._children.Remove(go.transform);
+                go.transform._parent?._children.RemoveAll(c => ReferenceEquals(c, go.transform));
                 go.transform._parent = null;
             }
             else if (obj is Transform tr)
