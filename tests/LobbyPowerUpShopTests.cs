@@ -76,6 +76,9 @@ namespace Tests
             UIPowerUpItem[] boosts = main4.powerupPanel.GetComponentsInChildren<UIPowerUpItem>();
             Assert.Equal(new[] { 3001, 3002, 3003 }, boosts.Select(item => item.itemData.id));
             Assert.All(boosts, item => Assert.Equal("0", item.labelItemQty.text));
+            GM.savedData.SetLvAtAbilUseItem(GameEnums.eAbilUseItemExMagzine, 10);
+            boosts[1].OnClick();
+            Assert.Equal("Max", Label("PowerUpPanel/BtnUpgrade/LabelPrice"));
         }
 
         [Fact]
