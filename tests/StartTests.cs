@@ -9,7 +9,7 @@ namespace Tests
     {
         const string TouchToStart = "UIRootMain4/TitlePanel/BtnTouchToStart";
 
-        static string BootToHome()
+        internal static string BootToHome()
         {
             Player.RegisterScenes();
             SceneManager.LoadScene(Player.BootScene);
