@@ -37,6 +37,7 @@ namespace Tests
 
         static string ResultScreen()
         {
+            Engine.RunUntil(() => GameObject.Find(Result) == null, 20f);
             Assert.True(Engine.RunUntil(() => GameObject.Find(Result) != null, 20f));
             Engine.RunFor(5f);
             return Player.Screen();
@@ -86,6 +87,33 @@ namespace Tests
             ResetEngine();
             Assert.Contains("LabelSoftCurrency: 800", StartTests.BootToHome());
             Assert.True(Singleton<GameMgr>.Instance.savedData.IsCompletionMission(1));
+        }
+    
+        [Fact]
+        public void EveryThirdFailureOffersTheRecommendedWeaponAndTheResultLeadsOnToTheMap()
+        {
+            Local.signInSucceeds = true;
+            StartTests.BootToHome();
+            string screen = null;
+            for (int i = 0; i < 3; i++)
+            {
+                GameMgr gm = PlayStage(1020);
+                PutHero(gm);
+                gm.resultMgr.EarnSoftCurrency(40);
+                gm.resultMgr.GoToResult(true, false);
+                screen = ResultScreen();
+                Assert.Equal(i == 2, GameObject.Find("UIRootMain4/CommonPopup") != null);
+            }
+
+            Assert.Contains("LabelResultTitle: Stage Failed", screen);
+            Assert.Contains("Bill/LabelClearBonusBill: 0", screen);
+            Assert.Contains("LabelSoftCurrency: 120", screen);
+            Assert.Contains("CommonPopup/LabelTitle: New weapon", screen);
+            Player.Execute("click UIRootMain4/CommonPopup/BtnConfirm");
+            Assert.Null(GameObject.Find("UIRootMain4/CommonPopup"));
+
+            Player.Execute("click " + Result + "/BtnBackToMap");
+            Assert.NotNull(GameObject.Find("UIRootMain4/MapPanel"));
         }
     }
 }
