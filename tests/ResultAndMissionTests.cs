@@ -19,20 +19,75 @@ namespace Tests
             return gm;
         }
 
-        static void PutHero(GameMgr gm)
+        static GameObject Child(GameObject parent, string name)
+        {
+            GameObject go = new GameObject(name);
+            go.transform.SetParent(parent.transform);
+            return go;
+        }
+
+        static HeroPropertyCache PutHero(GameMgr gm)
         {
             GameObject hero = new GameObject("Hero");
             hero.SetActive(false);
-            GameObject anim = new GameObject("Anim");
-            anim.transform.SetParent(hero.transform);
+            GameObject anim = Child(hero, "Anim");
             anim.AddComponent<Animator>();
             anim.AddComponent<SkinnedMeshRenderer>();
-            anim.AddComponent<Holster>();
-            anim.AddComponent<SkillCommander>();
-            hero.AddComponent<HeroPropertyCache>();
+            GameObject gun = Child(Child(hero, "Holster"), "Gun");
+            gun.SetActive(false);
+            gun.transform.parent.gameObject.AddComponent<Holster>().curRngWpn = gun.AddComponent<RngWpn>();
+            Child(Child(hero, "SkillCommander"), "ThrowGrenade").AddComponent<SkillThrowGrenade>();
+            hero.transform.Find("SkillCommander").gameObject.AddComponent<SkillCommander>();
+            HeroPropertyCache hpc = hero.AddComponent<HeroPropertyCache>();
             hero.AddComponent<HeroBehaviour>();
             hero.SetActive(true);
-            typeof(GameMgr).GetProperty("heroPropertyCache").SetValue(gm, hero.GetComponent<HeroPropertyCache>());
+            typeof(GameMgr).GetProperty("heroPropertyCache").SetValue(gm, hpc);
+            return hpc;
+        }
+
+        static GameObject Trigger<T>(GameObject parent, string name, string tag) where T : Component
+        {
+            GameObject go = Child(parent, name);
+            go.tag = tag;
+            go.AddComponent<BoxCollider>().isTrigger = true;
+            go.AddComponent<T>();
+            return go;
+        }
+
+        static string Outcome(int stageID, System.Action<StageMgr> play)
+        {
+            GameMgr gm = Singleton<GameMgr>.Instance;
+            GameObject stage = new GameObject("Stage");
+            stage.SetActive(false);
+            Child(stage, "HeroPos");
+            Trigger<PropEscapeArea>(stage, "EscapeArea", "Untagged");
+            Trigger<PropEscapeAreaForZombie>(stage, "ZombieEscapeArea", "Untagged");
+            StageMgr sm = stage.AddComponent<StageMgr>();
+            stage.SetActive(true);
+            typeof(GameMgr).GetProperty("stageMgr").SetValue(gm, sm);
+            sm.StartCoroutine(sm.Ready(gm.dataMgr.GetStagePropertyByID(stageID)));
+            string outcome = "play";
+            sm.onStageSuccess += () => outcome = "success";
+            sm.onStageFailure += () => outcome = "failure";
+            Engine.RunFor(1f);
+            play(sm);
+            Engine.RunFor(1f);
+            Object.Destroy(stage);
+            Engine.Tick();
+            return outcome;
+        }
+
+        static void Kill(StageMgr sm, GameEnums type, int id, int count)
+        {
+            for (int i = 0; i < count; i++)
+            {
+                sm.Poll(new ArgsByKilledZombie { killedZombieType = type, killedZombieID = id, killedZombieCount = 1 });
+            }
+        }
+
+        static void Enter(StageMgr sm, string area, Collider c)
+        {
+            sm.transform.Find(area).SendMessage("OnTriggerEnter", c);
         }
 
         static string ResultScreen()
@@ -114,6 +169,80 @@ namespace Tests
 
             Player.Execute("click " + Result + "/BtnBackToMap");
             Assert.NotNull(GameObject.Find("UIRootMain4/MapPanel"));
+        }
+    
+        [Fact]
+        public void KicksAndThrowsReachTheStageMissions()
+        {
+            Local.signInSucceeds = true;
+            StartTests.BootToHome();
+            GameMgr gm = PlayStage(2050);
+            HeroPropertyCache hpc = PutHero(gm);
+            MethodInfo onKickResult = typeof(HeroBehaviour).GetMethod("OnKickResult", BindingFlags.NonPublic | BindingFlags.Instance);
+            for (int i = 0; i < 10; i++)
+            {
+                onKickResult.Invoke(hpc.beh, new object[] { GameEnums.eZombieWalker, null });
+            }
+            for (int i = 0; i < 3; i++)
+            {
+                Assert.True(hpc.beh.TryThrow());
+                Engine.RunFor(1.1f);
+            }
+
+            var completed = gm.missionMgr.GetCompletedMissionStage().ConvertAll(cm => cm.missionID);
+            Assert.Equal(new[] { 7, 15 }, completed);
+        }
+    
+        [Fact]
+        public void KillRulesEndOnTheirCountsTimeAndEscaper()
+        {
+            Local.signInSucceeds = true;
+            StartTests.BootToHome();
+            HeroPropertyCache hpc = PutHero(Singleton<GameMgr>.Instance);
+            hpc.beh.IncludeStatus(HeroStatus.eHeroStatusStand);
+            GameObject escaper = new GameObject("Escaper");
+            Child(escaper, "Anim").AddComponent<Animator>().gameObject.AddComponent<SkinnedMeshRenderer>();
+            Trigger<BoxCollider>(escaper, "ColliderDamage", "MonsterDamage");
+            GameObject existence = Trigger<BoxCollider>(escaper, "ColliderExistence", "MonsterExistence");
+            escaper.AddComponent<ZombiePropertyCache>().pty = new ZombieProperty { id = 112, zombieType = GameEnums.eZombieEscaper };
+
+            Assert.Equal("success", Outcome(1020, sm => Kill(sm, GameEnums.eZombieWalker, 101, 30)));
+            Assert.Equal("failure", Outcome(1020, sm =>
+            {
+                Kill(sm, GameEnums.eZombieWalker, 101, 29);
+                Kill(sm, GameEnums.eZombieRobber, 110, 5);
+                Engine.RunFor(120f);
+            }));
+            Assert.Equal("play", Outcome(1030, sm => Kill(sm, GameEnums.eZombieWalker, 101, 39)));
+            Assert.Equal("success", Outcome(1030, sm => Kill(sm, GameEnums.eZombieWalker, 101, 40)));
+            Assert.Equal("success", Outcome(2010, sm => Kill(sm, GameEnums.eZombieEscaper, 112, 1)));
+            Assert.Equal("failure", Outcome(2010, sm => Enter(sm, "ZombieEscapeArea", existence.GetComponent<Collider>())));
+        }
+
+        [Fact]
+        public void AreaAndPickUpRulesEndWhenTheHeroReachesThem()
+        {
+            Local.signInSucceeds = true;
+            StartTests.BootToHome();
+            HeroPropertyCache hpc = PutHero(Singleton<GameMgr>.Instance);
+            hpc.beh.IncludeStatus(HeroStatus.eHeroStatusStand);
+            Collider hero = Trigger<BoxCollider>(hpc.gameObject, "ColliderExistence", "PlayerExistence").GetComponent<Collider>();
+            typeof(GameMgr).GetProperty("reuseMgr").SetValue(Singleton<GameMgr>.Instance, new GameObject("ReuseMgr").AddComponent<ReuseMgr>());
+
+            Assert.Equal("success", Outcome(1010, sm => Enter(sm, "EscapeArea", hero)));
+            Assert.Equal("play", Outcome(1040, sm => Engine.RunFor(80f)));
+            Assert.Equal("success", Outcome(1040, sm =>
+            {
+                Engine.RunFor(91f);
+                Enter(sm, "EscapeArea", hero);
+            }));
+            Assert.Equal("success", Outcome(1050, sm =>
+            {
+                for (int i = 0; i < 5; i++)
+                {
+                    new GameObject("Gasoline").AddComponent<PropItemGasoline>().SendMessage("OnTriggerEnter", hero);
+                }
+            }));
         }
     }
 }

@@ -198,6 +198,7 @@ public class HeroBehaviour : MonoBehaviour
 
     void OnKickResult(GameEnums target, GameObject goTarget)
     {
+        Singleton<GameMgr>.Instance.missionMgr.WriteAboutKickZombie(target);
     }
 
     SkillThrowGrenade cachedThrowGrenade;
@@ -234,6 +235,7 @@ public class HeroBehaviour : MonoBehaviour
             TryFireRelease();
 
             Singleton<GameMgr>.Instance.resultMgr.CountContorl(GameEnums.eControlThrow);
+            Singleton<GameMgr>.Instance.missionMgr.WirteAboutControl(GameEnums.eControlThrow);
             _hpc.OnThrow();
         }
         return true;
