@@ -244,5 +244,38 @@ namespace Tests
                 }
             }));
         }
+    
+        [Fact]
+        public void StageMissionsCountOnlyTheKillsControlsAndBoostsTheyName()
+        {
+            Local.signInSucceeds = true;
+            StartTests.BootToHome();
+            MissionMgr missions = Singleton<GameMgr>.Instance.missionMgr;
+            missions.ReadyStageMissions(new System.Collections.Generic.List<int> { 2, 3, 5, 8 });
+            for (int i = 0; i < 10; i++)
+            {
+                missions.WriteAboutKillZombie(GameEnums.eZombieWalker, GameEnums.eDamageOwnerBullet, GameEnums.eGunPistol);
+                missions.WriteAboutKillZombie(GameEnums.eZombieRunner, GameEnums.eDamageOwnerKick, GameEnums.None);
+                missions.WriteAboutKillZombie(GameEnums.eZombieRunner, GameEnums.eDamageOwnerBullet, GameEnums.eGunSG);
+                missions.WirteAboutControl(GameEnums.eControlReload);
+            }
+            missions.WirteAboutControl(GameEnums.eControlSwap);
+            missions.WriteAboutUse(GameEnums.eSlotRangePrimary);
+            missions.WriteAboutUse(GameEnums.eSlotRangeSecondary);
+            Assert.Equal(new[] { 3 }, missions.GetCompletedMissionStage().ConvertAll(cm => cm.missionID));
+
+            missions.WriteAboutUse(GameEnums.eBoostExGear);
+            for (int i = 0; i < 10; i++)
+            {
+                missions.WriteAboutKillZombie(GameEnums.eZombieWalker, GameEnums.eDamageOwnerKick, GameEnums.None);
+            }
+            Assert.Equal(new[] { 2, 8 }, missions.GetCompletedMissionStage().ConvertAll(cm => cm.missionID));
+
+            missions.ReadyStageMissions(new System.Collections.Generic.List<int> { 2, 3, 5, 8 });
+            missions.WirteAboutControl(GameEnums.eControlSwap);
+            missions.WirteAboutControl(GameEnums.eControlSwap);
+            missions.WirteAboutControl(GameEnums.eControlSwap);
+            Assert.Equal(new[] { 5 }, missions.GetCompletedMissionStage().ConvertAll(cm => cm.missionID));
+        }
     }
 }

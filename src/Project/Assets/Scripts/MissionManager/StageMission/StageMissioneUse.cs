@@ -21,6 +21,11 @@ public class StageMissioneUse : StageMission
             return;
         }
 
+        if (GameEnums.eBoostAny == what && (useType <= GameEnums.eBoostBegin || GameEnums.eBoostEnd <= useType))
+        {
+            return;
+        }
+
         ++this.currentAmt;
         
         if (this.goalAmt <= this.currentAmt)
