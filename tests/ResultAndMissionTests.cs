@@ -277,5 +277,49 @@ namespace Tests
             missions.WirteAboutControl(GameEnums.eControlSwap);
             Assert.Equal(new[] { 5 }, missions.GetCompletedMissionStage().ConvertAll(cm => cm.missionID));
         }
+    
+        [Fact]
+        public void BoomerShotDeadExplodesAndDropsItsHead()
+        {
+            Local.signInSucceeds = true;
+            StartTests.BootToHome();
+            GameMgr gm = Singleton<GameMgr>.Instance;
+            typeof(GameMgr).GetProperty("reuseMgr").SetValue(gm, new GameObject("ReuseMgr").AddComponent<ReuseMgr>());
+            typeof(GameMgr).GetProperty("cameraMgr").SetValue(gm, new GameObject("CameraMgr").AddComponent<CameraMgr>());
+            GameObject head = new GameObject("BoomerHead");
+            head.SetActive(false);
+            head.AddComponent<Rigidbody>();
+            head.AddComponent<BoomerHead>().goColliderSplash = Child(head, "Splash");
+
+            GameObject boomer = new GameObject("Boomer");
+            boomer.SetActive(false);
+            GameObject anim = Child(boomer, "Anim");
+            anim.AddComponent<Animator>();
+            anim.AddComponent<SkinnedMeshRenderer>();
+            Child(anim, "Head");
+            Trigger<BoxCollider>(boomer, "ColliderDamage", "MonsterDamage");
+            Trigger<BoxCollider>(boomer, "ColliderExistence", "MonsterExistence");
+            Child(boomer, "AI").AddComponent<ZombieAIBoomer>();
+            Child(boomer, "EFX").AddComponent<ZombieEFX>();
+            GameObject skills = Child(boomer, "SkillCommander");
+            Child(skills, "Boomer_Attack1").AddComponent<SkillBoomerExplosion>().prefabBoomerHead = head;
+            skills.AddComponent<SkillCommander>();
+            ZombiePropertyCache zpc = boomer.AddComponent<ZombiePropertyCache>();
+            boomer.AddComponent<CharacterController>();
+            boomer.AddComponent<ZombieMotor>();
+            boomer.AddComponent<Health>();
+            boomer.AddComponent<RagdollHelper>();
+            boomer.AddComponent<ZombieBehaviour>();
+            boomer.SetActive(true);
+            zpc.pty = gm.dataMgr.GetZombiePropByType(GameEnums.eZombieBoomer);
+            zpc.health.Ready(50);
+            zpc.skillCommander.Ready();
+            Engine.Tick();
+
+            zpc.health.OnBeHit(new BeHitParams { dmgAmt = 60, dmgOwner1 = GameEnums.eDamageOwnerBullet, dmgOwner2 = GameEnums.eGunPistol });
+            Engine.RunFor(1f);
+
+            Assert.Contains(Object.FindObjectsOfType<BoomerHead>(), h => h.gameObject != head);
+        }
     }
 }
