@@ -321,5 +321,26 @@ namespace Tests
 
             Assert.Contains(Object.FindObjectsOfType<BoomerHead>(), h => h.gameObject != head);
         }
+    
+        [Fact]
+        public void SecondClearLevelsUpWithItsRewardAndThirdAsksForARating()
+        {
+            Local.signInSucceeds = true;
+            StartTests.BootToHome();
+            var screens = new System.Collections.Generic.List<string>();
+            for (int i = 0; i < 3; i++)
+            {
+                PlayStage(1010).resultMgr.GoToResult(true, true);
+                screens.Add(ResultScreen());
+                Player.Execute("click UIRootMain4/CommonPopup/BtnOK");
+                Player.Execute("click UIRootMain4/CommonPopup/BtnClose");
+            }
+            Assert.DoesNotContain("CommonPopup", screens[0]);
+            Assert.Contains("CommonPopup/LabelTitle: Level up!", screens[1]);
+            Assert.Contains("Reward/LabelRewardQty: 1000", screens[1]);
+            Assert.Contains("LabelSoftCurrency: 1600", screens[1]);
+            Assert.Contains("CommonPopup/LabelTitle: Enjoying the game?", screens[2]);
+            Assert.Equal(1, Singleton<GameMgr>.Instance.savedData.rateItDeniedCount);
+        }
     }
 }
