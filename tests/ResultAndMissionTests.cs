@@ -341,6 +341,10 @@ namespace Tests
             Assert.Contains("LabelSoftCurrency: 1600", screens[1]);
             Assert.Contains("CommonPopup/LabelTitle: Enjoying the game?", screens[2]);
             Assert.Equal(1, Singleton<GameMgr>.Instance.savedData.rateItDeniedCount);
+
+            Player.Execute("back");
+            Assert.NotNull(GameObject.Find("UIRootMain4/EmptyPanel"));
+            Assert.Null(GameObject.Find(Result));
         }
     }
 }
