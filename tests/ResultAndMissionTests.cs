@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
@@ -8,6 +9,13 @@ namespace Tests
     public class ResultAndMissionTests : EngineTest
     {
         const string Result = "UIRootMain4/ResultPanel";
+
+        static GameMgr Boot()
+        {
+            Local.signInSucceeds = true;
+            StartTests.BootToHome();
+            return Singleton<GameMgr>.Instance;
+        }
 
         static GameMgr PlayStage(int stageID)
         {
@@ -106,8 +114,7 @@ namespace Tests
         [Fact]
         public void ClearedStageShowsItsResultAndKeepsTheCreditAcrossARestart()
         {
-            Local.signInSucceeds = true;
-            StartTests.BootToHome();
+            Boot();
             GameMgr gm = PlayStage(1010);
             gm.resultMgr.AddBuffRewardItem(gm.dataMgr.GetItemDataByID<ItemData>(6001));
             for (int i = 0; i < 20; i++)
@@ -143,12 +150,11 @@ namespace Tests
             Assert.Contains("LabelSoftCurrency: 800", StartTests.BootToHome());
             Assert.True(Singleton<GameMgr>.Instance.savedData.IsCompletionMission(1));
         }
-    
+
         [Fact]
         public void EveryThirdFailureOffersTheRecommendedWeaponAndTheResultLeadsOnToTheMap()
         {
-            Local.signInSucceeds = true;
-            StartTests.BootToHome();
+            Boot();
             string screen = null;
             for (int i = 0; i < 3; i++)
             {
@@ -170,12 +176,11 @@ namespace Tests
             Player.Execute("click " + Result + "/BtnBackToMap");
             Assert.NotNull(GameObject.Find("UIRootMain4/MapPanel"));
         }
-    
+
         [Fact]
         public void KicksAndThrowsReachTheStageMissions()
         {
-            Local.signInSucceeds = true;
-            StartTests.BootToHome();
+            Boot();
             GameMgr gm = PlayStage(2050);
             HeroPropertyCache hpc = PutHero(gm);
             MethodInfo onKickResult = typeof(HeroBehaviour).GetMethod("OnKickResult", BindingFlags.NonPublic | BindingFlags.Instance);
@@ -192,13 +197,11 @@ namespace Tests
             var completed = gm.missionMgr.GetCompletedMissionStage().ConvertAll(cm => cm.missionID);
             Assert.Equal(new[] { 7, 15 }, completed);
         }
-    
+
         [Fact]
         public void KillRulesEndOnTheirCountsTimeAndEscaper()
         {
-            Local.signInSucceeds = true;
-            StartTests.BootToHome();
-            HeroPropertyCache hpc = PutHero(Singleton<GameMgr>.Instance);
+            HeroPropertyCache hpc = PutHero(Boot());
             hpc.beh.IncludeStatus(HeroStatus.eHeroStatusStand);
             GameObject escaper = new GameObject("Escaper");
             Child(escaper, "Anim").AddComponent<Animator>().gameObject.AddComponent<SkinnedMeshRenderer>();
@@ -222,18 +225,17 @@ namespace Tests
         [Fact]
         public void AreaAndPickUpRulesEndWhenTheHeroReachesThem()
         {
-            Local.signInSucceeds = true;
-            StartTests.BootToHome();
-            HeroPropertyCache hpc = PutHero(Singleton<GameMgr>.Instance);
+            HeroPropertyCache hpc = PutHero(Boot());
             hpc.beh.IncludeStatus(HeroStatus.eHeroStatusStand);
             Collider hero = Trigger<BoxCollider>(hpc.gameObject, "ColliderExistence", "PlayerExistence").GetComponent<Collider>();
             typeof(GameMgr).GetProperty("reuseMgr").SetValue(Singleton<GameMgr>.Instance, new GameObject("ReuseMgr").AddComponent<ReuseMgr>());
 
             Assert.Equal("success", Outcome(1010, sm => Enter(sm, "EscapeArea", hero)));
-            Assert.Equal("play", Outcome(1040, sm => Engine.RunFor(80f)));
             Assert.Equal("success", Outcome(1040, sm =>
             {
-                Engine.RunFor(91f);
+                Engine.RunFor(80f);
+                Assert.False(sm.transform.Find("EscapeArea").gameObject.activeSelf);
+                Engine.RunFor(11f);
                 Enter(sm, "EscapeArea", hero);
             }));
             Assert.Equal("success", Outcome(1050, sm =>
@@ -244,14 +246,13 @@ namespace Tests
                 }
             }));
         }
-    
+
         [Fact]
         public void StageMissionsCountOnlyTheKillsControlsAndBoostsTheyName()
         {
-            Local.signInSucceeds = true;
-            StartTests.BootToHome();
+            Boot();
             MissionMgr missions = Singleton<GameMgr>.Instance.missionMgr;
-            missions.ReadyStageMissions(new System.Collections.Generic.List<int> { 2, 3, 5, 8 });
+            missions.ReadyStageMissions(new List<int> { 2, 3, 5, 8 });
             for (int i = 0; i < 10; i++)
             {
                 missions.WriteAboutKillZombie(GameEnums.eZombieWalker, GameEnums.eDamageOwnerBullet, GameEnums.eGunPistol);
@@ -271,19 +272,17 @@ namespace Tests
             }
             Assert.Equal(new[] { 2, 8 }, missions.GetCompletedMissionStage().ConvertAll(cm => cm.missionID));
 
-            missions.ReadyStageMissions(new System.Collections.Generic.List<int> { 2, 3, 5, 8 });
+            missions.ReadyStageMissions(new List<int> { 2, 3, 5, 8 });
             missions.WirteAboutControl(GameEnums.eControlSwap);
             missions.WirteAboutControl(GameEnums.eControlSwap);
             missions.WirteAboutControl(GameEnums.eControlSwap);
             Assert.Equal(new[] { 5 }, missions.GetCompletedMissionStage().ConvertAll(cm => cm.missionID));
         }
-    
+
         [Fact]
         public void BoomerShotDeadExplodesAndDropsItsHead()
         {
-            Local.signInSucceeds = true;
-            StartTests.BootToHome();
-            GameMgr gm = Singleton<GameMgr>.Instance;
+            GameMgr gm = Boot();
             typeof(GameMgr).GetProperty("reuseMgr").SetValue(gm, new GameObject("ReuseMgr").AddComponent<ReuseMgr>());
             typeof(GameMgr).GetProperty("cameraMgr").SetValue(gm, new GameObject("CameraMgr").AddComponent<CameraMgr>());
             GameObject head = new GameObject("BoomerHead");
@@ -321,13 +320,12 @@ namespace Tests
 
             Assert.Contains(Object.FindObjectsOfType<BoomerHead>(), h => h.gameObject != head);
         }
-    
+
         [Fact]
         public void SecondClearLevelsUpWithItsRewardAndThirdAsksForARating()
         {
-            Local.signInSucceeds = true;
-            StartTests.BootToHome();
-            var screens = new System.Collections.Generic.List<string>();
+            Boot();
+            var screens = new List<string>();
             for (int i = 0; i < 3; i++)
             {
                 PlayStage(1010).resultMgr.GoToResult(true, true);
