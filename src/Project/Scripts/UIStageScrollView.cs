@@ -17,6 +17,7 @@ public class UIStageScrollView : MonoBehaviour {
 			StageProperty spty = Singleton<GameMgr>.Instance.dataMgr.GetStageByIndex(epIndex, i);
 
 			GameObject go = Instantiate(prefabStageItem, Vector3.zero, Quaternion.identity) as GameObject;
+			go.name = UIStageItem1.StrStageID(spty.stageID);
 			go.transform.SetParent(grid.transform);
 			go.transform.localScale = Vector3.one;
 
