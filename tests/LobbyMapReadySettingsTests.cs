@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -237,8 +239,8 @@ namespace Tests
         [Fact]
         public void HomeButtonsOpenTheirPagesAndSignedOutAchievementsEndInTheSignInFailure()
         {
-            var logs = new System.Collections.Generic.List<string>();
-            System.Action<string, LogType> log = (text, type) => logs.Add(text);
+            var logs = new List<string>();
+            Action<string, LogType> log = (text, type) => logs.Add(text);
             Local.signInSucceeds = false;
             Debug.logged += log;
             try
@@ -261,6 +263,27 @@ namespace Tests
             Assert.Contains(logs, l => l.Contains("shopDeveloperSiteGoogle(http://play.google.com/store/apps/dev?id=YOUR_DEVELOPER_ID)"));
             Assert.DoesNotContain("Social: achievements UI shown", logs);
             Assert.Equal("Sign-in failed", PopupTitle());
+        }
+
+        [Fact]
+        public void HomeRatingPopupOpensTheStoreThenTheGraphicsNoticeLeadsToSettings()
+        {
+            var logs = new List<string>();
+            Action<string, LogType> log = (text, type) => logs.Add(text);
+            Boot("TitlePanel/BtnTouchToStart");
+            Saved.IncSavedStatus(SavedFlags.eSavedFlagHaveToRateIt);
+            Click("TitlePanel/BtnTouchToStart", 2f);
+            Assert.Equal("Enjoying the game?", PopupTitle());
+
+            Debug.logged += log;
+            Click("CommonPopup/BtnConfirm");
+            Debug.logged -= log;
+            Assert.Contains("OpenURL: market://details?id=com.example.shooter", logs);
+            Assert.False(Saved.HasSavedStatus(SavedFlags.eSavedFlagHaveToRateIt));
+            Assert.Equal("Graphics", PopupTitle());
+
+            Click("CommonPopup/BtnConfirm");
+            Assert.True(Shown("SettingPanel"));
         }
     }
 }
