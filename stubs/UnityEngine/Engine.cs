@@ -79,6 +79,7 @@ namespace UnityEngine
 
         public static void Tick()
         {
+            ProcessDestroyQueue();
             Time.Advance(FrameTime);
             RunStarts();
             _fixedTime += Time.deltaTime;

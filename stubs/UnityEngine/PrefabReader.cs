@@ -1,6 +1,6 @@
 // Reads the views (prefabs) that stand in for Unity's: a JSON hierarchy of objects, components and field values.
 // A node may name another view as its "base" (a Resources path): it is that view with the node's changes (a prefab variant),
-// and references inside it are relative to the node.
+// and references inside it are relative to the node ("@/..." to the outermost view).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -265,7 +265,13 @@ namespace UnityEngine
                 typeName = path.Substring(colon + 1);
                 path = path.Substring(0, colon);
             }
-            Transform t = path.Length == 0 ? root.transform : root.transform.Find(path);
+            Transform from = root.transform;
+            if (path.StartsWith("/"))
+            {
+                from = from.root;
+                path = path.Substring(1);
+            }
+            Transform t = path.Length == 0 ? from : from.Find(path);
             if (t == null)
             {
                 throw new InvalidDataException("No object at " + text + " in " + root.name);

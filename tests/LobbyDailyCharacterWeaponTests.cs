@@ -1,0 +1,175 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Tests
+{
+    public class LobbyDailyCharacterWeaponTests : EngineTest
+    {
+        const string Weapon = "UIRootMain4/WeaponPanel/";
+        const string TodayGet = "UIRootMain4/DailyAttendPanel/DailyReward/Today/BtnGet";
+
+        static SavedData saved
+        {
+            get { return Singleton<GameMgr>.Instance.savedData; }
+        }
+
+        static void BootToHome()
+        {
+            Player.RegisterScenes();
+            SceneManager.LoadScene(Player.BootScene);
+            Assert.True(Engine.RunUntil(() => GameObject.Find("UIRootMain4/TitlePanel/BtnTouchToStart") != null, 60f));
+            Click("UIRootMain4/TitlePanel/BtnTouchToStart");
+            Assert.True(Engine.RunUntil(() => GameObject.Find("UIRootMain4/EmptyPanel") != null, 10f));
+            Engine.RunFor(2f);
+            Player.Execute("click UIRootMain4/CommonPopup/BtnClose");
+        }
+
+        static void Click(string path)
+        {
+            Assert.Equal("", Player.Execute("click " + path));
+            Engine.RunFor(0.1f);
+        }
+
+        static string Label(string path)
+        {
+            return GameObject.Find(path).GetComponent<UILabel>().text;
+        }
+
+        static string SoftCurrency()
+        {
+            return Label("UIRootMain4/TopMenu/SpriteSoftCurrency/LabelSoftCurrency");
+        }
+
+        static UIWeaponItem[] Items()
+        {
+            return GameObject.Find(Weapon + "WeaponScrollView/Grid").GetComponentsInChildren<UIWeaponItem>();
+        }
+
+        static void BuyFirstPrimaryGun()
+        {
+            Click("UIRootMain4/BottomMenu/goBtnWeapon");
+            Click(Weapon + "BtnCatePrimary");
+            Click(Weapon + "BuyFrame/BtnBuy");
+        }
+
+        [Fact]
+        public void DailyScreenShowsTheCalendarAndTheMissionsAndClearsTheHomeBadge()
+        {
+            BootToHome();
+            Click("UIRootMain4/EmptyPanel/BtnDailyAttend");
+            string screen = Player.Screen();
+
+            Assert.Contains("DailyReward/Day7/LabelDay: 6", screen);
+            Assert.Contains("DailyReward/After/LabelDay: In 6 days", screen);
+            Assert.Contains("Today/LABEL_ATTEND_PROGRESS: Clear a stage today", screen);
+            Assert.Equal(5, GameObject.Find("UIRootMain4/DailyAttendPanel/DailyMissionScrollView/Grid").transform.childCount);
+            Assert.Contains("DailyMissionItem(Clone)/LabelProgress: 0/", screen);
+
+            Click("UIRootMain4/BottomMenu/goBtnEmpty");
+            Assert.Null(GameObject.Find("UIRootMain4/EmptyPanel/BtnDailyAttend/DailyAlarm"));
+        }
+
+        [Fact]
+        public void TodaysAttendanceRewardIsPaidOnceAfterAStageClear()
+        {
+            BootToHome();
+            Singleton<GameMgr>.Instance.missionMgr.WriteAboutStageClear(1010, 30f);
+            Click("UIRootMain4/BottomMenu/goBtnDailyAttend");
+            Click(TodayGet);
+
+            Assert.Equal("200", SoftCurrency());
+            Assert.Null(GameObject.Find(TodayGet));
+            GameObject.Find("UIRootMain4/DailyAttendPanel/DailyReward").SendMessage("OnClickTodayReward");
+            Assert.Equal(200L, saved.softCurrency);
+        }
+
+        [Fact]
+        public void WeaponScreenListsEachCategory()
+        {
+            BootToHome();
+            Click("UIRootMain4/BottomMenu/goBtnWeapon");
+            var counts = new[] { "BtnCatePrimary", "BtnCateSecondary", "BtnCateMelee", "BtnCateThrow" }.Select(b =>
+            {
+                Click(Weapon + b);
+                return Items().Length;
+            });
+
+            Assert.Equal(new[] { 4, 2, 0, 1 }, counts.ToArray());
+            Assert.Equal("Frag Grenade", Label(Weapon + "WeaponScrollView/Grid/WeaponItem(Clone)/LabelWeaponName"));
+        }
+
+        [Fact]
+        public void BuyingAGunTheProfileCannotAffordShowsTheShortCurrencyPopupAndChangesNothing()
+        {
+            BootToHome();
+            BuyFirstPrimaryGun();
+
+            Assert.Equal("Not enough bills", Label("UIRootMain4/CommonPopup/LabelTitle"));
+            Assert.Null(saved.FindInvItemByID(1011));
+            Assert.Equal("0", SoftCurrency());
+
+            Click("UIRootMain4/CommonPopup/BtnConfirm");
+            Assert.NotNull(GameObject.Find("UIRootMain4/ShopPanel"));
+        }
+
+        [Fact]
+        public void BuyingAnAffordableGunChargesEquipsAndShowsItOnTheCharacterScreen()
+        {
+            BootToHome();
+            saved.AddSoftCurrency(2500);
+            BuyFirstPrimaryGun();
+
+            Assert.Equal("500", SoftCurrency());
+            Assert.True(saved.IsEquiped(saved.FindInvItemByID(1011).serialKey));
+            Click("UIRootMain4/BottomMenu/goBtnCharacter");
+            Assert.Equal("Submachine Gun", Label("UIRootMain4/CharacterPanel/SlotPrimary/LabelName"));
+        }
+
+        [Fact]
+        public void UpgradeRaisesTheLevelAndTheDamageUntilTheTopLevel()
+        {
+            BootToHome();
+            saved.AddSoftCurrency(5000);
+            Click("UIRootMain4/BottomMenu/goBtnWeapon");
+            Click(Weapon + "BtnCateSecondary");
+            Click(Weapon + "UpgradeFrame/BtnUpgrade");
+
+            Assert.Equal("2 / 5", Label(Weapon + "WeaponScrollView/Grid/WeaponItem(Clone)/LabelLevelQty"));
+            Assert.Equal("13", Label(Weapon + "WeaponStatus/LabelDamage"));
+            Assert.Equal("+3", Label(Weapon + "WeaponStatus/LabelDamageTween"));
+            Assert.Equal("4700", SoftCurrency());
+
+            for (int i = 0; i < 4; i++)
+            {
+                Click(Weapon + "UpgradeFrame/BtnUpgrade");
+            }
+            Assert.Equal(5, saved.FindInvItemByID(1001).level);
+            Assert.Equal("Max", Label(Weapon + "UpgradeFrame/LabelPrice"));
+            Assert.Equal(2000L, saved.softCurrency);
+        }
+
+        [Fact]
+        public void ClaimBuyAndUpgradeAreStillThereAfterARestart()
+        {
+            BootToHome();
+            saved.AddSoftCurrency(2200);
+            Singleton<GameMgr>.Instance.missionMgr.WriteAboutStageClear(1010, 30f);
+            Click("UIRootMain4/BottomMenu/goBtnDailyAttend");
+            Click(TodayGet);
+            BuyFirstPrimaryGun();
+            Click(Weapon + "UpgradeFrame/BtnUpgrade");
+            Player.Execute("quit");
+
+            ResetEngine();
+            BootToHome();
+            Assert.Equal("0", SoftCurrency());
+            Click("UIRootMain4/BottomMenu/goBtnCharacter");
+            Assert.Equal("Submachine Gun", Label("UIRootMain4/CharacterPanel/SlotPrimary/LabelName"));
+            Assert.Equal("2", Label("UIRootMain4/CharacterPanel/SlotPrimary/LabelLevelNum"));
+            Click("UIRootMain4/BottomMenu/goBtnDailyAttend");
+            Assert.NotNull(GameObject.Find("UIRootMain4/DailyAttendPanel/DailyReward/Today/CheckBox"));
+        }
+    }
+}
