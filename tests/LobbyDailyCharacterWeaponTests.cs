@@ -125,6 +125,7 @@ namespace Tests
             Assert.True(saved.IsEquiped(saved.FindInvItemByID(1011).serialKey));
             Click("UIRootMain4/BottomMenu/goBtnCharacter");
             Assert.Equal("Submachine Gun", Label("UIRootMain4/CharacterPanel/SlotPrimary/LabelName"));
+            Assert.NotNull(GameObject.Find("UIRootMain4/CharacterPanel/HeroSummary/Hero(Clone)/Model/NomalWeaponPivot/1011_lv1"));
         }
 
         [Fact]
