@@ -132,9 +132,14 @@ namespace Tests
         public void UpgradeRaisesTheLevelAndTheDamageUntilTheTopLevel()
         {
             BootToHome();
-            saved.AddSoftCurrency(5000);
             Click("UIRootMain4/BottomMenu/goBtnWeapon");
             Click(Weapon + "BtnCateSecondary");
+            Click(Weapon + "UpgradeFrame/BtnUpgrade");
+            Assert.Equal("Not enough bills", Label("UIRootMain4/CommonPopup/LabelTitle"));
+            Assert.Equal(1, saved.FindInvItemByID(1001).level);
+            Click("UIRootMain4/CommonPopup/BtnClose");
+
+            saved.AddSoftCurrency(5000);
             Click(Weapon + "UpgradeFrame/BtnUpgrade");
 
             Assert.Equal("2 / 5", Label(Weapon + "WeaponScrollView/Grid/WeaponItem(Clone)/LabelLevelQty"));
@@ -171,6 +176,99 @@ namespace Tests
             Assert.Equal("2", Label("UIRootMain4/CharacterPanel/SlotPrimary/LabelLevelNum"));
             Click("UIRootMain4/BottomMenu/goBtnDailyAttend");
             Assert.NotNull(GameObject.Find("UIRootMain4/DailyAttendPanel/DailyReward/Today/CheckBox"));
+        }
+
+        [Fact]
+        public void AHardCurrencyGunNeedsItsStarsAndIsChargedOnlyOnConfirm()
+        {
+            BootToHome();
+            saved.AddHardCurrency(100);
+            Click("UIRootMain4/BottomMenu/goBtnWeapon");
+            Items()[2].gameObject.SendMessage("OnClick");
+            Click(Weapon + "BuyFrame/BtnBuy");
+            Assert.Equal(Lang("POPUP_NEED_STAR_TITLE"), Label("UIRootMain4/CommonPopup/LabelTitle"));
+            Click("UIRootMain4/CommonPopup/BtnOK");
+
+            saved.AddCompletionMissions(Enumerable.Range(1, 6).Select(id => new CompleteMission { missionID = id }).ToList());
+            Click(Weapon + "BuyFrame/BtnBuy");
+            Assert.Equal(Lang("POPUP_BUY_CONFIRM_TITLE"), Label("UIRootMain4/CommonPopup/LabelTitle"));
+            Assert.Equal(100L, saved.hardCurrency);
+
+            Click("UIRootMain4/CommonPopup/BtnConfirm");
+            Assert.Equal("50", Label("UIRootMain4/TopMenu/SpriteHardCurrency/LabelHardCurrency"));
+            Assert.True(saved.IsEquiped(saved.FindInvItemByID(1031).serialKey));
+        }
+
+        [Fact]
+        public void CharacterSlotsAndTheRecommendationJumpToTheirWeapon()
+        {
+            BootToHome();
+            Click("UIRootMain4/BottomMenu/goBtnCharacter");
+            Click("UIRootMain4/CharacterPanel/SlotThrow");
+            Assert.Equal("Frag Grenade", Items().Single().labelWeaponName.text);
+            Assert.NotNull(GameObject.Find(Weapon + "UpgradeFrame"));
+
+            Click("UIRootMain4/BottomMenu/goBtnEmpty");
+            GameObject.Find("UIRootMain4").GetComponent<UIRootMain4>().weaponPanel.OnClickRecommandWeapon();
+            Engine.RunFor(0.1f);
+            Assert.Equal(2, Items().Length);
+            Assert.Equal("10", Label(Weapon + "WeaponStatus/LabelDamage"));
+        }
+
+        [Fact]
+        public void FinishedDailyMissionsArePaidOnceEachAndThenTheCompleteAllReward()
+        {
+            BootToHome();
+            saved.TryConsumeStamina(10, GHelper.GetUnixTimestampWithUtc());
+            Click("UIRootMain4/BottomMenu/goBtnDailyAttend");
+            MissionMgr missionMgr = Singleton<GameMgr>.Instance.missionMgr;
+            var missions = missionMgr.dailyMissions.Where(m => m != missionMgr.GetDailyMissionComplete()).ToList();
+            var items = GameObject.Find("UIRootMain4/DailyAttendPanel/DailyMissionScrollView/Grid").GetComponentsInChildren<UIDailyMissionItem>();
+            for (int i = 0; i < items.Length; i++)
+            {
+                missions[i].cachedSDM.status = MSUtil.Inc(missions[i].cachedSDM.status, MissionStatus.eComplete);
+                missions[i].OnComplete();
+                items[i].goGotBtn.SendMessage("OnClick");
+                Assert.True(items[i].goCheckBox.activeSelf);
+            }
+            long hard = saved.hardCurrency;
+            items[0].gameObject.SendMessage("OnBtnGetClick");
+            Assert.Equal(hard, saved.hardCurrency);
+
+            Click("UIRootMain4/DailyAttendPanel/DailyMissionReward/BtnGet");
+            Assert.True(missionMgr.GetDailyMissionComplete().HasStatus(MissionStatus.ePaid));
+            Assert.Equal(hard + missionMgr.GetDailyMissionComplete().cachedRewardQty, saved.hardCurrency);
+        }
+
+        [Fact]
+        public void GoOnADailyMissionOpensTheScreenWhereItIsDone()
+        {
+            BootToHome();
+            Click("UIRootMain4/BottomMenu/goBtnDailyAttend");
+            GameEnums type = Singleton<GameMgr>.Instance.missionMgr.dailyMissions[0].missionDailyData.missionType;
+            Click("UIRootMain4/DailyAttendPanel/DailyMissionScrollView/Grid/DailyMissionItem(Clone)/BtnStart");
+
+            string panel = type == GameEnums.eMissionDailyUpgradeWeapon ? "WeaponPanel"
+                : type == GameEnums.eMissionDailyUpgradeBoost || type == GameEnums.eMissionDailyUpgradeDropItem ? "PowerUpPanel" : "MapPanel";
+            Assert.NotNull(GameObject.Find("UIRootMain4/" + panel));
+            Assert.Null(GameObject.Find("UIRootMain4/DailyAttendPanel"));
+        }
+
+        [Fact]
+        public void ALanguageChangeRenamesTheListedWeapons()
+        {
+            BootToHome();
+            Click("UIRootMain4/BottomMenu/goBtnWeapon");
+            Click(Weapon + "BtnCateSecondary");
+            GameObject.Find("UIRootMain4").transform.Find("SettingPanel").GetComponent<UISettingPanel1>().OnClickLanguage();
+            Engine.RunFor(0.5f);
+
+            Assert.Equal("권총", Items()[0].labelWeaponName.text);
+        }
+
+        static string Lang(string key)
+        {
+            return Singleton<GameMgr>.Instance.dataMgr.GetLang(key);
         }
     }
 }
