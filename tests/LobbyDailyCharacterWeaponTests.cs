@@ -126,6 +126,7 @@ namespace Tests
             Click("UIRootMain4/BottomMenu/goBtnCharacter");
             Assert.Equal("Submachine Gun", Label("UIRootMain4/CharacterPanel/SlotPrimary/LabelName"));
             Assert.NotNull(GameObject.Find("UIRootMain4/CharacterPanel/HeroSummary/Hero(Clone)/Model/NomalWeaponPivot/1011_lv1"));
+            Assert.NotNull(GameObject.Find("UIRootMain4/CharacterPanel/SlotPrimary/SpriteSticker"));
         }
 
         [Fact]
