@@ -164,6 +164,11 @@ namespace Tests
                 gm.resultMgr.GoToResult(true, false);
                 screen = ResultScreen();
                 Assert.Equal(i == 2, GameObject.Find("UIRootMain4/CommonPopup") != null);
+                if (i == 1)
+                {
+                    Player.Execute("click " + Result + "/BtnBackToMap");
+                    Assert.NotNull(GameObject.Find("UIRootMain4/MapPanel"));
+                }
             }
 
             Assert.Contains("LabelResultTitle: Stage Failed", screen);
@@ -172,9 +177,7 @@ namespace Tests
             Assert.Contains("CommonPopup/LabelTitle: New weapon", screen);
             Player.Execute("click UIRootMain4/CommonPopup/BtnConfirm");
             Assert.Null(GameObject.Find("UIRootMain4/CommonPopup"));
-
-            Player.Execute("click " + Result + "/BtnBackToMap");
-            Assert.NotNull(GameObject.Find("UIRootMain4/MapPanel"));
+            Assert.NotNull(GameObject.Find("UIRootMain4/WeaponPanel"));
         }
 
         [Fact]

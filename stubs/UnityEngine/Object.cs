@@ -30,10 +30,13 @@ namespace UnityEngine
 
         public static bool operator ==(Object a, Object b)
         {
-            bool aa = IsAlive(a), ba = IsAlive(b);
-            if (!aa || !ba)
+            if (ReferenceEquals(a, null))
             {
-                return !aa && !ba;
+                return !IsAlive(b);
+            }
+            if (ReferenceEquals(b, null))
+            {
+                return !IsAlive(a);
             }
             return ReferenceEquals(a, b);
         }
@@ -51,7 +54,7 @@ namespace UnityEngine
         public override bool Equals(object other)
         {
             Object o = other as Object;
-            if (other != null && o == null)
+            if (other != null && ReferenceEquals(o, null))
             {
                 return false;
             }
