@@ -97,7 +97,11 @@ public static class Player
             case "":
                 return "";
             case "click":
-                return Click(arg);
+                return Send(arg, "OnClick", null);
+            case "press":
+                return Send(arg, "OnPress", true);
+            case "release":
+                return Send(arg, "OnPress", false);
             case "wait":
                 Engine.RunFor(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture));
                 return "";
@@ -111,18 +115,18 @@ public static class Player
                 Application.Quit();
                 return "";
             default:
-                return "commands: click <object path>, wait <seconds>, screen, back, quit" + Environment.NewLine;
+                return "commands: click <object path>, press <object path>, release <object path>, wait <seconds>, screen, back, quit" + Environment.NewLine;
         }
     }
 
-    static string Click(string path)
+    static string Send(string path, string message, object arg)
     {
         GameObject go = GameObject.Find(path);
         if (go == null)
         {
             return "no active object at " + path + Environment.NewLine;
         }
-        go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+        go.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
         Engine.Tick();
         return "";
     }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Animator and its state types: a holder of parameters and of the current state per layer, with no playback.
+// Stand-in for UnityEngine.Animator and its controller: parameters, the current state per layer, and the controller's transitions (plain data, no playback).
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -23,6 +23,8 @@ namespace UnityEngine
         readonly Dictionary<AnimatorControllerState, List<StateMachineBehaviour>> _stateBehaviours = new Dictionary<AnimatorControllerState, List<StateMachineBehaviour>>();
         AnimatorControllerState _machineState;
         bool _machineEntered;
+        readonly Dictionary<string, AnimatorControllerState> _layerStates = new Dictionary<string, AnimatorControllerState>();
+        readonly Dictionary<string, float> _stateTimes = new Dictionary<string, float>();
 
         public float speed { get; set; } = 1f;
         public bool applyRootMotion { get; set; }
@@ -49,6 +51,7 @@ namespace UnityEngine
                 _behaviours = null;
                 _machineState = null;
                 _machineEntered = false;
+                _layerStates.Clear();
             }
         }
 
@@ -80,6 +83,7 @@ namespace UnityEngine
 
         public void SetInteger(int id, int value)
         {
+            _floats[id] = value;
         }
 
         public void SetBool(int id, bool value)
@@ -132,9 +136,14 @@ namespace UnityEngine
                 }
             }
             _states[index] = new AnimatorStateInfo(fullPath);
+            AnimatorControllerState state = _controller?.FindState(fullPath, shortName);
             if (index == 0)
             {
-                EnterMachineState(_controller?.FindState(fullPath, shortName));
+                EnterMachineState(state);
+            }
+            else if (state != null)
+            {
+                EnterLayerState(state);
             }
         }
 
@@ -250,13 +259,84 @@ namespace UnityEngine
             }
             ExitMachineState();
             _machineState = state;
-            int full = StringToHash(state.name.Contains(".") ? state.name : "Base Layer." + state.name);
-            AnimatorStateInfo info = new AnimatorStateInfo(full);
-            _states[0] = info;
+            AnimatorStateInfo info = EnterLayerState(state);
             _machineEntered = true;
             foreach (StateMachineBehaviour b in StateBehaviours(state))
             {
                 b.OnStateEnter(this, info, 0);
+            }
+        }
+
+        AnimatorStateInfo EnterLayerState(AnimatorControllerState state)
+        {
+            string layer = state.layer;
+            _layerStates[layer] = state;
+            _stateTimes[layer] = 0f;
+            AnimatorStateInfo info = new AnimatorStateInfo(StringToHash(layer + "." + state.shortName));
+            _states[LayerIndex(layer)] = info;
+            return info;
+        }
+
+        bool Holds(string condition)
+        {
+            string[] p = condition.Split(' ');
+            if (p.Length == 1)
+            {
+                return p[0].StartsWith("!") ? !GetBool(StringToHash(p[0].Substring(1))) : GetBool(StringToHash(p[0]));
+            }
+            float v = GetFloat(StringToHash(p[0]));
+            float x = float.Parse(p[2], System.Globalization.CultureInfo.InvariantCulture);
+            return p[1] == ">" ? v > x : p[1] == "<" ? v < x : p[1] == "!=" ? v != x : v == x;
+        }
+
+        bool TryTransitions(IEnumerable<AnimatorTransition> transitions, string layer, bool exitDue)
+        {
+            foreach (AnimatorTransition t in transitions)
+            {
+                AnimatorControllerState to = _controller.FindState(t.to);
+                if (to == null || to.layer != layer || (t.exit && !exitDue) || !t.when.All(Holds))
+                {
+                    continue;
+                }
+                foreach (string c in t.when.Where(c => !c.Contains(' ') && _triggers.Contains(StringToHash(c))))
+                {
+                    _triggers.Remove(StringToHash(c));
+                }
+                if (layer == "Base Layer")
+                {
+                    EnterMachineState(to);
+                }
+                else
+                {
+                    EnterLayerState(to);
+                }
+                return true;
+            }
+            return false;
+        }
+
+        void StepLayers(float deltaTime)
+        {
+            foreach (string layer in _controller.states.Select(s => s.layer).Distinct().ToArray())
+            {
+                if (!_layerStates.TryGetValue(layer, out AnimatorControllerState current))
+                {
+                    current = _controller.states.First(s => s.layer == layer);
+                    if (layer == "Base Layer")
+                    {
+                        EnterMachineState(current);
+                    }
+                    else
+                    {
+                        EnterLayerState(current);
+                    }
+                }
+                _stateTimes[layer] += deltaTime;
+                bool exitDue = current.length > 0f && _stateTimes[layer] >= current.length;
+                if (!TryTransitions(_controller.anyState.Where(t => _controller.FindState(t.to) != current), layer, exitDue))
+                {
+                    TryTransitions(current.transitions, layer, exitDue);
+                }
             }
         }
 
@@ -266,10 +346,7 @@ namespace UnityEngine
             {
                 return;
             }
-            if (_machineState == null)
-            {
-                EnterMachineState(_controller.states[0]);
-            }
+            StepLayers(deltaTime);
             foreach (AnimatorControllerState s in _controller.states)
             {
                 int trigger = string.IsNullOrEmpty(s.trigger) ? 0 : StringToHash(s.trigger);
@@ -364,17 +441,23 @@ namespace UnityEngine
         public List<AnimatorControllerState> states = new List<AnimatorControllerState>();
         public List<StateMachineBehaviour> behaviours = new List<StateMachineBehaviour>();
 
+        public List<AnimatorTransition> anyState = new List<AnimatorTransition>();
+
         internal AnimatorControllerState FindState(int fullPathHash, int shortNameHash)
         {
             foreach (AnimatorControllerState s in states)
             {
-                string full = s.name.Contains(".") ? s.name : "Base Layer." + s.name;
-                if (Animator.StringToHash(full) == fullPathHash || Animator.StringToHash(s.name) == shortNameHash)
+                if (Animator.StringToHash(s.layer + "." + s.shortName) == fullPathHash || Animator.StringToHash(s.shortName) == shortNameHash)
                 {
                     return s;
                 }
             }
             return null;
+        }
+
+        internal AnimatorControllerState FindState(string name)
+        {
+            return states.FirstOrDefault(s => s.name == name || s.layer + "." + s.shortName == name);
         }
     }
 
@@ -383,7 +466,27 @@ namespace UnityEngine
     {
         public string name = "";
         public string trigger = "";
+        public float length;
+        public List<AnimatorTransition> transitions = new List<AnimatorTransition>();
         public List<StateMachineBehaviour> behaviours = new List<StateMachineBehaviour>();
+
+        internal string layer
+        {
+            get { return name.Contains(".") ? name.Substring(0, name.LastIndexOf('.')) : "Base Layer"; }
+        }
+
+        internal string shortName
+        {
+            get { return name.Substring(name.LastIndexOf('.') + 1); }
+        }
+    }
+
+    [Serializable]
+    public class AnimatorTransition
+    {
+        public string to = "";
+        public List<string> when = new List<string>();
+        public bool exit;
     }
 
     public enum HumanBodyBones

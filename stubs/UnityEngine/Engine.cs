@@ -37,6 +37,7 @@ namespace UnityEngine
             _scenes.Clear();
             quitRequested = false;
             _fixedTime = 0f;
+            Physics.Reset();
             Time.Reset();
         }
 
@@ -86,6 +87,7 @@ namespace UnityEngine
             {
                 _fixedTime -= Time.fixedDeltaTime;
                 Broadcast("FixedUpdate");
+                Physics.Step(Time.fixedDeltaTime);
             }
             Broadcast("Update");
             RunStarts();

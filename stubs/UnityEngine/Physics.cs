@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's physics: Rigidbody, colliders and CharacterController hold their state; queries test collider bounds; nothing is simulated.
+// Stand-in for UnityEngine's physics: each fixed step rigidbodies fall by velocity and gravity onto the "Terrain" floor and overlapping collider bounds raise the trigger and collision messages.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -396,6 +396,99 @@ namespace UnityEngine
         {
             bool hitTriggers = triggers == QueryTriggerInteraction.Collide || (triggers == QueryTriggerInteraction.UseGlobal && queriesHitTriggers);
             return Object.FindObjectsOfType<Collider>().Where(c => c.enabled && (layerMask & (1 << c.gameObject.layer)) != 0 && (hitTriggers || !c.isTrigger));
+        }
+
+        static readonly HashSet<(Collider, Collider)> _touching = new HashSet<(Collider, Collider)>();
+
+        static bool Overlap(Bounds a, Bounds b)
+        {
+            return a.min.x <= b.max.x && b.min.x <= a.max.x && a.min.y <= b.max.y && b.min.y <= a.max.y && a.min.z <= b.max.z && b.min.z <= a.max.z;
+        }
+
+        static bool Moving(Rigidbody rb)
+        {
+            return rb != null && !rb.isKinematic && rb.detectCollisions;
+        }
+
+        static void Send(Collider c, string message, object arg)
+        {
+            c.gameObject.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
+            Rigidbody rb = c.attachedRigidbody;
+            if (rb != null && rb.gameObject != c.gameObject)
+            {
+                rb.gameObject.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
+            }
+        }
+
+        internal static void Step(float dt)
+        {
+            Collider[] floors = Object.FindObjectsOfType<Collider>().Where(c => c.enabled && !c.isTrigger && c.CompareTag("Terrain")).ToArray();
+            foreach (Rigidbody rb in Object.FindObjectsOfType<Rigidbody>().Where(Moving))
+            {
+                if (rb.useGravity)
+                {
+                    rb.velocity += gravity * dt;
+                }
+                rb.position += rb.velocity * dt;
+                Collider[] own = rb.GetComponentsInChildren<Collider>().Where(c => c.enabled && !c.isTrigger && c.attachedRigidbody == rb).ToArray();
+                float bottom = own.Length > 0 ? own.Min(c => c.bounds.min.y) : rb.position.y;
+                Vector3 p = rb.position;
+                Collider floor = floors.FirstOrDefault(f => f.bounds.min.x <= p.x && p.x <= f.bounds.max.x && f.bounds.min.y <= bottom && bottom < f.bounds.max.y);
+                if (floor != null && rb.velocity.y <= 0f)
+                {
+                    rb.position += new Vector3(0f, floor.bounds.max.y - bottom, 0f);
+                    rb.velocity = Vector3.zero;
+                    rb.angularVelocity = Vector3.zero;
+                }
+            }
+            Collider[] live = Object.FindObjectsOfType<Collider>().Where(c => c.enabled && !(c is CharacterController cc && !cc.detectCollisions)).ToArray();
+            Bounds[] bounds = live.Select(c => c.bounds).ToArray();
+            Rigidbody[] bodies = live.Select(c => c.attachedRigidbody).ToArray();
+            var now = new HashSet<(Collider, Collider)>();
+            var entered = new List<(Collider, Collider)>();
+            for (int i = 0; i < live.Length; i++)
+            {
+                for (int j = i + 1; j < live.Length; j++)
+                {
+                    bool trigger = live[i].isTrigger || live[j].isTrigger;
+                    if ((bodies[i] != null && bodies[i] == bodies[j]) || (!trigger && !Moving(bodies[i]) && !Moving(bodies[j])) || !Overlap(bounds[i], bounds[j]))
+                    {
+                        continue;
+                    }
+                    var pair = (live[i], live[j]);
+                    now.Add(pair);
+                    if (!_touching.Contains(pair))
+                    {
+                        entered.Add(pair);
+                    }
+                }
+            }
+            var exited = _touching.Where(p => !now.Contains(p) && p.Item1 && p.Item2 && p.Item1.enabled && p.Item2.enabled && p.Item1.gameObject.activeInHierarchy && p.Item2.gameObject.activeInHierarchy).ToArray();
+            _touching.Clear();
+            _touching.UnionWith(now);
+            foreach (var (a, b) in entered)
+            {
+                if (a.isTrigger || b.isTrigger)
+                {
+                    Send(a, "OnTriggerEnter", b);
+                    Send(b, "OnTriggerEnter", a);
+                }
+                else
+                {
+                    Send(a, "OnCollisionEnter", new Collision { collider = b });
+                    Send(b, "OnCollisionEnter", new Collision { collider = a });
+                }
+            }
+            foreach (var (a, b) in exited.Where(p => p.Item1.isTrigger || p.Item2.isTrigger))
+            {
+                Send(a, "OnTriggerExit", b);
+                Send(b, "OnTriggerExit", a);
+            }
+        }
+
+        internal static void Reset()
+        {
+            _touching.Clear();
         }
 
         public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)

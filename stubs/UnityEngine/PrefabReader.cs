@@ -37,6 +37,14 @@ namespace UnityEngine
             }
         }
 
+        internal static Object ReadAsset(string file, Type type)
+        {
+            var asset = (Object)Activator.CreateInstance(type, true);
+            asset.name = Path.GetFileName(file).Split('.')[0];
+            Fill(asset, JObject.Parse(File.ReadAllText(file)), null);
+            return asset;
+        }
+
         static JObject WithBase(JObject node)
         {
             if (node["base"] == null)

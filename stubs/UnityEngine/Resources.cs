@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Resources: reads what the game loads from src/Assets/Resources.
+// Stand-in for UnityEngine.Resources: reads what the game loads from src/Assets/Resources (views, texts, animator controllers as .controller.json).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -76,6 +76,11 @@ namespace UnityEngine
                 {
                     return type == typeof(Object) || type == typeof(GameObject) ? prefab : prefab.GetComponent(type);
                 }
+            }
+            if (type == typeof(RuntimeAnimatorController))
+            {
+                string controller = Path.Combine(root, path + ".controller.json");
+                return File.Exists(controller) ? PrefabReader.ReadAsset(controller, type) : null;
             }
             if (!(type == typeof(Object) || type == typeof(TextAsset)))
             {
