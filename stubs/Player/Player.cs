@@ -144,6 +144,10 @@ public static class Player
                     sb.AppendLine("  " + PathOf(label.transform) + ": " + label.text.Replace("\n", " "));
                 }
             }
+            foreach (UIProgressBar bar in panel.GetComponentsInChildren<UIProgressBar>().Where(b => b.GetComponentInParent<UIPanel>() == panel))
+            {
+                sb.AppendLine("  " + PathOf(bar.transform) + ": " + Mathf.RoundToInt(bar.value * 100f) + "%");
+            }
         }
         return sb.ToString();
     }
