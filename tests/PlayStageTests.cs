@@ -72,6 +72,23 @@ namespace Tests
         }
 
         [Fact]
+        public void AKilledZombieDropsBillsThatTheHeroPicksUp()
+        {
+            GameMgr gameMgr = StartFirstStage();
+            gameMgr.dataMgr.conf.moenyDropRate = 100;
+            Assert.True(Engine.RunUntil(() => gameMgr.stageMgr.activeZombies.Count > 0, 10f));
+            ZombiePropertyCache zpc = gameMgr.stageMgr.activeZombies[0];
+
+            zpc.health.OnBeHit(new BeHitParams { dmgAmt = 1000, dmgOwner1 = GameEnums.eDamageOwnerBullet, dmgOwner2 = GameEnums.eGunPistol });
+            Engine.RunFor(1f);
+            Player.Execute("press " + Play + "TriggerRight");
+            Assert.True(Engine.RunUntil(() => gameMgr.resultMgr.earnedSoftCurrency.GetValue() > 0, 10f));
+
+            Assert.Equal(1, gameMgr.resultMgr.killCounter[zpc.pty.zombieType]);
+            Assert.Contains("CurrencyWidget/LabelCurrency: " + gameMgr.resultMgr.earnedSoftCurrency.GetValue(), Player.Screen());
+        }
+
+        [Fact]
         public void ReachingTheEscapeAreaClearsTheStageAndHandsTheResultToTheMainScene()
         {
             GameMgr gameMgr = StartFirstStage();
