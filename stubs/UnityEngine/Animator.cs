@@ -136,15 +136,7 @@ namespace UnityEngine
                 }
             }
             _states[index] = new AnimatorStateInfo(fullPath);
-            AnimatorControllerState state = _controller?.FindState(fullPath, shortName);
-            if (index == 0)
-            {
-                EnterMachineState(state);
-            }
-            else if (state != null)
-            {
-                EnterLayerState(state);
-            }
+            EnterMachineState(_controller?.FindState(fullPath, shortName));
         }
 
         int LayerIndex(string layerName)
@@ -257,6 +249,11 @@ namespace UnityEngine
             {
                 return;
             }
+            if (state.layer != "Base Layer")
+            {
+                EnterLayerState(state);
+                return;
+            }
             ExitMachineState();
             _machineState = state;
             AnimatorStateInfo info = EnterLayerState(state);
@@ -302,14 +299,7 @@ namespace UnityEngine
                 {
                     _triggers.Remove(StringToHash(c));
                 }
-                if (layer == "Base Layer")
-                {
-                    EnterMachineState(to);
-                }
-                else
-                {
-                    EnterLayerState(to);
-                }
+                EnterMachineState(to);
                 return true;
             }
             return false;
@@ -322,14 +312,7 @@ namespace UnityEngine
                 if (!_layerStates.TryGetValue(layer, out AnimatorControllerState current))
                 {
                     current = _controller.states.First(s => s.layer == layer);
-                    if (layer == "Base Layer")
-                    {
-                        EnterMachineState(current);
-                    }
-                    else
-                    {
-                        EnterLayerState(current);
-                    }
+                    EnterMachineState(current);
                 }
                 _stateTimes[layer] += deltaTime;
                 bool exitDue = current.length > 0f && _stateTimes[layer] >= current.length;
