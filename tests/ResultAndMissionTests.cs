@@ -207,6 +207,7 @@ namespace Tests
             HeroPropertyCache hpc = PutHero(Boot());
             hpc.beh.IncludeStatus(HeroStatus.eHeroStatusStand);
             GameObject escaper = new GameObject("Escaper");
+            escaper.transform.position = new Vector3(100f, 0f, 0f);
             Child(escaper, "Anim").AddComponent<Animator>().gameObject.AddComponent<SkinnedMeshRenderer>();
             Trigger<BoxCollider>(escaper, "ColliderDamage", "MonsterDamage");
             GameObject existence = Trigger<BoxCollider>(escaper, "ColliderExistence", "MonsterExistence");
