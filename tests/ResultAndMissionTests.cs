@@ -207,10 +207,10 @@ namespace Tests
             HeroPropertyCache hpc = PutHero(Boot());
             hpc.beh.IncludeStatus(HeroStatus.eHeroStatusStand);
             GameObject escaper = new GameObject("Escaper");
-            escaper.transform.position = new Vector3(100f, 0f, 0f);
             Child(escaper, "Anim").AddComponent<Animator>().gameObject.AddComponent<SkinnedMeshRenderer>();
             Trigger<BoxCollider>(escaper, "ColliderDamage", "MonsterDamage");
             GameObject existence = Trigger<BoxCollider>(escaper, "ColliderExistence", "MonsterExistence");
+            escaper.transform.position = new Vector3(100f, 0f, 0f);
             escaper.AddComponent<ZombiePropertyCache>().pty = new ZombieProperty { id = 112, zombieType = GameEnums.eZombieEscaper };
 
             Assert.Equal("success", Outcome(1020, sm => Kill(sm, GameEnums.eZombieWalker, 101, 30)));
