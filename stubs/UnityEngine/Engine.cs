@@ -39,6 +39,7 @@ namespace UnityEngine
             _fixedTime = 0f;
             Physics.Reset();
             Time.Reset();
+            Input.Reset();
         }
 
         public static void RegisterScene(string name, Action build)

@@ -92,6 +92,11 @@ namespace UnityEngine
             _downFrame[key] = Time.frameCount + 1;
         }
 
+        internal static void Reset()
+        {
+            _downFrame.Clear();
+        }
+
         public static bool GetKeyDown(KeyCode key)
         {
             return _downFrame.TryGetValue(key, out int frame) && frame == Time.frameCount;
