@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
 using Xunit;
@@ -119,6 +120,113 @@ namespace Tests
             Assert.DoesNotContain(AndroidPlugins.calls, c => c.Contains("showInterstitial"));
             Assert.Contains(log, l => l.Contains("StageStats/HeroRevive/1030"));
             Assert.Contains(log, l => l.Contains("StageStats/StageCloseToFail/1030"));
+        }
+
+        [Fact]
+        public void StageFailurePanelRetriesForStaminaAndRetiresToTheFailureResult()
+        {
+            GameMgr gm = Boot();
+            gm.dataMgr.GetStagePropertyByID(1020).clearArgs[1] = "5";
+            Play(gm, 1020);
+            int stamina = gm.savedData.stamina;
+            for (int i = 0; i < 2; i++)
+            {
+                Assert.True(Engine.RunUntil(() => GameObject.Find(Root + "StageFailurePanel") != null, 30f));
+                Assert.Equal(0f, Time.timeScale);
+                Assert.Contains(AndroidPlugins.calls, c => c.Contains("loadInterstitial"));
+                Click(Root + "StageFailurePanel/" + (i == 0 ? "BtnRetry" : "BtnRetire"));
+                if (i == 0)
+                {
+                    WaitForStage();
+                    Assert.Equal(stamina - 3, gm.savedData.stamina);
+                }
+            }
+            Assert.Contains("LabelResultTitle: Stage Failed", ResultScreen());
+        }
+
+        [Fact]
+        public void FirstPlayOfTheFirstStageTeachesItsControlsOnce()
+        {
+            GameMgr gm = Play(Boot(), 1010);
+            Transform kit = GameObject.Find(Root + "TutorKit").transform;
+            Assert.Equal(1, gm.savedData.CountTutorial(1));
+            GameObject moveArrow = kit.Find("SpriteArrow(Clone)").gameObject;
+            Assert.True(moveArrow.activeSelf);
+            Player.Execute("press " + Root + "PlayPanel/TriggerRight");
+            Engine.RunFor(2f);
+            Player.Execute("release " + Root + "PlayPanel/TriggerRight");
+            Assert.False(moveArrow);
+
+            UIFollower[] fireMarks = kit.GetComponentsInChildren<UIFollower>().Where(f => f.name == "SpriteFire(Clone)").ToArray();
+            Assert.NotEmpty(fireMarks);
+            UIFollower mark = fireMarks[0];
+            ZombiePropertyCache walker = gm.stageMgr.activeZombies.First(z => z.gameObject.GetInstanceID() == mark.searchKey);
+            Vector3 at = walker.transform.position;
+            walker.transform.position = at + new Vector3(20f, 0f, 0f);
+            Engine.RunFor(0.1f);
+            Assert.False(mark.goSprite.activeSelf);
+            walker.transform.position = at;
+            Engine.RunFor(0.1f);
+            Assert.True(mark.goSprite.activeSelf);
+
+            Click(Root + "PlayPanel/BtnPause");
+            Click(Root + "PausePanel/BtnRetry");
+            WaitForStage();
+            Assert.Equal(6, GameObject.Find(Root + "TutorKit").transform.childCount);
+        }
+
+        [Fact]
+        public void AutoPlayClearsTheFirstStageAndItsMissionStarsShowOnTheResultAndMap()
+        {
+            GameMgr gm = Play(Boot(), 1010);
+            HeroPropertyCache hpc = gm.heroPropertyCache;
+            Click(Root + "BtnAutoPlay");
+            Assert.True(Engine.RunUntil(() => hpc.transform.position.x > 3f, 20f));
+            Click(Root + "BtnAutoPlay");
+            Assert.Null(hpc.autoPlay.machine);
+            Click(Root + "BtnAutoPlay");
+
+            Assert.Contains("LabelResultTitle: Stage Clear!", ResultScreen());
+            bool[] stars = gm.dataMgr.GetStagePropertyByID(1010).missionIDs.Select(id => gm.savedData.IsCompletionMission(id)).ToArray();
+            Assert.Contains(true, stars);
+            for (int i = 0; i < 3; i++)
+            {
+                Assert.Equal(stars[i], GameObject.Find("UIRootMain4/ResultPanel/Missions/Mission" + (i + 1) + "/SpriteStar") != null);
+            }
+            Click("UIRootMain4/ResultPanel/BtnBackToMap");
+            Engine.RunFor(1f);
+            UIStageItem1 item = GameObject.Find("UIRootMain4/MapPanel/StageScrollView/Grid/1-1").GetComponent<UIStageItem1>();
+            Assert.Equal(stars, item.spriteStars.Select(s => s.enabled).ToArray());
+        }
+
+        [Fact]
+        public void HudShowsBoostsReloadZombieHpBarsAndAZombieBehindOffScreen()
+        {
+            GameMgr gm = Boot();
+            gm.dataMgr.conf.isDebugZombieHP = true;
+            gm.savedData.AddItem(3001, 1, 1);
+            gm.savedData.AddItem(3003, 1, 1);
+            Play(gm, 1010);
+            HeroPropertyCache hpc = gm.heroPropertyCache;
+            string[] icons = GameObject.Find(Root + "BoostScrollView/Grid").GetComponentsInChildren<UIBoostItemInPlay>().Select(b => b.spriteIcon.spriteName).ToArray();
+            Assert.Equal(new[] { "NewUI_Play_IconBoosts_Health", "NewUI_Play_IconBoosts_Armor" }, icons);
+
+            Assert.True(Engine.RunUntil(() => gm.stageMgr.activeZombies.Count > 0, 20f));
+            ZombiePropertyCache zpc = gm.stageMgr.activeZombies[0];
+            zpc.health.OnBeHit(new BeHitParams { dmgAmt = 10, dmgOwner1 = GameEnums.eDamageOwnerBullet, dmgOwner2 = GameEnums.eGunPistol });
+            Assert.Contains("/LabelHP: " + zpc.health.healthAmt + "/" + zpc.health.maxHealthAmt, Player.Screen());
+
+            Player.Execute("press " + Root + "PlayPanel/TriggerFire");
+            Player.Execute("release " + Root + "PlayPanel/TriggerFire");
+            Engine.RunFor(0.5f);
+            Player.Execute("press " + Root + "PlayPanel/TriggerReload");
+            Player.Execute("release " + Root + "PlayPanel/TriggerReload");
+            Engine.RunFor(0.3f);
+            Assert.Contains(Root + "ReloadBar/Bar: ", Player.Screen());
+
+            zpc.transform.position = hpc.transform.position - new Vector3(7.6f, 0f, 0f);
+            Engine.RunFor(0.5f);
+            Assert.Contains("ZombieLeft/LabelCount: 1", Player.Screen());
         }
     }
 }
