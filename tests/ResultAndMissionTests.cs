@@ -208,6 +208,7 @@ namespace Tests
             Trigger<BoxCollider>(escaper, "ColliderDamage", "MonsterDamage");
             GameObject existence = Trigger<BoxCollider>(escaper, "ColliderExistence", "MonsterExistence");
             escaper.AddComponent<ZombiePropertyCache>().pty = new ZombieProperty { id = 112, zombieType = GameEnums.eZombieEscaper };
+            escaper.transform.position = new Vector3(50f, 0f, 0f);
 
             Assert.Equal("success", Outcome(1020, sm => Kill(sm, GameEnums.eZombieWalker, 101, 30)));
             Assert.Equal("failure", Outcome(1020, sm =>
