@@ -44,6 +44,7 @@ namespace Tests
             gm.stageMgr.GenerateZombieBy(kind, pos, Quaternion.Euler(0f, dx > 0f ? -90f : 90f, 0f), 1, 0f, 0f, null);
             ZombiePropertyCache made = null;
             Assert.True(Engine.RunUntil(() => null != (made = gm.stageMgr.activeZombies.LastOrDefault(z => z.pty.zombieType == kind && !z.health.IsDead())), 5f));
+            Engine.RunFor(0.1f);
             return made;
         }
 
@@ -77,6 +78,84 @@ namespace Tests
 
             Assert.True(Engine.RunUntil(() => !hero.beh.HasStatus(HeroStatus.eHeroStatusBeGrapple), 2f));
             Assert.False(biter.anim.GetBool(ZombieAIBase.hashIsGrapple));
+        }
+
+        static void Kill(ZombiePropertyCache zpc)
+        {
+            zpc.health.OnBeHit(new BeHitParams { dmgOwner1 = GameEnums.eDamageOwnerBullet, dmgOwner2 = GameEnums.eGunPistol, dmgAmt = zpc.health.maxHealthAmt });
+        }
+
+        [Fact]
+        public void BoomerExplodesBesideTheHeroAndDropsItsHeadWhenShotDead()
+        {
+            PlayStage(1010);
+            int hp = hero.health.healthAmt;
+            ZombiePropertyCache boomer = Spawn(GameEnums.eZombieBoomer, 3f);
+
+            Assert.True(Engine.RunUntil(() => boomer.health.IsDead(), 10f));
+            Engine.RunFor(0.1f);
+            Assert.True(hero.health.healthAmt < hp);
+            Assert.Equal(GameEnums.eDamageOwnerBoomerExplosion, hero.health.beHitParams.dmgOwner1);
+            Assert.Null(Object.FindObjectOfType<BoomerHead>());
+
+            Kill(Spawn(GameEnums.eZombieBoomer, 8f));
+            Assert.NotNull(Object.FindObjectOfType<BoomerHead>());
+        }
+
+        [Fact]
+        public void ThrowerProjectileHurtsTheHeroAndAKickSendsItBackAtTheZombies()
+        {
+            PlayStage(1010);
+            Spawn(GameEnums.eZombieThrower, 8f);
+            ThrowerProjectile tp = null;
+            Assert.True(Engine.RunUntil(() => null != (tp = Object.FindObjectOfType<ThrowerProjectile>()), 10f));
+            int hp = hero.health.healthAmt;
+            Assert.True(Engine.RunUntil(() => !tp.gameObject.activeSelf, 5f));
+            Assert.True(hero.health.healthAmt < hp);
+
+            Assert.True(Engine.RunUntil(() => tp.gameObject.activeSelf, 10f));
+            hero.transform.position += new Vector3(-3f, 0f, 0f);
+            Assert.True(Engine.RunUntil(() => 0 == tp.processStep, 5f));
+            ZombiePropertyCache walker = Spawn(GameEnums.eZombieWalker, 7f);
+            hero.transform.position = new Vector3(X(tp) - 1.2f, 0f, 0f);
+            hp = hero.health.healthAmt;
+            Tap("TriggerKick");
+
+            Assert.Equal(1, tp.processStep);
+            Assert.True(Engine.RunUntil(() => walker.health.healthAmt < walker.health.maxHealthAmt, 5f));
+            Assert.Equal(hp, hero.health.healthAmt);
+        }
+
+        [Fact]
+        public void CrawlerTankerHunterAndChargerEachReachTheHeroWithTheirOwnAttack()
+        {
+            PlayStage(1010);
+            foreach (var kind in new[] { GameEnums.eZombieCrawler, GameEnums.eZombieTanker, GameEnums.eZombieHunter, GameEnums.eZombieCharger })
+            {
+                ZombiePropertyCache zpc = Spawn(kind, kind == GameEnums.eZombieCharger ? 1.8f : 5f);
+                float x = X(zpc);
+                Assert.True(Engine.RunUntil(() => null != hero.health.beHitParams && hero.health.beHitParams.dmgOwner1 == kind, 15f));
+                if (kind == GameEnums.eZombieCharger)
+                {
+                    Assert.True(X(zpc) < x - 0.4f);
+                }
+                Kill(zpc);
+                hero.health.Heal(hero.health.maxHealthAmt);
+                Engine.RunFor(1f);
+            }
+        }
+
+        [Fact]
+        public void EscaperRunsAwayFromTheHero()
+        {
+            PlayStage(1010);
+            ZombiePropertyCache escaper = Spawn(GameEnums.eZombieEscaper, 4f);
+            float x = X(escaper);
+
+            Engine.RunFor(3f);
+
+            Assert.True(X(escaper) > x + 3f);
+            Assert.True(escaper.transform.forward.x > 0f);
         }
     }
 }
