@@ -23,6 +23,7 @@ namespace Tests
         protected static void ResetEngine()
         {
             Engine.Reset();
+            ((System.Collections.IDictionary)typeof(Input).GetField("_downFrame", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
             typeof(Singleton<GameMgr>).GetProperty("isQuitting").SetValue(null, false);
             typeof(Singleton<GameMgr>).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         }

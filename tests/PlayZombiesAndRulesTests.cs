@@ -157,5 +157,90 @@ namespace Tests
             Assert.True(X(escaper) > x + 3f);
             Assert.True(escaper.transform.forward.x > 0f);
         }
+
+        static string Outcome(StageMgr sm, float seconds, bool killArrivals = false)
+        {
+            Engine.RunUntil(() =>
+            {
+                if (killArrivals)
+                {
+                    sm.activeZombies.Where(z => !z.health.IsDead() && Mathf.Abs(X(z) - X(hero)) < 6f).ToList().ForEach(Kill);
+                }
+                return StageState.ePlay != sm.state;
+            }, seconds);
+            Engine.RunFor(0.5f);
+            return sm.state + " | " + Player.Screen();
+        }
+
+        static void WalkTo(float x)
+        {
+            Player.Execute("press " + Panel + (x > X(hero) ? "TriggerRight" : "TriggerLeft"));
+        }
+
+        [Fact]
+        public void HuntStageClearsOnItsKillCountAndFailsWhenItsTimeRunsOut()
+        {
+            string clear = Outcome(PlayStage(1020, false), 120f, true);
+            Assert.StartsWith("eSucess", clear);
+            Assert.Contains("LabelStageResult: Stage Clear!", clear);
+
+            ResetEngine();
+            string fail = Outcome(PlayStage(1020), 130f);
+            Assert.StartsWith("eFail", fail);
+            Assert.Contains("LabelProgress: 0s left / 30 to go", fail);
+            Assert.True(Engine.RunUntil(() => null != GameObject.Find("UIRootPlay5/StageFailurePanel"), 5f));
+            Player.Execute("click UIRootPlay5/StageFailurePanel/BtnRetire");
+            Assert.True(Engine.RunUntil(() => null != GameObject.Find("UIRootMain4/ResultPanel"), 20f));
+        }
+
+        [Fact]
+        public void DefenceStageClearsOnItsKillCount()
+        {
+            string clear = Outcome(PlayStage(1030, false), 200f, true);
+            Assert.StartsWith("eSucess", clear);
+        }
+
+        [Fact]
+        public void SurviveStageShowsAnEscapeAreaAfterItsTimeAndClearsThere()
+        {
+            StageMgr sm = PlayStage(1040);
+            Engine.RunFor(85f);
+            Assert.Null(sm.GetComponentInChildren<PropEscapeArea>());
+            Engine.RunFor(7f);
+            PropEscapeArea area = sm.GetComponentInChildren<PropEscapeArea>();
+            WalkTo(X(area));
+
+            string clear = Outcome(sm, 20f);
+            Assert.StartsWith("eSucess", clear);
+            Assert.Contains("LabelCondition: Run to the escape point!", clear);
+        }
+
+        [Fact]
+        public void SearchStageClearsWithItsGasolineCans()
+        {
+            StageMgr sm = PlayStage(1050);
+            WalkTo(50f);
+
+            string clear = Outcome(sm, 30f);
+            Assert.StartsWith("eSucess", clear);
+        }
+
+        [Fact]
+        public void ChaseStageClearsWhenTheEscaperDiesAndFailsWhenItEscapes()
+        {
+            StageMgr sm = PlayStage(2010);
+            string fail = Outcome(sm, 60f);
+            Assert.StartsWith("eFail", fail);
+            Assert.Contains("LabelStageResult: Stage Failed", fail);
+
+            ResetEngine();
+            sm = PlayStage(2010);
+            ZombiePropertyCache escaper = null;
+            Assert.True(Engine.RunUntil(() => null != (escaper = sm.activeZombies.FirstOrDefault()), 5f));
+            Assert.Equal(GameEnums.eZombieEscaper, escaper.pty.zombieType);
+            Kill(escaper);
+            string clear = Outcome(sm, 5f);
+            Assert.StartsWith("eSucess", clear);
+        }
     }
 }
