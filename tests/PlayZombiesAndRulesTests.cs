@@ -242,5 +242,21 @@ namespace Tests
             string clear = Outcome(sm, 5f);
             Assert.StartsWith("eSucess", clear);
         }
+
+        [Fact]
+        public void RobberFleesAndSpillsItsMoneyAsItIsShot()
+        {
+            StageMgr sm = PlayStage(1010);
+            sm.pty.robberSpawnRate = 100;
+            ZombiePropertyCache robber = Spawn(GameEnums.eZombieRobber, 4f);
+            float x = X(robber);
+            Engine.RunFor(2f);
+            Assert.True(X(robber) > x + 1f);
+
+            robber.health.OnBeHit(new BeHitParams { dmgOwner1 = GameEnums.eDamageOwnerBullet, dmgAmt = robber.health.maxHealthAmt / 2 });
+            Assert.Equal(25, Object.FindObjectsOfType<PropItemMoney>().Sum(m => m.softCurrenty));
+            Kill(robber);
+            Assert.Equal(sm.pty.robberCurrencyQty, Object.FindObjectsOfType<PropItemMoney>().Sum(m => m.softCurrenty));
+        }
     }
 }
