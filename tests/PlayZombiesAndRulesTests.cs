@@ -135,6 +135,14 @@ namespace Tests
                 ZombiePropertyCache zpc = Spawn(kind, kind == GameEnums.eZombieCharger ? 1.8f : 5f);
                 float x = X(zpc);
                 Assert.True(Engine.RunUntil(() => null != hero.health.beHitParams && hero.health.beHitParams.dmgOwner1 == kind, 15f));
+                if (kind == GameEnums.eZombieCrawler)
+                {
+                    CapsuleCollider body = zpc.GetComponentInChildren<CapsuleCollider>();
+                    Assert.Equal(0.1f, body.height);
+                    Tap("TriggerKick");
+                    Assert.True(Engine.RunUntil(() => 2f == body.height, 1f));
+                    Assert.True(Engine.RunUntil(() => 0.1f == body.height, 2f));
+                }
                 if (kind == GameEnums.eZombieCharger)
                 {
                     Assert.True(X(zpc) < x - 0.4f);
