@@ -86,7 +86,7 @@ namespace Tests
         }
 
         [Fact]
-        public void BoomerExplodesBesideTheHeroAndDropsItsHeadWhenShotDead()
+        public void BoomerExplodesBesideTheHeroAndWhenShotDeadDropsAHeadThatAKickThrowsAtZombies()
         {
             PlayStage(1010);
             int hp = hero.health.healthAmt;
@@ -98,8 +98,17 @@ namespace Tests
             Assert.Equal(GameEnums.eDamageOwnerBoomerExplosion, hero.health.beHitParams.dmgOwner1);
             Assert.Null(Object.FindObjectOfType<BoomerHead>());
 
+            Engine.RunFor(3f);
             Kill(Spawn(GameEnums.eZombieBoomer, 8f));
-            Assert.NotNull(Object.FindObjectOfType<BoomerHead>());
+            BoomerHead head = Object.FindObjectOfType<BoomerHead>();
+            Assert.NotNull(head);
+            Engine.RunFor(1.5f);
+            hero.transform.position = new Vector3(X(head) - 1f, 0f, 0f);
+            ZombiePropertyCache walker = Spawn(GameEnums.eZombieWalker, 4f);
+            Tap("TriggerKick");
+            Engine.RunFor(1f);
+            Assert.True(walker.health.healthAmt < walker.health.maxHealthAmt);
+            Assert.Equal(GameEnums.eDamageOwnerKick, walker.health.beHitParams.dmgOwner2);
         }
 
         [Fact]
