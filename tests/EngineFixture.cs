@@ -3,6 +3,7 @@ using System.Collections;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -34,6 +35,18 @@ namespace Tests
             {
                 Directory.Delete(dataDir, true);
             }
+        }
+
+        protected static string BootToHome()
+        {
+            const string touchToStart = "UIRootMain4/TitlePanel/BtnTouchToStart";
+            Player.RegisterScenes();
+            SceneManager.LoadScene(Player.BootScene);
+            Assert.True(Engine.RunUntil(() => GameObject.Find(touchToStart) != null, 60f));
+            Player.Execute("click " + touchToStart);
+            Assert.True(Engine.RunUntil(() => GameObject.Find("UIRootMain4/EmptyPanel") != null, 10f));
+            Engine.RunFor(2f);
+            return Player.Screen();
         }
 
         protected static IEnumerator Then(IEnumerator routine, Action done)

@@ -1,6 +1,5 @@
 using System.Linq;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Tests
@@ -15,14 +14,9 @@ namespace Tests
             get { return Singleton<GameMgr>.Instance.savedData; }
         }
 
-        static void BootToHome()
+        new static void BootToHome()
         {
-            Player.RegisterScenes();
-            SceneManager.LoadScene(Player.BootScene);
-            Assert.True(Engine.RunUntil(() => GameObject.Find("UIRootMain4/TitlePanel/BtnTouchToStart") != null, 60f));
-            Click("UIRootMain4/TitlePanel/BtnTouchToStart");
-            Assert.True(Engine.RunUntil(() => GameObject.Find("UIRootMain4/EmptyPanel") != null, 10f));
-            Engine.RunFor(2f);
+            EngineTest.BootToHome();
             Player.Execute("click UIRootMain4/CommonPopup/BtnClose");
         }
 

@@ -26,13 +26,6 @@ namespace Tests
             Assert.True(Engine.RunUntil(() => GameObject.Find(Root + titleButton) != null, 60f));
         }
 
-        static void BootToHome()
-        {
-            Boot("TitlePanel/BtnTouchToStart");
-            Click("TitlePanel/BtnTouchToStart", 2f);
-            Assert.True(Shown("EmptyPanel"));
-        }
-
         static void Click(string path, float wait = 0.5f)
         {
             Assert.Equal("", Player.Execute("click " + Root + path));
@@ -173,15 +166,15 @@ namespace Tests
             try
             {
                 Click("SettingPanel/BtnSupport");
-                Click("CommonPopup/BtnConfirm", 2f);
-                Assert.Equal(50L, Saved.hardCurrency);
+                Click("CommonPopup/BtnConfirm");
+                Assert.True(Engine.RunUntil(() => Saved.hardCurrency == 50L, 60f));
                 Assert.Equal("Customer support", PopupTitle());
                 Assert.Contains("Reward/LabelRewardQty: 50", Player.Screen());
 
                 Click("CommonPopup/BtnOK");
                 Click("SettingPanel/BtnSupport");
-                Click("CommonPopup/BtnConfirm", 2f);
-                Assert.DoesNotContain("Reward/LabelRewardQty", Player.Screen());
+                Click("CommonPopup/BtnConfirm");
+                Assert.True(Engine.RunUntil(() => Player.Screen().Contains("There is no reward for you right now."), 60f));
             }
             finally
             {
@@ -189,8 +182,8 @@ namespace Tests
             }
             Click("CommonPopup/BtnOK");
             Click("SettingPanel/BtnSupport");
-            Click("CommonPopup/BtnConfirm", 2f);
-            Assert.Contains("There is no reward for you right now.", Player.Screen());
+            Click("CommonPopup/BtnConfirm");
+            Assert.True(Engine.RunUntil(() => Player.Screen().Contains("There is no reward for you right now."), 60f));
             Assert.Equal(50L, Saved.hardCurrency);
         }
 

@@ -1,7 +1,6 @@
 using System.Linq;
 using OnePF;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Tests
@@ -13,13 +12,9 @@ namespace Tests
             get { return Singleton<GameMgr>.Instance; }
         }
 
-        static UIRootMain4 BootToHome()
+        new static UIRootMain4 BootToHome()
         {
-            Player.RegisterScenes();
-            SceneManager.LoadScene(Player.BootScene);
-            Assert.True(Engine.RunUntil(() => GameObject.Find("UIRootMain4/TitlePanel/BtnTouchToStart") != null, 60f));
-            Click("TitlePanel/BtnTouchToStart");
-            Assert.True(Engine.RunUntil(() => GameObject.Find("UIRootMain4/EmptyPanel") != null, 10f));
+            EngineTest.BootToHome();
             Click("CommonPopup/BtnClose");
             Engine.RunFor(1f);
             return Object.FindObjectOfType<UIRootMain4>();

@@ -24,7 +24,7 @@ namespace Tests
         static GameMgr Boot()
         {
             Local.signInSucceeds = true;
-            StartTests.BootToHome();
+            BootToHome();
             return Singleton<GameMgr>.Instance;
         }
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Tests
@@ -10,11 +9,7 @@ namespace Tests
 
         static GameMgr StartFirstStage()
         {
-            Player.RegisterScenes();
-            SceneManager.LoadScene(Player.BootScene);
-            Assert.True(Engine.RunUntil(() => GameObject.Find("UIRootMain4/TitlePanel/BtnTouchToStart") != null, 60f));
-            Player.Execute("click UIRootMain4/TitlePanel/BtnTouchToStart");
-            Engine.RunFor(2f);
+            BootToHome();
             GameMgr gameMgr = Singleton<GameMgr>.Instance;
             gameMgr.savedData.SetCurrentStageID(1010);
             Assert.True(gameMgr.TryPlayStage("Scene_Ep3_Fix", 5));

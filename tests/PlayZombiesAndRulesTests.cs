@@ -22,7 +22,7 @@ namespace Tests
         static StageMgr PlayStage(int stageID, bool quiet = true)
         {
             Local.signInSucceeds = true;
-            StartTests.BootToHome();
+            BootToHome();
             gm.savedData.SetCurrentStageID(stageID);
             Player.Execute("click UIRootMain4/CommonPopup/BtnClose");
             Player.Execute("click UIRootMain4/BottomMenu/goBtnReady");

@@ -13,7 +13,7 @@ namespace Tests
         static GameMgr Boot()
         {
             Local.signInSucceeds = true;
-            StartTests.BootToHome();
+            BootToHome();
             return Singleton<GameMgr>.Instance;
         }
 
@@ -147,7 +147,7 @@ namespace Tests
 
             Player.Execute("quit");
             ResetEngine();
-            Assert.Contains("LabelSoftCurrency: 800", StartTests.BootToHome());
+            Assert.Contains("LabelSoftCurrency: 800", BootToHome());
             Assert.True(Singleton<GameMgr>.Instance.savedData.IsCompletionMission(1));
         }
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.SocialPlatforms;
 using Xunit;
 
@@ -7,19 +6,6 @@ namespace Tests
 {
     public class StartTests : EngineTest
     {
-        const string TouchToStart = "UIRootMain4/TitlePanel/BtnTouchToStart";
-
-        internal static string BootToHome()
-        {
-            Player.RegisterScenes();
-            SceneManager.LoadScene(Player.BootScene);
-            Assert.True(Engine.RunUntil(() => GameObject.Find(TouchToStart) != null, 60f));
-            Player.Execute("click " + TouchToStart);
-            Assert.True(Engine.RunUntil(() => GameObject.Find("UIRootMain4/EmptyPanel") != null, 10f));
-            Engine.RunFor(2f);
-            return Player.Screen();
-        }
-
         [Fact]
         public void PlayerBootsANewUserFromTheBootSceneToTheHomeScreen()
         {
