@@ -204,7 +204,7 @@ namespace Tests
             ResetEngine();
             string fail = Outcome(PlayStage(1020), 130f);
             Assert.StartsWith("eFail", fail);
-            Assert.Contains("LabelProgress: 0s left / 30 to go", fail);
+            Assert.Contains("LabelProgress: 0s left / 15 to go", fail);
             Assert.True(Engine.RunUntil(() => null != GameObject.Find("UIRootPlay5/StageFailurePanel"), 5f));
             Player.Execute("click UIRootPlay5/StageFailurePanel/BtnRetire");
             Assert.True(Engine.RunUntil(() => null != GameObject.Find("UIRootMain4/ResultPanel"), 20f));

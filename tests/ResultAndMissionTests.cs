@@ -213,15 +213,15 @@ namespace Tests
             escaper.transform.position = new Vector3(100f, 0f, 0f);
             escaper.AddComponent<ZombiePropertyCache>().pty = new ZombieProperty { id = 112, zombieType = GameEnums.eZombieEscaper };
 
-            Assert.Equal("success", Outcome(1020, sm => Kill(sm, GameEnums.eZombieWalker, 101, 30)));
+            Assert.Equal("success", Outcome(1020, sm => Kill(sm, GameEnums.eZombieWalker, 101, 15)));
             Assert.Equal("failure", Outcome(1020, sm =>
             {
-                Kill(sm, GameEnums.eZombieWalker, 101, 29);
+                Kill(sm, GameEnums.eZombieWalker, 101, 14);
                 Kill(sm, GameEnums.eZombieRobber, 110, 5);
                 Engine.RunFor(120f);
             }));
-            Assert.Equal("play", Outcome(1030, sm => Kill(sm, GameEnums.eZombieWalker, 101, 39)));
-            Assert.Equal("success", Outcome(1030, sm => Kill(sm, GameEnums.eZombieWalker, 101, 40)));
+            Assert.Equal("play", Outcome(1030, sm => Kill(sm, GameEnums.eZombieWalker, 101, 9)));
+            Assert.Equal("success", Outcome(1030, sm => Kill(sm, GameEnums.eZombieWalker, 101, 10)));
             Assert.Equal("success", Outcome(2010, sm => Kill(sm, GameEnums.eZombieEscaper, 112, 1)));
             Assert.Equal("failure", Outcome(2010, sm => Enter(sm, "ZombieEscapeArea", existence.GetComponent<Collider>())));
         }
