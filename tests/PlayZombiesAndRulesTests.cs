@@ -221,7 +221,7 @@ namespace Tests
         public void SurviveStageShowsAnEscapeAreaAfterItsTimeAndClearsThere()
         {
             StageMgr sm = PlayStage(1040);
-            Engine.RunFor(85f);
+            Engine.RunFor(10f);
             Assert.Null(sm.GetComponentInChildren<PropEscapeArea>());
             Engine.RunFor(7f);
             PropEscapeArea area = sm.GetComponentInChildren<PropEscapeArea>();

@@ -237,7 +237,7 @@ namespace Tests
             Assert.Equal("success", Outcome(1010, sm => Enter(sm, "EscapeArea", hero)));
             Assert.Equal("success", Outcome(1040, sm =>
             {
-                Engine.RunFor(80f);
+                Engine.RunFor(10f);
                 Assert.False(sm.transform.Find("EscapeArea").gameObject.activeSelf);
                 Engine.RunFor(11f);
                 Enter(sm, "EscapeArea", hero);
