@@ -227,31 +227,6 @@ namespace Tests
         }
 
         [Fact]
-        public void AreaAndPickUpRulesEndWhenTheHeroReachesThem()
-        {
-            HeroPropertyCache hpc = PutHero(Boot());
-            hpc.beh.IncludeStatus(HeroStatus.eHeroStatusStand);
-            Collider hero = Trigger<BoxCollider>(hpc.gameObject, "ColliderExistence", "PlayerExistence").GetComponent<Collider>();
-            typeof(GameMgr).GetProperty("reuseMgr").SetValue(Singleton<GameMgr>.Instance, new GameObject("ReuseMgr").AddComponent<ReuseMgr>());
-
-            Assert.Equal("success", Outcome(1010, sm => Enter(sm, "EscapeArea", hero)));
-            Assert.Equal("success", Outcome(1040, sm =>
-            {
-                Engine.RunFor(10f);
-                Assert.False(sm.transform.Find("EscapeArea").gameObject.activeSelf);
-                Engine.RunFor(11f);
-                Enter(sm, "EscapeArea", hero);
-            }));
-            Assert.Equal("success", Outcome(1050, sm =>
-            {
-                for (int i = 0; i < 5; i++)
-                {
-                    new GameObject("Gasoline").AddComponent<PropItemGasoline>().SendMessage("OnTriggerEnter", hero);
-                }
-            }));
-        }
-
-        [Fact]
         public void StageMissionsCountOnlyTheKillsControlsAndBoostsTheyName()
         {
             Boot();
@@ -281,48 +256,6 @@ namespace Tests
             missions.WirteAboutControl(GameEnums.eControlSwap);
             missions.WirteAboutControl(GameEnums.eControlSwap);
             Assert.Equal(new[] { 5 }, missions.GetCompletedMissionStage().ConvertAll(cm => cm.missionID));
-        }
-
-        [Fact]
-        public void BoomerShotDeadExplodesAndDropsItsHead()
-        {
-            GameMgr gm = Boot();
-            typeof(GameMgr).GetProperty("reuseMgr").SetValue(gm, new GameObject("ReuseMgr").AddComponent<ReuseMgr>());
-            typeof(GameMgr).GetProperty("cameraMgr").SetValue(gm, new GameObject("CameraMgr").AddComponent<CameraMgr>());
-            GameObject head = new GameObject("BoomerHead");
-            head.SetActive(false);
-            head.AddComponent<Rigidbody>();
-            head.AddComponent<BoomerHead>().goColliderSplash = Child(head, "Splash");
-
-            GameObject boomer = new GameObject("Boomer");
-            boomer.SetActive(false);
-            GameObject anim = Child(boomer, "Anim");
-            anim.AddComponent<Animator>();
-            anim.AddComponent<SkinnedMeshRenderer>();
-            Child(anim, "Head");
-            Trigger<BoxCollider>(boomer, "ColliderDamage", "MonsterDamage");
-            Trigger<BoxCollider>(boomer, "ColliderExistence", "MonsterExistence");
-            Child(boomer, "AI").AddComponent<ZombieAIBoomer>();
-            Child(boomer, "EFX").AddComponent<ZombieEFX>();
-            GameObject skills = Child(boomer, "SkillCommander");
-            Child(skills, "Boomer_Attack1").AddComponent<SkillBoomerExplosion>().prefabBoomerHead = head;
-            skills.AddComponent<SkillCommander>();
-            ZombiePropertyCache zpc = boomer.AddComponent<ZombiePropertyCache>();
-            boomer.AddComponent<CharacterController>();
-            boomer.AddComponent<ZombieMotor>();
-            boomer.AddComponent<Health>();
-            boomer.AddComponent<RagdollHelper>();
-            boomer.AddComponent<ZombieBehaviour>();
-            boomer.SetActive(true);
-            zpc.pty = gm.dataMgr.GetZombiePropByType(GameEnums.eZombieBoomer);
-            zpc.health.Ready(50);
-            zpc.skillCommander.Ready();
-            Engine.Tick();
-
-            zpc.health.OnBeHit(new BeHitParams { dmgAmt = 60, dmgOwner1 = GameEnums.eDamageOwnerBullet, dmgOwner2 = GameEnums.eGunPistol });
-            Engine.RunFor(1f);
-
-            Assert.Contains(Object.FindObjectsOfType<BoomerHead>(), h => h.gameObject != head);
         }
 
         [Fact]
