@@ -179,7 +179,8 @@ namespace Tests
             BootToHome();
             saved.AddHardCurrency(100);
             Click("UIRootMain4/BottomMenu/goBtnWeapon");
-            Items()[2].gameObject.SendMessage("OnClick");
+            Assert.Contains("Grid/WeaponItem(Clone)[3]/LabelWeaponName: Assault Rifle", Player.Screen());
+            Click(Weapon + "WeaponScrollView/Grid/WeaponItem(Clone)[3]");
             Click(Weapon + "BuyFrame/BtnBuy");
             Assert.Equal(Lang("POPUP_NEED_STAR_TITLE"), Label("UIRootMain4/CommonPopup/LabelTitle"));
             Click("UIRootMain4/CommonPopup/BtnOK");

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Xml;
 using UnityEngine;
@@ -121,7 +122,7 @@ public static class Player
 
     static string Send(string path, string message, object arg)
     {
-        GameObject go = GameObject.Find(path);
+        GameObject go = FindPath(path);
         if (go == null)
         {
             return "no active object at " + path + Environment.NewLine;
@@ -152,8 +153,37 @@ public static class Player
         return sb.ToString();
     }
 
+    static GameObject FindPath(string path)
+    {
+        if (!path.Contains("["))
+        {
+            return GameObject.Find(path);
+        }
+        string[] parts = path.Trim('/').Split('/');
+        GameObject root = GameObject.Find("/" + parts[0]);
+        Transform cur = root == null ? null : root.transform;
+        for (int i = 1; i < parts.Length && cur != null; i++)
+        {
+            Match m = Regex.Match(parts[i], @"^(.*)\[(\d+)\]$");
+            string name = m.Success ? m.Groups[1].Value : parts[i];
+            int nth = m.Success ? int.Parse(m.Groups[2].Value) : 1;
+            cur = Children(cur).Where(c => c.name == name).Skip(nth - 1).FirstOrDefault();
+        }
+        return cur != null && cur.gameObject.activeInHierarchy ? cur.gameObject : null;
+    }
+
+    static IEnumerable<Transform> Children(Transform t)
+    {
+        return t.Cast<Transform>().Where(c => c != null);
+    }
+
     static string PathOf(Transform t)
     {
-        return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+        if (t.parent == null)
+        {
+            return t.name;
+        }
+        int nth = Children(t.parent).TakeWhile(c => c != t).Count(c => c.name == t.name) + 1;
+        return PathOf(t.parent) + "/" + t.name + (nth > 1 ? "[" + nth + "]" : "");
     }
 }
