@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Xml;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.SocialPlatforms;
@@ -135,6 +137,33 @@ namespace Tests
             Click("SettingPanel/BtnCredit");
             Assert.True(Shown("CreditPanel"));
             Assert.False(Shown("SettingPanel"));
+        }
+
+        [Fact]
+        public void LanguageButtonGoesThroughEveryLanguageWithItsTextsBackToEnglishAndARestartKeepsIt()
+        {
+            var keys = new XmlDocument();
+            keys.Load(Path.Combine(Resources.root, "Xml", "lang.xml"));
+            var keySet = new HashSet<string>(keys.SelectNodes("LANG/ITEM/KEY").Cast<XmlNode>().Select(n => n.InnerText.Trim()));
+            BootToHome();
+            Click("TopMenu/goBtnSetting");
+            var names = new List<string>();
+            for (int i = 0; i < 15; i++)
+            {
+                Click("SettingPanel/BtnLanguage", 3f);
+                string[] texts = Player.Screen().Split('\n').Where(l => l.Contains(": ")).Select(l => l.Substring(l.IndexOf(": ") + 2).Trim()).ToArray();
+                Assert.DoesNotContain(texts, keySet.Contains);
+                names.Add(GameObject.Find(Root + "SettingPanel/BtnLanguage/LABEL_LANGUAGE").GetComponent<UILabel>().text);
+            }
+            Assert.Equal(15, names.Distinct().Count());
+            Assert.Equal("English", names.Last());
+
+            Click("SettingPanel/BtnLanguage", 3f);
+            Click("SettingPanel/BtnLanguage", 3f);
+            Player.Execute("quit");
+            ResetEngine();
+            Boot("TitlePanel/BtnTouchToStart");
+            Assert.Equal("タッチしてスタート", GameObject.Find(Root + "TitlePanel/BtnTouchToStart/LabelTouchToStart").GetComponent<UILabel>().text);
         }
 
         [Fact]
