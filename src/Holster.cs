@@ -243,7 +243,7 @@ public class Holster : MonoBehaviour {
             Unmount(holsterCase.right);
             holsterCase.right = null;
             GameObject.Destroy(goRightWeapon);
-        }else {
+        }else if (null != holsterCase.left) {
             Unmount(holsterCase.left);
         }
 

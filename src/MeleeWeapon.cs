@@ -67,9 +67,9 @@ public class MeleeWeapon : MonoBehaviour {
     public void ResetCoolTime() {
         coolTime = 0f;
         moveHoldTime = 0f;
+        delayTime = 0f;
         if (_meleeBox.activeSelf) {
             _meleeBox.SetActive(false);
-            delayTime = 0f;
         }
     }
 

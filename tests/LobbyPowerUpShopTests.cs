@@ -228,6 +228,23 @@ namespace Tests
         }
 
         [Fact]
+        public void ExpiredBannerHidesAndTheNextPackShowsAtFullSize()
+        {
+            BootToHome();
+            GameObject frame = GameObject.Find("UIRootMain4/EmptyPanel/PromotionPackageFrame");
+            SavedPromotionData spd = GM.promotionMgr.cachedSpd;
+            spd.exposureTime = GHelper.GetUnixTimestampWithUtc() - 1;
+            Engine.RunFor(2f);
+            Assert.False(frame.activeSelf);
+
+            spd.exposureTime -= GM.promotionMgr.cachedPromotionPack.exposurePeriod;
+            Click("BottomMenu/goBtnShop");
+            Click("BottomMenu/goBtnEmpty");
+            Assert.True(frame.activeSelf);
+            Assert.Equal(Vector3.one, frame.transform.localScale);
+        }
+
+        [Fact]
         public void SpentStaminaRegeneratesOnTheTopBarAndSchedulesTheFullNoticeUnlessPushIsOff()
         {
             BootToHome();

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
@@ -199,6 +200,32 @@ namespace Tests
 
             var completed = gm.missionMgr.GetCompletedMissionStage().ConvertAll(cm => cm.missionID);
             Assert.Equal(new[] { 7, 15 }, completed);
+        }
+
+        [Fact]
+        public void OnACommaDecimalDeviceTheDataAndTheDamageMissionKeepTheirDecimals()
+        {
+            CultureInfo device = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Boot();
+                Player.Execute("click UIRootMain4/CommonPopup/BtnClose");
+                Player.Execute("click UIRootMain4/BottomMenu/goBtnMap");
+                Player.Execute("click UIRootMain4/MapPanel/StageScrollView/Grid/1-1");
+                Player.Execute("click UIRootMain4/MapPanel/BtnSelect");
+                Engine.RunFor(1f);
+                Assert.Contains("Mission3/LabelMissionName: Clear taking less than 50% damage", Player.Screen());
+
+                GameMgr gm = PlayStage(1010);
+                Assert.Equal(0.5f, gm.dataMgr.GetItemDataByID<WeaponMeleeData>(1201).coolTime);
+                gm.missionMgr.WriteAboutHeroDamage(40, 100);
+                Assert.Empty(gm.missionMgr.GetCompletedMissionStage());
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = device;
+            }
         }
 
         [Fact]

@@ -173,6 +173,8 @@ public class GameMgr : Singleton<GameMgr> {
 				goParentMgr = new GameObject("ParentMgrs");
 				parentMgr = goParentMgr.AddComponent<ParentMgr>();
 				parentMgr.Ready();
+			} else {
+				parentMgr = goParentMgr.GetComponent<ParentMgr>();
 			}
 		}
 

@@ -6,7 +6,7 @@ using UnityEngine;
 public class PrefabLoaderInPlay : MonoBehaviour
 {
     Dictionary<string, GameObject> _prefabs = new Dictionary<string, GameObject>();
-    Dictionary<string, AssetBundle> _bundles = new Dictionary<string, AssetBundle>();
+    Dictionary<string, AssetBundleCreateRequest> _bundles = new Dictionary<string, AssetBundleCreateRequest>();
 
     public IEnumerator Ready()
     {
@@ -51,18 +51,18 @@ public class PrefabLoaderInPlay : MonoBehaviour
 
     public IEnumerator LoadPrefab(string bundlePath, string prefabName)
     {
-        AssetBundle bundle = null;
-        if (!_bundles.TryGetValue(bundlePath, out bundle))
+        AssetBundleCreateRequest bundleRequest = null;
+        if (!_bundles.TryGetValue(bundlePath, out bundleRequest))
         {
-            AssetBundleCreateRequest bundleRequest = AssetBundle.LoadFromFileAsync(Path.Combine(Application.streamingAssetsPath, bundlePath));
-            yield return bundleRequest;
+            bundleRequest = AssetBundle.LoadFromFileAsync(Path.Combine(Application.streamingAssetsPath, bundlePath));
+            _bundles.Add(bundlePath, bundleRequest);
+        }
+        yield return bundleRequest;
 
-            bundle = bundleRequest.assetBundle;
-            if (null == bundle)
-            {
-                yield break;
-            }
-            _bundles.Add(bundlePath, bundle);
+        AssetBundle bundle = bundleRequest.assetBundle;
+        if (null == bundle)
+        {
+            yield break;
         }
 
         AssetBundleRequest assetRequest = bundle.LoadAssetAsync<GameObject>(prefabName);
@@ -77,9 +77,12 @@ public class PrefabLoaderInPlay : MonoBehaviour
 
     void OnDestroy()
     {
-        foreach (AssetBundle bundle in _bundles.Values)
+        foreach (AssetBundleCreateRequest bundleRequest in _bundles.Values)
         {
-            bundle.Unload(false);
+            if (null != bundleRequest.assetBundle)
+            {
+                bundleRequest.assetBundle.Unload(false);
+            }
         }
         _bundles.Clear();
     }

@@ -19,7 +19,6 @@ public class SpawnerZombiePivotTarget : MonoBehaviour {
     public int lastRepeatCount;
 
     int _dummiesWaveIndex = -1;
-    int _dummyMarksIndex;
 
     List<DummiesPack> _dummiesList = new List<DummiesPack>();
 
@@ -129,9 +128,9 @@ public class SpawnerZombiePivotTarget : MonoBehaviour {
             randomIndexList[i] = randomIndexList[randomIndex];
             randomIndexList[randomIndex] = temp;
         }
-        _dummyMarksIndex = 0;
-        while (_dummyMarksIndex < dummiesPack.dummyMarks.Length) {
-            int randomIndex = randomIndexList[_dummyMarksIndex];
+        int dummyMarksIndex = 0;
+        while (dummyMarksIndex < dummiesPack.dummyMarks.Length) {
+            int randomIndex = randomIndexList[dummyMarksIndex];
             DummyZombieMark dzm = dummiesPack.dummyMarks[randomIndex];
             Singleton<GameMgr>.Instance.stageMgr.GenerateZombieBy(
                 dzm.zombieEnum,
@@ -142,7 +141,7 @@ public class SpawnerZombiePivotTarget : MonoBehaviour {
                 dzm.spawnTerm,
                 this.target
             );
-            _dummyMarksIndex++;
+            dummyMarksIndex++;
             yield return StartCoroutine(Singleton<GameMgr>.Instance.WaitForHeroLifeTime(this.monsterSpawnTerm));
         }
     }

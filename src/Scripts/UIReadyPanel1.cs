@@ -51,11 +51,11 @@ public class UIReadyPanel1 : MonoBehaviour
 
         if(spty == null){ return; }
 
-        for(int i = 0 ; i < spty.missionIDs.Count ; ++i){
+        for(int i = 0 ; i < missionFields.Length ; ++i){
             var mf = missionFields[i];
             mf.missionID = 0;
             
-            if(missionFields.Length <= i){
+            if(spty.missionIDs.Count <= i){
                 SetMissionFieldToEmpty(mf);
                 continue;
             }

@@ -179,7 +179,7 @@ public class HeroAutoPlay : MonoBehaviour
                 dist_cache = dist;
 
                 dstat.isNear = true;
-                if (dstat.nearestDist < dist)
+                if (0f >= dstat.nearestDist || dist < dstat.nearestDist)
                 {
                     dstat.nearestDist = dist;
                 }

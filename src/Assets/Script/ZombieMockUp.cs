@@ -85,7 +85,7 @@ public class ZombieMockUp : MonoBehaviour
 			_angry = _angry + (Time.deltaTime * _angryFactor);
 			_peace = 0f;
 			_walk = _walk + (Time.deltaTime * _walkFactor);
-			GetComponent<Rigidbody>().AddForce(0f, GetComponent<Rigidbody>().velocity.y, 0f, ForceMode.VelocityChange);
+			GetComponent<Rigidbody>().velocity = new Vector3(0f, GetComponent<Rigidbody>().velocity.y, 0f);
 
 		}else if( stateInfo.fullPathHash == stateTurn ){
 			if( _lastState != stateInfo.fullPathHash ){
@@ -93,10 +93,10 @@ public class ZombieMockUp : MonoBehaviour
 				_walkDir = _walkDir.normalized;
 			}
 			GetComponent<Rigidbody>().MoveRotation(Quaternion.Lerp(transform.rotation, Quaternion.LookRotation(_walkDir, Vector3.zero), Time.deltaTime));
-			GetComponent<Rigidbody>().AddForce(0f, GetComponent<Rigidbody>().velocity.y, 0f, ForceMode.VelocityChange);
+			GetComponent<Rigidbody>().velocity = new Vector3(0f, GetComponent<Rigidbody>().velocity.y, 0f);
 
 		}else if( stateInfo.fullPathHash == stateAttack ){
-			GetComponent<Rigidbody>().AddForce(0f, GetComponent<Rigidbody>().velocity.y, 0f, ForceMode.VelocityChange);
+			GetComponent<Rigidbody>().velocity = new Vector3(0f, GetComponent<Rigidbody>().velocity.y, 0f);
 
 			_angry = 0f;
 			_peace = _peace + (Time.deltaTime * _peaceFactor);

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Globalization;
 using System.Xml;
 using System.Text;
 using System.Collections;
@@ -209,15 +210,15 @@ public class DataMgr : MonoBehaviour
 
         foreach (XmlNode xn in xnList)
         {
-            float.TryParse(xn["KNOCKBACK_FACTOR"].InnerText, out this.conf.knockFactor);
-            float.TryParse(xn["KNOCKBACK_TIME"].InnerText, out this.conf.knockBackTime);
-            float.TryParse(xn["KNOCKBACK_ACCEL"].InnerText, out this.conf.knockBackAccel);
-            float.TryParse(xn["KNOCKBACK_HOLD_TIME"].InnerText, out this.conf.knockBackHoldTime);
-            float.TryParse(xn["GRAVITY"].InnerText, out this.conf.gravity);
-            float.TryParse(xn["RANDOM_ITEM_PERIOD"].InnerText, out this.conf.randomItemPeriodTime);
+            float.TryParse(xn["KNOCKBACK_FACTOR"].InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out this.conf.knockFactor);
+            float.TryParse(xn["KNOCKBACK_TIME"].InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out this.conf.knockBackTime);
+            float.TryParse(xn["KNOCKBACK_ACCEL"].InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out this.conf.knockBackAccel);
+            float.TryParse(xn["KNOCKBACK_HOLD_TIME"].InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out this.conf.knockBackHoldTime);
+            float.TryParse(xn["GRAVITY"].InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out this.conf.gravity);
+            float.TryParse(xn["RANDOM_ITEM_PERIOD"].InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out this.conf.randomItemPeriodTime);
             int.TryParse(xn["MAX_LEVEL"].InnerText, out this.conf.heroMaxLevel);
-            float.TryParse(xn["OVERKILL_PERCENT"].InnerText, out this.conf.overkillPercent);
-            float.TryParse(xn["CMD_BUFFER_DURATION"].InnerText, out this.conf.cmdBufferDuration);
+            float.TryParse(xn["OVERKILL_PERCENT"].InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out this.conf.overkillPercent);
+            float.TryParse(xn["CMD_BUFFER_DURATION"].InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out this.conf.cmdBufferDuration);
             string[] strDefaultStages = xn["DEFAULT_STAGE"].InnerText.Split(GCVs.SEP_COMA_SPACE_TAB, StringSplitOptions.RemoveEmptyEntries);
             foreach (string strStageID in strDefaultStages)
             {
@@ -242,8 +243,8 @@ public class DataMgr : MonoBehaviour
             int.TryParse(xn["BASE_THROW_WEAPON_ID"].InnerText, out this.conf.baseThrowWeaponID);
 
             int.TryParse(xn["MONEY_DROP_RATE"].InnerText, out this.conf.moenyDropRate);
-            float.TryParse(xn["MONEY_ASSIGN_RATE"].InnerText, out this.conf.moneyAssignRate);
-            float.TryParse(xn["MONEY_SUM_VARIATION"].InnerText, out this.conf.moneySumVariation);
+            float.TryParse(xn["MONEY_ASSIGN_RATE"].InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out this.conf.moneyAssignRate);
+            float.TryParse(xn["MONEY_SUM_VARIATION"].InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out this.conf.moneySumVariation);
 
             int.TryParse(xn["STAGE_FAILURE_TIP_COUNT"].InnerText, out this.conf.stageFailureTipCount);
             int.TryParse(xn["RATEIT_FIRST_COUNT"].InnerText, out this.conf.rateItFirstCount);
@@ -484,7 +485,7 @@ public class DataMgr : MonoBehaviour
 
             int.TryParse(xn["CRT_RATE"].InnerText, out weaponData.crtRate);
 
-            float.TryParse(xn["CRT_DMG_RATE"].InnerText, out weaponData.crtDmgRate);
+            float.TryParse(xn["CRT_DMG_RATE"].InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out weaponData.crtDmgRate);
 
             int.TryParse(xn["PROJECTILE_NUM"].InnerText, out weaponData.bullet);
 
@@ -498,23 +499,23 @@ public class DataMgr : MonoBehaviour
 
             int.TryParse(xn["BURST"].InnerText, out weaponData.burst);
 
-            float.TryParse(xn["RANGE"].InnerText, out weaponData.range);
+            float.TryParse(xn["RANGE"].InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out weaponData.range);
 
-            float.TryParse(xn["RANGE_AI"].InnerText, out weaponData.rangeAI);
+            float.TryParse(xn["RANGE_AI"].InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out weaponData.rangeAI);
 
-            float.TryParse(xn["REPEAT"].InnerText, out weaponData.repeat);
+            float.TryParse(xn["REPEAT"].InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out weaponData.repeat);
 
-            float.TryParse(xn["KNOCKBACK"].InnerText, out weaponData.knockBack);
+            float.TryParse(xn["KNOCKBACK"].InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out weaponData.knockBack);
 
-            float.TryParse(xn["ATTACK_RANGE"].InnerText, out weaponData.attackRange);
+            float.TryParse(xn["ATTACK_RANGE"].InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out weaponData.attackRange);
 
-            float.TryParse(xn["RELOAD_TIME"].InnerText, out weaponData.reloadTime);
+            float.TryParse(xn["RELOAD_TIME"].InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out weaponData.reloadTime);
 
-            float.TryParse(xn["RELOAD_ADD_TIME"].InnerText, out weaponData.reloadAddTime);
+            float.TryParse(xn["RELOAD_ADD_TIME"].InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out weaponData.reloadAddTime);
 
-            float.TryParse(xn["MOUNT_DELAY"].InnerText, out weaponData.mountDelay);
+            float.TryParse(xn["MOUNT_DELAY"].InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out weaponData.mountDelay);
 
-            float.TryParse(xn["RAGDOLL_FORCE"].InnerText, out weaponData.ragdollForce);
+            float.TryParse(xn["RAGDOLL_FORCE"].InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out weaponData.ragdollForce);
 
             bool.TryParse(xn["UNLIMITED"].InnerText, out weaponData.isUnlimited);
 
@@ -701,21 +702,21 @@ public class DataMgr : MonoBehaviour
 
             int.TryParse(xn["CRITICAL_RATE"].InnerText, out weaponMeleeData.crtRate);
 
-            float.TryParse(xn["COOL_TIME"].InnerText, out weaponMeleeData.coolTime);
+            float.TryParse(xn["COOL_TIME"].InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out weaponMeleeData.coolTime);
 
-            float.TryParse(xn["MOVE_HOLD_TIME"].InnerText, out weaponMeleeData.moveHoldTime);
+            float.TryParse(xn["MOVE_HOLD_TIME"].InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out weaponMeleeData.moveHoldTime);
 
-            float.TryParse(xn["RANGE_DELAY_TIME"].InnerText, out weaponMeleeData.rangeDelayTime);
+            float.TryParse(xn["RANGE_DELAY_TIME"].InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out weaponMeleeData.rangeDelayTime);
 
-            float.TryParse(xn["KNOCKBACK"].InnerText, out weaponMeleeData.knockBack);
+            float.TryParse(xn["KNOCKBACK"].InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out weaponMeleeData.knockBack);
 
-            float.TryParse(xn["KNOCKBACK_RANGE"].InnerText, out weaponMeleeData.knockBackRange);
+            float.TryParse(xn["KNOCKBACK_RANGE"].InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out weaponMeleeData.knockBackRange);
 
-            float.TryParse(xn["LIFE_TIME"].InnerText, out weaponMeleeData.lifeTime);
+            float.TryParse(xn["LIFE_TIME"].InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out weaponMeleeData.lifeTime);
 
-            float.TryParse(xn["DELAY_TIME"].InnerText, out weaponMeleeData.delayTime);
+            float.TryParse(xn["DELAY_TIME"].InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out weaponMeleeData.delayTime);
 
-            float.TryParse(xn["RAGDOLL_FORCE"].InnerText, out weaponMeleeData.ragdollForce);
+            float.TryParse(xn["RAGDOLL_FORCE"].InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out weaponMeleeData.ragdollForce);
         }
     }
 
@@ -763,11 +764,11 @@ public class DataMgr : MonoBehaviour
             }
             zombiePty.skillTree.TrimExcess();
 
-            float.TryParse(xn["VELOCITY"].InnerText, out zombiePty.velocity);
+            float.TryParse(xn["VELOCITY"].InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out zombiePty.velocity);
 
-            float.TryParse(xn["KNOCKBACK_RANGE_RTE"].InnerText, out zombiePty.kbRangeRte);
+            float.TryParse(xn["KNOCKBACK_RANGE_RTE"].InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out zombiePty.kbRangeRte);
 
-            float.TryParse(xn["KNOCKBACK_MELEE_RTE"].InnerText, out zombiePty.kbMeleeRte);
+            float.TryParse(xn["KNOCKBACK_MELEE_RTE"].InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out zombiePty.kbMeleeRte);
 
             if (xn["DROP_ID"] != null)
                 int.TryParse(xn["DROP_ID"].InnerText, out zombiePty.dropID);
@@ -842,13 +843,13 @@ public class DataMgr : MonoBehaviour
             heroProperty.heroName = xn["NAME"].InnerText;
             heroProperty.prefabHero = xn["PREFAB_HERO"].InnerText;
             int.TryParse(xn["HP"].InnerText, out heroProperty.hp);
-            float.TryParse(xn["VELOCITY_RUN"].InnerText, out heroProperty.velRun);
-            float.TryParse(xn["VELOCITY_JUMP"].InnerText, out heroProperty.velJump);
-            float.TryParse(xn["JUMP1_HEIGHT"].InnerText, out heroProperty.jump1Height);
-            float.TryParse(xn["JUMP2_HEIGHT"].InnerText, out heroProperty.jump2Height);
+            float.TryParse(xn["VELOCITY_RUN"].InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out heroProperty.velRun);
+            float.TryParse(xn["VELOCITY_JUMP"].InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out heroProperty.velJump);
+            float.TryParse(xn["JUMP1_HEIGHT"].InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out heroProperty.jump1Height);
+            float.TryParse(xn["JUMP2_HEIGHT"].InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out heroProperty.jump2Height);
             int.TryParse(xn["REVIVAL_HARD_CURRENCY"].InnerText, out heroProperty.revivalHardCurrency);
             int.TryParse(xn["REVIVAL_MAX_NUM"].InnerText, out heroProperty.revivalMaxNum);
-            float.TryParse(xn["REVIVAL_EXPENSE_INCREASE"].InnerText, out heroProperty.revivalExpenseIncrease);
+            float.TryParse(xn["REVIVAL_EXPENSE_INCREASE"].InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out heroProperty.revivalExpenseIncrease);
 
             this._heroPack.Add(heroProperty.id, heroProperty);
         }
@@ -880,7 +881,7 @@ public class DataMgr : MonoBehaviour
 
             int.TryParse(xn["CRI"].InnerText, out heroLv.critical);
             
-            float.TryParse(xn["RELOAD_RATE"].InnerText, out heroLv.reloadRate);
+            float.TryParse(xn["RELOAD_RATE"].InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out heroLv.reloadRate);
 
             int.TryParse(xn["MELEE_ATK"].InnerText, out heroLv.meleeAtk);
 
@@ -937,13 +938,13 @@ public class DataMgr : MonoBehaviour
 
             int.TryParse(xn["ATK"].InnerText, out skillData.atk);
 
-            float.TryParse(xn["COOL_TIME"].InnerText, out skillData.maxCoolTime);
+            float.TryParse(xn["COOL_TIME"].InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out skillData.maxCoolTime);
 
-            float.TryParse(xn["MOVE_HOLD_TIME"].InnerText, out skillData.maxMoveHoldTime);
+            float.TryParse(xn["MOVE_HOLD_TIME"].InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out skillData.maxMoveHoldTime);
 
-            float.TryParse(xn["DELAY_TIME"].InnerText, out skillData.delayTime);
+            float.TryParse(xn["DELAY_TIME"].InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out skillData.delayTime);
 
-            float.TryParse(xn["LIFE_TIME"].InnerText, out skillData.lifTime);
+            float.TryParse(xn["LIFE_TIME"].InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out skillData.lifTime);
 
             float minCoolTime = skillData.delayTime + skillData.lifTime;
             if (skillData.maxCoolTime < minCoolTime)
@@ -951,7 +952,7 @@ public class DataMgr : MonoBehaviour
                 skillData.maxCoolTime = minCoolTime;
             }
 
-            float.TryParse(xn["KNOCKBACK"].InnerText, out skillData.knockBack);
+            float.TryParse(xn["KNOCKBACK"].InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out skillData.knockBack);
 
             this._skillPackByID.Add(skillData.skillID, skillData);
         }
@@ -1312,7 +1313,7 @@ public class DataMgr : MonoBehaviour
                 for (int i = 0; i < DataMgr.maxItemLv; ++i)
                 {
                     ItemLvHealth itemLvHealth = itemTbl[i] as ItemLvHealth;
-                    float.TryParse(xn["LV" + (i + 1)].InnerText, out itemLvHealth.largeRate);
+                    float.TryParse(xn["LV" + (i + 1)].InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out itemLvHealth.largeRate);
                 }
             }
         );
@@ -1343,7 +1344,7 @@ public class DataMgr : MonoBehaviour
                 for (int i = 0; i < DataMgr.maxItemLv; ++i)
                 {
                     ItemLvDamageUp itemLvDmgUp = itemTbl[i] as ItemLvDamageUp;
-                    float.TryParse(xn["LV" + (i + 1)].InnerText, out itemLvDmgUp.atkRate);
+                    float.TryParse(xn["LV" + (i + 1)].InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out itemLvDmgUp.atkRate);
                 }
             }
         );
@@ -1355,7 +1356,7 @@ public class DataMgr : MonoBehaviour
                 for (int i = 0; i < DataMgr.maxItemLv; ++i)
                 {
                     ItemLvDamageUp itemLvDmgUp = itemTbl[i] as ItemLvDamageUp;
-                    float.TryParse(xn["LV" + (i + 1)].InnerText, out itemLvDmgUp.duration);
+                    float.TryParse(xn["LV" + (i + 1)].InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out itemLvDmgUp.duration);
                 }
             }
         );
@@ -1386,7 +1387,7 @@ public class DataMgr : MonoBehaviour
                 for (int i = 0; i < DataMgr.maxItemLv; ++i)
                 {
                     ItemLvMagazineRate itemLvMagRate = itemTbl[i] as ItemLvMagazineRate;
-                    float.TryParse(xn["LV" + (i + 1)].InnerText, out itemLvMagRate.magRate);
+                    float.TryParse(xn["LV" + (i + 1)].InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out itemLvMagRate.magRate);
                 }
             }
         );
@@ -1589,7 +1590,7 @@ public class DataMgr : MonoBehaviour
                 for (int i = 0; i < DataMgr.maxItemLv; ++i)
                 {
                     ItemLvExMagazine itemLvExMag = itemTbl[i] as ItemLvExMagazine;
-                    float.TryParse(xn["LV" + (i + 1)].InnerText, out itemLvExMag.rate);
+                    float.TryParse(xn["LV" + (i + 1)].InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out itemLvExMag.rate);
                 }
             }
         );
@@ -1636,7 +1637,7 @@ public class DataMgr : MonoBehaviour
                 for (int i = 0; i < DataMgr.maxItemLv; ++i)
                 {
                     ItemLvGear itemLvGear = itemTbl[i] as ItemLvGear;
-                    float.TryParse(xn["LV" + (i + 1)].InnerText, out itemLvGear.rate);
+                    float.TryParse(xn["LV" + (i + 1)].InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out itemLvGear.rate);
                 }
             }
         );

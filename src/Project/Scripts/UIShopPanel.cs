@@ -234,6 +234,7 @@ public class UIShopPanel : MonoBehaviour {
 		HeroLv heroLv = Singleton<GameMgr>.Instance.dataMgr.GetHeroLv(Singleton<GameMgr>.Instance.savedData.heroLv);
 		int maxStamina = heroLv.stamina + Singleton<GameMgr>.Instance.savedData.staminaEx;
 		StageProperty spty = Singleton<GameMgr>.Instance.dataMgr.GetStagePropertyByID(Singleton<GameMgr>.Instance.savedData.cachedHighStageID);
+		int staminaQty = (spty == null)? pitem.qty.GetValue() : spty.stamina;
 
 		if (maxStamina <= Singleton<GameMgr>.Instance.savedData.stamina ) {
 			UIRootMain4 main4 = GetComponentInParent<UIRootMain4>();
@@ -247,8 +248,8 @@ public class UIShopPanel : MonoBehaviour {
 				long before = Singleton<GameMgr>.Instance.savedData.stamina;
 				Singleton<GameMgr>.Instance.gaMgr.LogEvent("EconomyStats", "FoodPurchase", pitem.itemID.ToString(), before);
 				
-				Singleton<GameMgr>.Instance.savedData.ChargeStamina( spty.stamina, -1);
-				Singleton<GameMgr>.Instance.achieveKeeper.BoughtProductItem( pitem.itemID, spty.stamina);
+				Singleton<GameMgr>.Instance.savedData.ChargeStamina( staminaQty, -1);
+				Singleton<GameMgr>.Instance.achieveKeeper.BoughtProductItem( pitem.itemID, staminaQty);
 
 				Singleton<GameMgr>.Instance.gameSigner.SyncToCloud();
 			}
@@ -274,7 +275,7 @@ public class UIShopPanel : MonoBehaviour {
 					long before = Singleton<GameMgr>.Instance.savedData.stamina;
 					Singleton<GameMgr>.Instance.gaMgr.LogEvent("EconomyStats", "FoodFreePurchase", pitem.itemID.ToString(), before);
 					
-					Singleton<GameMgr>.Instance.savedData.ChargeStamina( spty.stamina, -1);					
+					Singleton<GameMgr>.Instance.savedData.ChargeStamina( staminaQty, -1);					
 					Singleton<GameMgr>.Instance.savedData.ConsumeStaminaPromo();
 				}
 			};

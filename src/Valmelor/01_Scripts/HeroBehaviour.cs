@@ -342,7 +342,10 @@ public class HeroBehaviour : MonoBehaviour
     {
         _hpc.efx.OnEffectDamage();
         _hpc.anim.SetTrigger(HeroStateMachine.hashIsBeHitRange);
-        _hpc.hs.OnDamaged();
+        if (null != _hpc.hs)
+        {
+            _hpc.hs.OnDamaged();
+        }
         Singleton<GameMgr>.Instance.cameraMgr.DoAction(GameEnums.eActionCameraDamage);
     }
 
@@ -520,7 +523,10 @@ public class HeroBehaviour : MonoBehaviour
 
     void OnHeal()
     {
-        _hpc.hs.OnHealed();
+        if (null != _hpc.hs)
+        {
+            _hpc.hs.OnHealed();
+        }
     }
 
     public void GetOnBike()

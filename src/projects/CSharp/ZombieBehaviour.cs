@@ -241,8 +241,9 @@ public class ZombieBehaviour : MonoBehaviour
             return result;
         }
 
-        if (hpTbl.TryGetValue(monsterType, out result) == false) return result;
+        int hp;
+        if (hpTbl.TryGetValue(monsterType, out hp) == false) return result;
 
-        return result;
+        return hp;
     }
 }

@@ -696,6 +696,7 @@ public class SavedData
 
 	public void SetUserID(string myUserID)
 	{
+		_userID = myUserID;
 		SecurityPlayerPrefs.SetString("UserID", myUserID);
 		SecurityPlayerPrefs.Save();
 	}

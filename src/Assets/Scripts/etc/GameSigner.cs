@@ -622,7 +622,7 @@ public class GameSigner : MonoBehaviour
     public static Texture2D MakeScreenShot()
     {
         Texture2D tex = new Texture2D(1024, 700);
-        tex.ReadPixels(new Rect(0, 0, Screen.width, (Screen.width / 1024) * 700), 0, 0);
+        tex.ReadPixels(new Rect(0, 0, Screen.width, Screen.width * 700 / 1024), 0, 0);
 
         return tex;
     }

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using fastJSON;
 
 public class StageClearHunt : StageClear
@@ -22,7 +23,7 @@ public class StageClearHunt : StageClear
         reqKillCount = tReqKillCount;
 
         float tReqLimitTime = 0;
-        float.TryParse(stageMgr.pty.clearArgs[1], out tReqLimitTime);
+        float.TryParse(stageMgr.pty.clearArgs[1], NumberStyles.Float, CultureInfo.InvariantCulture, out tReqLimitTime);
         reqLimitTime = tReqLimitTime;
 
         stageMgr.StartCoroutine(WaitForLimitTime());

@@ -131,7 +131,7 @@ public class UICharacterPanel : MonoBehaviour
         {
             meleeData = Singleton<GameMgr>.Instance.dataMgr.GetItemDataByID<WeaponMeleeData>(invItemPrimary.itemID);
         }
-        labelKick.text = GHelper.TryStringFormat("{0}", meleeData.atk + heroLv.meleeAtk);
+        labelKick.text = GHelper.TryStringFormat("{0}", (null != meleeData ? meleeData.atk : 0) + heroLv.meleeAtk);
     }
 
     public void OnChangedLang()

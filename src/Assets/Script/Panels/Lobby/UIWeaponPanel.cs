@@ -76,8 +76,8 @@ public class UIWeaponPanel : MonoBehaviour {
 			WeaponLv lv = Singleton<GameMgr>.Instance.dataMgr.GetWeaponLv(inv.itemID, inv.level);
 			
 			// 강화 화폐.
-			this.uiUpgradeFrame.spriteHardCurrency.enabled = GameEnums.eHardCurrency == lv.paymentType;
-			this.uiUpgradeFrame.spriteSoftCurrency.enabled = GameEnums.eSoftCurrency == lv.paymentType;
+			this.uiUpgradeFrame.spriteHardCurrency.enabled = null != lv && GameEnums.eHardCurrency == lv.paymentType;
+			this.uiUpgradeFrame.spriteSoftCurrency.enabled = null != lv && GameEnums.eSoftCurrency == lv.paymentType;
 			
 			// 강화 가격.
 			uiUpgradeFrame.labelPrice.text = GHelper.TryStringFormat("{0}", "Max");

@@ -18,7 +18,7 @@ public class UICurrencyWidget : MonoBehaviour {
 				yield return null;
 			}
 			else {
-				countingCurrency += Mathf.CeilToInt(0.25f * gapCount);
+				countingCurrency += (0 < gapCount) ? Mathf.CeilToInt(0.25f * gapCount) : Mathf.FloorToInt(0.25f * gapCount);
 				this.labelCurrency.text = GHelper.TryStringFormat("{0}", countingCurrency);
 				yield return new WaitForSeconds(0.05f);
 			}

@@ -2,6 +2,7 @@ using DG.Tweening;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml.Serialization;
 using UnityEngine;
 
@@ -476,7 +477,7 @@ public class StageClearSurvivalTime : StageClear
     public override void Strategize(StageMgr thatStageMgr)
     {
         base.Strategize(thatStageMgr);
-        float.TryParse(stageMgr.pty.clearArgs[0], out reqSurvivalTime);
+        float.TryParse(stageMgr.pty.clearArgs[0], NumberStyles.Float, CultureInfo.InvariantCulture, out reqSurvivalTime);
         _contentFormat = GHelper.TryStringFormat(_contentFormat, GHelper.TryStringFormat("{0:D2}:{1:D2}", (int)reqSurvivalTime / 60, (int)reqSurvivalTime % 60));
         _contentFormat2 = Singleton<GameMgr>.Instance.dataMgr.GetLang(stageMgr.pty.clearArgs[1]);
         PropEscapeArea[] propEscapeAreaList = stageMgr.GetComponentsInChildren<PropEscapeArea>(true);

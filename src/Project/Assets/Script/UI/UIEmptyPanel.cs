@@ -111,6 +111,7 @@ public class UIEmptyPanel : MonoBehaviour
         // 보여지는 패키지의 남은 시간이 만료되었다면 이 프레임을 감춘다.
         goPromotionPackageFrame.transform.DOScale(0.1f, 0.3f).OnComplete(() => {
             goPromotionPackageFrame.SetActive(false);
+            goPromotionPackageFrame.transform.localScale = Vector3.one;
         });
     }
     

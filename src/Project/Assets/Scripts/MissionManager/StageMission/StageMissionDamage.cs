@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 
 public class StageMissionDamage : StageMission
 {
@@ -10,7 +11,7 @@ public class StageMissionDamage : StageMission
 
 	protected override void SetParams(params string[] param)
 	{
-        _percentage = float.Parse(param[0]);
+        _percentage = float.Parse(param[0], CultureInfo.InvariantCulture);
 	}
 
 	public void OnWrite(int curHealth, int maxHealth)

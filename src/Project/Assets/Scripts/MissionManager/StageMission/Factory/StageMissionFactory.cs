@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 
 public static class StageMissionFactory
 {
@@ -37,7 +38,7 @@ public static class StageMissionFactory
 
 			case GameEnums.eMissionDamage:
 				float value = 0;
-				float.TryParse( args[ 0 ], out value );
+				float.TryParse( args[ 0 ], NumberStyles.Float, CultureInfo.InvariantCulture, out value );
 				content = GHelper.TryStringFormat( tempContent, GHelper.TryStringFormat("{0:F0}", value * 100) );
 				
 				break;
