@@ -58,11 +58,9 @@ public class GaMgr : MonoBehaviour {
 	}
 
 	public void StopSession() {
-		taskQueue.Add(() => {
-			if(null!=ga) {
-				ga.StopSession();
-			}
-		});
+		if(null!=ga) {
+			ga.StopSession();
+		}
 	}
 
 	public IEnumerator QueueTask() {

@@ -45,5 +45,6 @@ public class HttpRequest
             _onError(www, this);
         }
         _onFinish(www, this);
+        www.Dispose();
     }
 }

@@ -575,7 +575,8 @@ public class ZombieAIThrower : ZombieAIBase
         else if (behit.dmgOwner1 != GameEnums.eDamageOwnerKick)
         { 
             if (_baseLayerInfo.fullPathHash == stateIdle ||
-                _baseLayerInfo.fullPathHash == stateWalkToOppositeDirection)
+                _baseLayerInfo.fullPathHash == stateWalk ||
+                _baseLayerInfo.fullPathHash == stateWalkBackward)
             {
                 _zpc.anim.SetTrigger(hashIsBeHitRange);
             }

@@ -1318,7 +1318,10 @@ public class SavedData
 	public int CountTutorial(int tutorialID)
 	{
 		int times = -1;
-		_clearTutorials.TryGetValue(tutorialID, out times);
+		if (false == _clearTutorials.TryGetValue(tutorialID, out times))
+		{
+			return -1;
+		}
 		return times;
 	}
 

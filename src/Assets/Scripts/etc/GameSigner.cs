@@ -476,6 +476,7 @@ public class GameSigner : MonoBehaviour
                         catch (System.Exception)
                         {
                             Singleton<GameMgr>.Instance.gaMgr.LogEvent("UserStats", "ExceptionPlayData", Singleton<GameMgr>.Instance.savedData.GetShortUserID(), resLoadBody.resData.Length);
+                            resLoadBody.SetStatus(GameDataResponseStatus.InternalError);
                         }
 
                         if (!string.IsNullOrEmpty(toConvertJsonStr))

@@ -34,7 +34,7 @@ public class Bullet : MonoBehaviour
 		maxDist = wrd.range;
 
 		int probability = MT19937.Range(0, 100);
-		isPenetration = probability <= wrd.penRate ? true : false;
+		isPenetration = probability < wrd.penRate ? true : false;
 
 		penetrationList.Clear();
 	}

@@ -52,8 +52,11 @@ public class GunEFX : MonoBehaviour
 
 		grapRotation = _trGrab.transform.localRotation;
 
-		cachedMuzzleLight = muzzleLight.GetComponent<Light>();
-		cachedMuzzleLight.enabled = false;
+		if (null != muzzleLight)
+		{
+			cachedMuzzleLight = muzzleLight.GetComponent<Light>();
+			cachedMuzzleLight.enabled = false;
+		}
 	}
 
 	void OnDisable()

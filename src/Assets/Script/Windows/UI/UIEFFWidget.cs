@@ -43,7 +43,7 @@ public class UIEFFWidget : MonoBehaviour {
 					spriteHitScreen.alpha = delta;
 				}, 0f, 0.7f, 0.4f)
 				.SetEase(Ease.InOutQuart)
-				.SetLoops(1, LoopType.Yoyo)
+				.SetLoops(2, LoopType.Yoyo)
 				.OnComplete(() => {
 					spriteHitScreen.gameObject.SetActive(false);
 				});

@@ -220,7 +220,7 @@ public class StageMgr : MonoBehaviour
         if (0 < killedZpc.pty.dropID)
         {
             int probabilityEvent = MT19937DropItem.Range(0, 100);//[minValue, maxValue)
-            if (killedZpc.pty.dropRate >= probabilityEvent)
+            if (killedZpc.pty.dropRate > probabilityEvent)
             {
                 DropItem itemPerZombie = Singleton<GameMgr>.Instance.dataMgr.GetItemDataByID<DropItem>(killedZpc.pty.dropID);
                 if (itemPerZombie != null)
@@ -435,7 +435,7 @@ public class StageClearBreak : StageClear
 
         PropEscapeArea propEscapeArea = stageMgr.GetComponentInChildren<PropEscapeArea>();
         Collider collider = propEscapeArea.GetComponent<Collider>();
-        float halfLen = collider.bounds.size.x * 0.5f * collider.transform.localScale.x;
+        float halfLen = collider.bounds.size.x * 0.5f;
 
         do
         {
@@ -507,7 +507,7 @@ public class StageClearSurvivalTime : StageClear
 
         selectedEscapeArea.gameObject.SetActive(true);
         Collider collider = selectedEscapeArea.GetComponent<Collider>();
-        float halfLen = collider.bounds.size.x * 0.5f * collider.transform.localScale.x;
+        float halfLen = collider.bounds.size.x * 0.5f;
         _contentFormat = _contentFormat2;
         stageMgr.OnChangedClearCondition();
         _progressForamt = string.Empty;
@@ -633,7 +633,7 @@ public class StageClearChase : StageClear
 
         PropEscapeAreaForZombie propEscapeAreaForZombie = stageMgr.GetComponentInChildren<PropEscapeAreaForZombie>();
         Collider collider = propEscapeAreaForZombie.GetComponent<Collider>();
-        float halfLen = collider.bounds.size.x * 0.5f * collider.transform.localScale.x;
+        float halfLen = collider.bounds.size.x * 0.5f;
 
         do
         {

@@ -9,6 +9,11 @@ public class UIZombieHPBar : MonoBehaviour {
 
     public void Bind(ZombiePropertyCache thatZpc)
     {
+        if (null != zpc)
+        {
+            zpc.onDamage -= OnDamaged;
+            zpc.onDie -= OnDied;
+        }
         zpc = thatZpc;
         trPivot = zpc.boneHeadTr;
 

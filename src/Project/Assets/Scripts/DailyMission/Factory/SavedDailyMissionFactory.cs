@@ -114,7 +114,7 @@ public static class SavedDailyMissionFactory
 						//최소 70
 						rewardQTY = rewardQTY + 70;
 						
-						rewardQTY = rewardQTY + (10 - (rewardQTY % 10));
+						rewardQTY = rewardQTY + (10 - (rewardQTY % 10)) % 10;
 					} break;
 
 				case GameEnums.eMDRHardCurrency:
