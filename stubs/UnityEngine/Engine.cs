@@ -257,7 +257,6 @@ namespace UnityEngine
         {
             if (obj is GameObject go)
             {
-                bool active = go.activeInHierarchy;
                 Transform[] all = go.transform.SelfAndDescendants().Reverse().ToArray();
                 foreach (Transform t in all)
                 {

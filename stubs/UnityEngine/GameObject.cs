@@ -84,8 +84,7 @@ namespace UnityEngine
             }
             else
             {
-                bool was = activeInHierarchy;
-                if (was)
+                if (activeInHierarchy)
                 {
                     Engine.Deactivate(this);
                 }
