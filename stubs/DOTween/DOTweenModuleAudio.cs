@@ -3,7 +3,7 @@ using UnityEngine;
 
 namespace DG.Tweening
 {
-    public static class ShortcutExtensionsAudio
+    public static class DOTweenModuleAudio
     {
         public static Tweener DOFade(this AudioSource target, float endValue, float duration)
         {
