@@ -289,7 +289,7 @@ public class MissionMgr : MonoBehaviour {
         }
         isPaid = true;
         dailyMission.cachedSDM.status = MSUtil.Inc(dailyMission.cachedSDM.status, MissionStatus.ePaid);
-        Singleton<GameMgr>.Instance.savedData.ChangedSavedDialyMission();
+        Singleton<GameMgr>.Instance.savedData.ChangedSavedDailyMission();
         Singleton<GameMgr>.Instance.missionMgr.OnChangedAlarm();
 
         //완료 미션은 보상 완료되었음을 알림.

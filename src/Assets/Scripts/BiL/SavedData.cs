@@ -113,7 +113,7 @@ public class SavedData
 	}
 
 	#region #ISaveload
-	public Dictionary<string, object> LocaclToDictionary()
+	public Dictionary<string, object> LocalToDictionary()
     {
         Dictionary<string, object> dicSaveData = new Dictionary<string, object>();
 		dicSaveData.Add( "GameVer", SecurityPlayerPrefs.GetString("GameVer", string.Empty) );
@@ -151,7 +151,7 @@ public class SavedData
 
 	public string LocalToJson()
 	{
-		return fastJSON.JSON.ToJSON(LocaclToDictionary());
+		return fastJSON.JSON.ToJSON(LocalToDictionary());
 	}
 
 	public void SaveToLocal()
@@ -340,8 +340,8 @@ public class SavedData
 			EquipToSlot(baseWeaponItem.serialKey);
 			var baseMeeleeWeaponItem = FindInvItemByID(GameMgr.Instance.dataMgr.conf.baseMeeleeWeaponID);
 			EquipToSlot(baseMeeleeWeaponItem.serialKey);
-			var baseThrowWeaponID = FindInvItemByID(GameMgr.Instance.dataMgr.conf.baseThrowWeaponID);
-			EquipToSlot(baseThrowWeaponID.serialKey);
+			var baseThrowWeaponItem = FindInvItemByID(GameMgr.Instance.dataMgr.conf.baseThrowWeaponID);
+			EquipToSlot(baseThrowWeaponItem.serialKey);
 		}
 		GHelper.DicToObject<int>(dic, "SavedFlags", defaultFlags, out _savedFlags);
 		_cms.Clear();
@@ -727,7 +727,7 @@ public class SavedData
 		}
 	}
 
-	public void IncreseCharacterLevel(int incAmt)
+	public void IncreaseCharacterLevel(int incAmt)
 	{
 		_heroLv.SetValue(heroLv + incAmt);
 		
@@ -753,7 +753,7 @@ public class SavedData
 			{
 				break;
 			}
-			IncreseCharacterLevel(1);
+			IncreaseCharacterLevel(1);
 			lvUp++;
 		}
 
@@ -1016,11 +1016,11 @@ public class SavedData
 		SecurityPlayerPrefs.Save();
 	}
 
-	public bool ConsumeItem(IReadOnlyInvItem invItem, Func<IReadOnlyInvItem, bool> toComsume)
+	public bool ConsumeItem(IReadOnlyInvItem invItem, Func<IReadOnlyInvItem, bool> toConsume)
 	{
 		if (null == invItem || 0 >= invItem.number) return false;
 
-		bool bConsume = toComsume(invItem);
+		bool bConsume = toConsume(invItem);
 		if (false == bConsume) return false;
 
 		SubItem(invItem.serialKey, 1);
@@ -1352,10 +1352,10 @@ public class SavedData
 		{
 			this._sdmList.Add(dailyMissions[i].cachedSDM);
 		}
-		this.ChangedSavedDialyMission();
+		this.ChangedSavedDailyMission();
 	}
 	
-	public void ChangedSavedDialyMission()
+	public void ChangedSavedDailyMission()
 	{
 		string _savedDailyMissionJson = fastJSON.JSON.ToJSON(this._sdmList);
 		if (!string.IsNullOrEmpty( _savedDailyMissionJson ))
@@ -1421,10 +1421,10 @@ public class SavedData
 	{
 		this._savedResolution.width = width;
 		this._savedResolution.height = height;
-		string savedPromotionData = fastJSON.JSON.ToJSON(_savedResolution);
-		if (!string.IsNullOrEmpty(savedPromotionData))
+		string resolutionData = fastJSON.JSON.ToJSON(_savedResolution);
+		if (!string.IsNullOrEmpty(resolutionData))
 		{
-			SecurityPlayerPrefs.SetString("ResolutionData", savedPromotionData);
+			SecurityPlayerPrefs.SetString("ResolutionData", resolutionData);
 			SecurityPlayerPrefs.Save();
 		}
 	}

@@ -353,7 +353,7 @@ public class GameSigner : MonoBehaviour
         Singleton<GameMgr>.Instance.savedData.SavePlayedTime();
 
         // 오브젝트이 json 화
-        Dictionary<string, object> localToDicts = Singleton<GameMgr>.Instance.savedData.LocaclToDictionary();
+        Dictionary<string, object> localToDicts = Singleton<GameMgr>.Instance.savedData.LocalToDictionary();
         long lastSyncTime = GHelper.GetUnixTimestampWithUtc();
         localToDicts["LastSyncTime"] = lastSyncTime;
 

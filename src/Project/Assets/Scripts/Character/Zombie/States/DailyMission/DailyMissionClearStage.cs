@@ -33,19 +33,19 @@ public class DailyMissionClearStage : DailyMission
         if (targetingType == GameEnums.eAnyStage)
         {
             ++cachedSDM.currentValue;
-            Singleton<GameMgr>.Instance.savedData.ChangedSavedDialyMission();
+            Singleton<GameMgr>.Instance.savedData.ChangedSavedDailyMission();
         }
         else if( targetingType == GameEnums.eTargetStage && targetStageID == stageID )
         {
             ++cachedSDM.currentValue;
-            Singleton<GameMgr>.Instance.savedData.ChangedSavedDialyMission();
+            Singleton<GameMgr>.Instance.savedData.ChangedSavedDailyMission();
         }
 
         if (cachedSDM.targetValue <= cachedSDM.currentValue)
         {
             //완료
             cachedSDM.status = cachedSDM.status.Inc(MissionStatus.eComplete);
-            Singleton<GameMgr>.Instance.savedData.ChangedSavedDialyMission();
+            Singleton<GameMgr>.Instance.savedData.ChangedSavedDailyMission();
         }
     }
 }

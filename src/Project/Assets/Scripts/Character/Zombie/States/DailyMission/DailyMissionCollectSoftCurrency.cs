@@ -22,7 +22,7 @@ public class DailyMissionCollectSoftCurrency : DailyMission
         if (0 < changedValue)
         {
             cachedSDM.currentValue = cachedSDM.currentValue + changedValue;
-            Singleton<GameMgr>.Instance.savedData.ChangedSavedDialyMission();
+            Singleton<GameMgr>.Instance.savedData.ChangedSavedDailyMission();
         }
 
         if (cachedSDM.targetValue <= cachedSDM.currentValue)
@@ -30,7 +30,7 @@ public class DailyMissionCollectSoftCurrency : DailyMission
             //완료
             cachedSDM.currentValue = cachedSDM.targetValue;
             cachedSDM.status = cachedSDM.status.Inc(MissionStatus.eComplete);
-            Singleton<GameMgr>.Instance.savedData.ChangedSavedDialyMission();
+            Singleton<GameMgr>.Instance.savedData.ChangedSavedDailyMission();
         }
     }
 }

@@ -22,7 +22,7 @@ public class DailyMissionComplete : DailyMission
         {
             //완료
             cachedSDM.status = cachedSDM.status.Inc(MissionStatus.eComplete);
-            Singleton<GameMgr>.Instance.savedData.ChangedSavedDialyMission();
+            Singleton<GameMgr>.Instance.savedData.ChangedSavedDailyMission();
         }
     }
 }

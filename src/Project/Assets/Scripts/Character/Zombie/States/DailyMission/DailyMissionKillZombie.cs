@@ -27,19 +27,19 @@ public class DailyMissionKillZombie : DailyMission
         if (targetZombie == GameEnums.eZombieAny)
         {
             ++cachedSDM.currentValue;
-            Singleton<GameMgr>.Instance.savedData.ChangedSavedDialyMission();
+            Singleton<GameMgr>.Instance.savedData.ChangedSavedDailyMission();
         }
         else if (targetZombie == zombieType)
         {
             ++cachedSDM.currentValue;
-            Singleton<GameMgr>.Instance.savedData.ChangedSavedDialyMission();
+            Singleton<GameMgr>.Instance.savedData.ChangedSavedDailyMission();
         }
 
         if (cachedSDM.targetValue <= cachedSDM.currentValue)
         {
             //완료
             cachedSDM.status = cachedSDM.status.Inc(MissionStatus.eComplete);
-            Singleton<GameMgr>.Instance.savedData.ChangedSavedDialyMission();
+            Singleton<GameMgr>.Instance.savedData.ChangedSavedDailyMission();
         }
     }
 }

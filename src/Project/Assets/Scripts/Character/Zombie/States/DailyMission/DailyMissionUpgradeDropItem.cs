@@ -17,14 +17,14 @@ public class DailyMissionUpgradeDropItem : DailyMission
 		if (upgradeType > GameEnums.eDropItemBoostOfFindBegin && upgradeType < GameEnums.eDropItemPickUpBegin)
         {
             ++cachedSDM.currentValue;
-            Singleton<GameMgr>.Instance.savedData.ChangedSavedDialyMission();
+            Singleton<GameMgr>.Instance.savedData.ChangedSavedDailyMission();
         }
 
         if (cachedSDM.targetValue <= cachedSDM.currentValue)
         {
             //완료
             cachedSDM.status = cachedSDM.status.Inc(MissionStatus.eComplete);
-            Singleton<GameMgr>.Instance.savedData.ChangedSavedDialyMission();
+            Singleton<GameMgr>.Instance.savedData.ChangedSavedDailyMission();
         }
     }
 }

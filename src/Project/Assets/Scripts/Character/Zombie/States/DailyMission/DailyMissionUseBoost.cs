@@ -19,14 +19,14 @@ public class DailyMissionUseBoost : DailyMission
         if (useType > GameEnums.eAmmunition && useType < GameEnums.eMineDumbLandMine)
         {
             ++cachedSDM.currentValue;
-            Singleton<GameMgr>.Instance.savedData.ChangedSavedDialyMission();
+            Singleton<GameMgr>.Instance.savedData.ChangedSavedDailyMission();
         }
 
         if (cachedSDM.targetValue <= cachedSDM.currentValue)
         {
             //완료
             cachedSDM.status = cachedSDM.status.Inc(MissionStatus.eComplete);
-            Singleton<GameMgr>.Instance.savedData.ChangedSavedDialyMission();
+            Singleton<GameMgr>.Instance.savedData.ChangedSavedDailyMission();
         }
     }
 }
