@@ -264,9 +264,9 @@ namespace Tests
                 missions.WriteAboutKillZombie(GameEnums.eZombieWalker, GameEnums.eDamageOwnerBullet, GameEnums.eGunPistol);
                 missions.WriteAboutKillZombie(GameEnums.eZombieRunner, GameEnums.eDamageOwnerKick, GameEnums.None);
                 missions.WriteAboutKillZombie(GameEnums.eZombieRunner, GameEnums.eDamageOwnerBullet, GameEnums.eGunSG);
-                missions.WirteAboutControl(GameEnums.eControlReload);
+                missions.WriteAboutControl(GameEnums.eControlReload);
             }
-            missions.WirteAboutControl(GameEnums.eControlSwap);
+            missions.WriteAboutControl(GameEnums.eControlSwap);
             missions.WriteAboutUse(GameEnums.eSlotRangePrimary);
             missions.WriteAboutUse(GameEnums.eSlotRangeSecondary);
             Assert.Equal(new[] { 3 }, missions.GetCompletedMissionStage().ConvertAll(cm => cm.missionID));
@@ -279,9 +279,9 @@ namespace Tests
             Assert.Equal(new[] { 2, 8 }, missions.GetCompletedMissionStage().ConvertAll(cm => cm.missionID));
 
             missions.ReadyStageMissions(new List<int> { 2, 3, 5, 8 });
-            missions.WirteAboutControl(GameEnums.eControlSwap);
-            missions.WirteAboutControl(GameEnums.eControlSwap);
-            missions.WirteAboutControl(GameEnums.eControlSwap);
+            missions.WriteAboutControl(GameEnums.eControlSwap);
+            missions.WriteAboutControl(GameEnums.eControlSwap);
+            missions.WriteAboutControl(GameEnums.eControlSwap);
             Assert.Equal(new[] { 5 }, missions.GetCompletedMissionStage().ConvertAll(cm => cm.missionID));
         }
 

@@ -32,7 +32,7 @@ public class AdMgr : MonoBehaviour
         _plugin.Call("requestBanner", "bottom");
     }
 
-    public void DestoryMediumBanner()
+    public void DestroyMediumBanner()
     {
         _plugin.Call("destroyBanner", "medium");
     }
@@ -47,7 +47,7 @@ public class AdMgr : MonoBehaviour
         _plugin.Call("hideBanner", "bottom");
     }
 
-    public void PreLoadForInterstital()
+    public void PreLoadForInterstitial()
     {
         if (!_isInterstitialLoaded)
         {

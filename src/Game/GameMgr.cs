@@ -138,7 +138,7 @@ public class GameMgr : Singleton<GameMgr> {
 		GameObject goUIRoot = GameObject.Find(names[names.Length-1]);
 		if(null==goUIRoot) {
 			GameObject uiRootPrefab = null;
-			yield return StartCoroutine(LoadResourceAync(prefabName, (GameObject go) => {
+			yield return StartCoroutine(LoadResourceAsync(prefabName, (GameObject go) => {
 				uiRootPrefab = go;
 			}));
 			
@@ -155,7 +155,7 @@ public class GameMgr : Singleton<GameMgr> {
 			yield return null;
 
 			GameObject prefabSoundMgr = null;
-			yield return StartCoroutine(LoadResourceAync("Prefabs/Environment/SoundMgr2", (GameObject go) => {
+			yield return StartCoroutine(LoadResourceAsync("Prefabs/Environment/SoundMgr2", (GameObject go) => {
 				prefabSoundMgr = go;
 			}));
 			goSoundMgr = (GameObject)GameObject.Instantiate(prefabSoundMgr, Vector3.zero, Quaternion.identity);
@@ -380,7 +380,7 @@ public class GameMgr : Singleton<GameMgr> {
 		}
 	}
 
-	public static IEnumerator LoadResourceAync(string prefabPath, Action<GameObject> callback) {
+	public static IEnumerator LoadResourceAsync(string prefabPath, Action<GameObject> callback) {
 		ResourceRequest routine = Resources.LoadAsync<GameObject>(prefabPath);
 		yield return routine;
 

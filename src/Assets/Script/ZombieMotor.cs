@@ -73,7 +73,7 @@ public class ZombieMotor : MotorBase
 		_ctrl.Move(cachedMove);
 
 		if( ! isKnockback && 0f!=cachedMove.x ){
-			walkDir = GHelper.CheckSing(cachedMove.x);
+			walkDir = GHelper.CheckSign(cachedMove.x);
 		}else{
 			walkDir = 0;
 		}

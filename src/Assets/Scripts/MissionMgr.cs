@@ -383,7 +383,7 @@ public class MissionMgr : MonoBehaviour {
         }
         return alarmString;
     }
-    public void WriteMissionStageTemplte<T>(GameEnums recvType, System.Action<T> writer) where T : StageMission {
+    public void WriteMissionStageTemplate<T>(GameEnums recvType, System.Action<T> writer) where T : StageMission {
         for (int i = 0; i < playMissions.Count; ++i) {
             StageMission stageMission = playMissions[i];
             if (MSUtil.Has(stageMission.status, MissionStatus.eComplete | MissionStatus.ePaid)) {
@@ -399,7 +399,7 @@ public class MissionMgr : MonoBehaviour {
             writer(overrideType);
         }
     }
-    public void WriteMissionDailyTemplte<T>(GameEnums recvType, System.Action<T> writer) where T : DailyMission {
+    public void WriteMissionDailyTemplate<T>(GameEnums recvType, System.Action<T> writer) where T : DailyMission {
         for (int i = 0; i < dailyMissions.Count; ++i) {
             DailyMission dailyMission = dailyMissions[i];
             if (dailyMission.missionDailyData.recvType != recvType) {
@@ -421,43 +421,43 @@ public class MissionMgr : MonoBehaviour {
     }
 
     public void WriteAboutKickZombie(GameEnums zombieType) {
-        WriteMissionStageTemplte<StageMissionKickZombie>(GameEnums.eMissionRecvKickZombie, (StageMissionKickZombie mission)=> {
+        WriteMissionStageTemplate<StageMissionKickZombie>(GameEnums.eMissionRecvKickZombie, (StageMissionKickZombie mission)=> {
             mission.OnWrite(zombieType);
         });
     }
 
     public void WriteAboutKillZombie(GameEnums zombieType, GameEnums damageOwner1, GameEnums damageOwner2) {
-        WriteMissionStageTemplte<StageMissionKillZombie>(GameEnums.eMissionRecvKillZombie, (StageMissionKillZombie mission)=> {
+        WriteMissionStageTemplate<StageMissionKillZombie>(GameEnums.eMissionRecvKillZombie, (StageMissionKillZombie mission)=> {
             mission.OnWrite(zombieType, damageOwner1, damageOwner2);
         });
 
-        WriteMissionDailyTemplte<DailyMissionKillZombie>(GameEnums.eMissionRecvKillZombie, (DailyMissionKillZombie mission)=> {
+        WriteMissionDailyTemplate<DailyMissionKillZombie>(GameEnums.eMissionRecvKillZombie, (DailyMissionKillZombie mission)=> {
             mission.OnWrite(zombieType);
         });
     }
 
-    public void WirteAboutControl(GameEnums controlType) {
-        WriteMissionStageTemplte<StageMissionControl>(GameEnums.eMissionRecvControl, (StageMissionControl mission)=> {
+    public void WriteAboutControl(GameEnums controlType) {
+        WriteMissionStageTemplate<StageMissionControl>(GameEnums.eMissionRecvControl, (StageMissionControl mission)=> {
             mission.OnWrite(controlType);
         });
     }
 
     public void WriteAboutUse(GameEnums useType) {
-        WriteMissionStageTemplte<StageMissioneUse>(GameEnums.eMissionRecvUse, (StageMissioneUse mission)=> {
+        WriteMissionStageTemplate<StageMissioneUse>(GameEnums.eMissionRecvUse, (StageMissioneUse mission)=> {
             mission.OnWrite(useType);
         });
 
-        WriteMissionDailyTemplte<DailyMissionUseBoost>(GameEnums.eMissionRecvUse, (DailyMissionUseBoost mission)=> {
+        WriteMissionDailyTemplate<DailyMissionUseBoost>(GameEnums.eMissionRecvUse, (DailyMissionUseBoost mission)=> {
             mission.OnWrite(useType);
         });
     }
 
     public void WriteAboutStageClear(int stageID, float clearTime) {
-        WriteMissionStageTemplte<StageMissionClearTime>(GameEnums.eMissionRecvClearStage, (StageMissionClearTime mission)=> {
+        WriteMissionStageTemplate<StageMissionClearTime>(GameEnums.eMissionRecvClearStage, (StageMissionClearTime mission)=> {
             mission.OnWrite(clearTime);
         });
 
-        WriteMissionDailyTemplte<DailyMissionClearStage>(GameEnums.eMissionRecvClearStage, (DailyMissionClearStage mission)=> {
+        WriteMissionDailyTemplate<DailyMissionClearStage>(GameEnums.eMissionRecvClearStage, (DailyMissionClearStage mission)=> {
             mission.OnWrite(stageID, clearTime);
         });
 
@@ -471,33 +471,33 @@ public class MissionMgr : MonoBehaviour {
     }
 
     public void WriteAboutHeroDamage(int curHealth, int maxHealth) {
-        WriteMissionStageTemplte<StageMissionDamage>(GameEnums.eMissionRecvDamage, (StageMissionDamage mission)=> {
+        WriteMissionStageTemplate<StageMissionDamage>(GameEnums.eMissionRecvDamage, (StageMissionDamage mission)=> {
             mission.OnWrite(curHealth, maxHealth);
         });
     }
 
     public void WriteAboutUpgrade(GameEnums upgradeType) {
-        WriteMissionDailyTemplte<DailyMissionUpgradeWeapon>(GameEnums.eMissionRecvUpgrade, (DailyMissionUpgradeWeapon mission)=> {
+        WriteMissionDailyTemplate<DailyMissionUpgradeWeapon>(GameEnums.eMissionRecvUpgrade, (DailyMissionUpgradeWeapon mission)=> {
             mission.OnWrite(upgradeType);
         });
 
-        WriteMissionDailyTemplte<DailyMissionUpgradeBoost>(GameEnums.eMissionRecvUpgrade, (DailyMissionUpgradeBoost mission)=> {
+        WriteMissionDailyTemplate<DailyMissionUpgradeBoost>(GameEnums.eMissionRecvUpgrade, (DailyMissionUpgradeBoost mission)=> {
             mission.OnWrite(upgradeType);
         });
 
-        WriteMissionDailyTemplte<DailyMissionUpgradeDropItem>(GameEnums.eMissionRecvUpgrade, (DailyMissionUpgradeDropItem mission)=> {
+        WriteMissionDailyTemplate<DailyMissionUpgradeDropItem>(GameEnums.eMissionRecvUpgrade, (DailyMissionUpgradeDropItem mission)=> {
             mission.OnWrite(upgradeType);
         });
     }
 
     public void WriteAboutChangeSoftCurrency(long softCurrency, long changedValue) {
-        WriteMissionDailyTemplte<DailyMissionCollectSoftCurrency>(GameEnums.eMissionRecvChangedSoftCurrency, (DailyMissionCollectSoftCurrency mission)=> {
+        WriteMissionDailyTemplate<DailyMissionCollectSoftCurrency>(GameEnums.eMissionRecvChangedSoftCurrency, (DailyMissionCollectSoftCurrency mission)=> {
             mission.OnWrite(softCurrency, changedValue);
         });
     }
 
     public void WriteAboutCompleteDailyMission(int missionID) {
-        WriteMissionDailyTemplte<DailyMissionComplete>(GameEnums.eMissionRecvCompleteDailyMission, (DailyMissionComplete mission)=> {
+        WriteMissionDailyTemplate<DailyMissionComplete>(GameEnums.eMissionRecvCompleteDailyMission, (DailyMissionComplete mission)=> {
             mission.OnWrite(missionID);
         });
     }

@@ -8,7 +8,7 @@ public class NotificationMgr : MonoBehaviour {
     public void Ready() {
         _impl = new LocalNotifierAndroid();
         _impl.CancelNotification(GCVs.NOTIID_WHEN_STAMINA_IS_FULL);
-        Singleton<GameMgr>.Instance.savedData.onChangedStamina += OnStamilaFullNotification;
+        Singleton<GameMgr>.Instance.savedData.onChangedStamina += OnStaminaFullNotification;
         Singleton<GameMgr>.Instance.savedData.OnChangedStamina();
     }
 
@@ -24,7 +24,7 @@ public class NotificationMgr : MonoBehaviour {
         _impl.CancelNotification(notiID);
     }
 
-    private void OnStamilaFullNotification(long stamina, long maxStamina) {
+    private void OnStaminaFullNotification(long stamina, long maxStamina) {
         if(null == Singleton<GameMgr>.Instance) {
             return;
         }

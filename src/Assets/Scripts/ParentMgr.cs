@@ -25,9 +25,9 @@ public class ParentMgr : MonoBehaviour {
 
         bulletParent = CreateParentTransform(transform, "BulletParent");
         if (null != bulletParent) {
-            Rigidbody zombieParentRigidbody = bulletParent.gameObject.AddComponent<Rigidbody>();
-            zombieParentRigidbody.useGravity = false;
-            zombieParentRigidbody.isKinematic = true;
+            Rigidbody bulletParentRigidbody = bulletParent.gameObject.AddComponent<Rigidbody>();
+            bulletParentRigidbody.useGravity = false;
+            bulletParentRigidbody.isKinematic = true;
         }
 
         //이펙트/연기총알은 여기 넣어놓자... 뭔가 BulletParent가 엄청나게 비대해져버린다.. ㅠ 안 좋음..!

@@ -13,7 +13,7 @@ public class ScreenDirector {
         SceneLoader.TweenSlowMotion(0.7F, 1.0F, 0.5F);
     }
     public static void WhenSuccessStage() {
-        Singleton<GameMgr>.Instance.adMgr.PreLoadForInterstital();
+        Singleton<GameMgr>.Instance.adMgr.PreLoadForInterstitial();
         SceneLoader.TweenSlowMotion(0.25F, 1.0F, ScreenDirector.changeTime);
         Singleton<GameMgr>.Instance.heroPropertyCache.heroBuff.ApplyBuff(BuffFactory.Create(HeroBuffTypes.eInvincibleForEnding));
 

@@ -73,11 +73,11 @@ public class SoundMgr : MonoBehaviour
         return FindSource(audioClip.name);
     }
 
-    public SoundMarker FindSource(string objecjtName)
+    public SoundMarker FindSource(string objectName)
     {
-        if (soundPack.ContainsKey(objecjtName))
+        if (soundPack.ContainsKey(objectName))
         {
-            return soundPack[objecjtName];
+            return soundPack[objectName];
         }
 
         return null;

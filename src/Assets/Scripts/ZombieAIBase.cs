@@ -130,7 +130,7 @@ public class ZombieAIBase : MonoBehaviour
         _zpc.anim.SetBool(hashIsHeroDead, _hpc.health.IsDead());
 
 
-        _isFaceToHero = GHelper.CheckSing(dirX) == GHelper.CheckSing(_zpc.motor.transform.forward.x);
+        _isFaceToHero = GHelper.CheckSign(dirX) == GHelper.CheckSign(_zpc.motor.transform.forward.x);
 
         ProcessAI();
 

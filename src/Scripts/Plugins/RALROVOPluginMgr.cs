@@ -24,7 +24,7 @@ public class RALROVOPluginMgr : MonoBehaviour
 		}
 	}
 
-	public void CheckCuntoryCode()
+	public void CheckCountryCode()
 	{
 		if (null != this.pluginSingleton) {
 			this.pluginSingleton.Call("checkCountryCode");

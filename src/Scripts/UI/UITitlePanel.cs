@@ -58,7 +58,7 @@ public class UITitlePanel : MonoBehaviour
     
     void CheckCountryCode()
     {
-        Singleton<GameMgr>.Instance.ralrovoPluginMgr.CheckCuntoryCode();
+        Singleton<GameMgr>.Instance.ralrovoPluginMgr.CheckCountryCode();
     }
 
     void OnCheckCountryCode(string countryCode)

@@ -188,7 +188,7 @@ public class HeroBehaviour : MonoBehaviour
             _hpc.hs.OnKick();
         }
 
-        Singleton<GameMgr>.Instance.missionMgr.WirteAboutControl(GameEnums.eControlKick);
+        Singleton<GameMgr>.Instance.missionMgr.WriteAboutControl(GameEnums.eControlKick);
     }
 
     void OnKicked()
@@ -235,7 +235,7 @@ public class HeroBehaviour : MonoBehaviour
             TryFireRelease();
 
             Singleton<GameMgr>.Instance.resultMgr.CountContorl(GameEnums.eControlThrow);
-            Singleton<GameMgr>.Instance.missionMgr.WirteAboutControl(GameEnums.eControlThrow);
+            Singleton<GameMgr>.Instance.missionMgr.WriteAboutControl(GameEnums.eControlThrow);
             _hpc.OnThrow();
         }
         return true;
@@ -260,7 +260,7 @@ public class HeroBehaviour : MonoBehaviour
             _hpc.meleeWpn.ResetCoolTime();
         }
 
-        Singleton<GameMgr>.Instance.missionMgr.WirteAboutControl(GameEnums.eControlJump);
+        Singleton<GameMgr>.Instance.missionMgr.WriteAboutControl(GameEnums.eControlJump);
     }
 
     void OnJumped()
@@ -330,7 +330,7 @@ public class HeroBehaviour : MonoBehaviour
     public void OnFire()
     {
         _hpc.stateMachine.OnFire();
-        Singleton<GameMgr>.Instance.missionMgr.WirteAboutControl(GameEnums.eControlFire);
+        Singleton<GameMgr>.Instance.missionMgr.WriteAboutControl(GameEnums.eControlFire);
         
         GameEnums gun = _hpc.holster.curRngWpn.weaponData.GetPropertyByRange(GameEnums.eGunBegin, GameEnums.eGunEnd);
         Singleton<GameMgr>.Instance.cameraMgr.DoAction(gun);
@@ -365,7 +365,7 @@ public class HeroBehaviour : MonoBehaviour
         _hpc.motor.TryMoveStop();
         _hpc.motor.SetIgnoreKnockbackCnt(_hpc.motor.ignoreKnockbackCnt + 1);
 
-        if (0 >= GHelper.CheckSing(zpc.transform.forward.x))
+        if (0 >= GHelper.CheckSign(zpc.transform.forward.x))
         {
             transform.rotation = Quaternion.Euler(0.0f, 90.0f, 0);
             _hpc.ctrl.Move(
@@ -441,7 +441,7 @@ public class HeroBehaviour : MonoBehaviour
         var ret = _hpc.holster.curRngWpn.TryReload(false);
         if (ret)
         {
-            Singleton<GameMgr>.Instance.missionMgr.WirteAboutControl(GameEnums.eControlReload);
+            Singleton<GameMgr>.Instance.missionMgr.WriteAboutControl(GameEnums.eControlReload);
         }
         return ret;
     }
@@ -452,7 +452,7 @@ public class HeroBehaviour : MonoBehaviour
         bool changed = _hpc.holster.NextDrawWeapon();
         if (changed)
         {
-            Singleton<GameMgr>.Instance.missionMgr.WirteAboutControl(GameEnums.eControlSwap);
+            Singleton<GameMgr>.Instance.missionMgr.WriteAboutControl(GameEnums.eControlSwap);
         }
         return changed;
     }

@@ -21,7 +21,7 @@ public class SceneMain : MonoBehaviour {
         yield return StartCoroutine(main4.Ready(mode));
 
         GameObject prefabCameraMgr = null;
-        yield return StartCoroutine(GameMgr.LoadResourceAync("Prefabs/Zombies/CameraMan", (GameObject go)=>{
+        yield return StartCoroutine(GameMgr.LoadResourceAsync("Prefabs/Zombies/CameraMan", (GameObject go)=>{
             prefabCameraMgr = go;
         }));
 

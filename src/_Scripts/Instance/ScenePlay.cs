@@ -95,7 +95,7 @@ public class ScenePlay : MonoBehaviour {
         }
 
         GameObject prefabCameraFocus = null;
-        yield return StartCoroutine(GameMgr.LoadResourceAync(cameraFocusPath, (GameObject go) =>
+        yield return StartCoroutine(GameMgr.LoadResourceAsync(cameraFocusPath, (GameObject go) =>
         {
             prefabCameraFocus = go;
         }));
@@ -123,7 +123,7 @@ public class ScenePlay : MonoBehaviour {
 
         // 광고 시청후 부상 P.A.R.T 종료.
         Singleton<GameMgr>.Instance.adMgr.RequestBottomBanner();
-        Singleton<GameMgr>.Instance.adMgr.DestoryMediumBanner();
+        Singleton<GameMgr>.Instance.adMgr.DestroyMediumBanner();
 
         Singleton<GameMgr>.Instance.gaMgr.LogEvent("StageStats", "StageOpen", nowStageID.ToString(), Singleton<GameMgr>.Instance.savedData.heroLv);
         yield return new WaitForSeconds(0.2f);

@@ -3,7 +3,7 @@ using UnityEngine;
 
 public static partial class GHelper
 {
-    public static int CheckSing(this float v)
+    public static int CheckSign(this float v)
     {
         if (0f < v)
         {
@@ -86,7 +86,7 @@ public static partial class GHelper
     public static void CollidePlayerMelee(AttackMeleeBox box, Collider c)
     {
         MeleeWeapon melee = box.melee;
-        Vector3 dir = new Vector3(CheckSing(melee.transform.parent.forward.x), 0f, 0f);
+        Vector3 dir = new Vector3(CheckSign(melee.transform.parent.forward.x), 0f, 0f);
 
         if (c.CompareTag("MonsterDamage"))
         {
@@ -312,7 +312,7 @@ public static partial class GHelper
 
     static Vector3 DirX(Transform from, Transform to)
     {
-        return new Vector3(CheckSing(to.position.x - from.position.x), 0f, 0f);
+        return new Vector3(CheckSign(to.position.x - from.position.x), 0f, 0f);
     }
 
     static int HeroAtk(float atk)

@@ -107,7 +107,7 @@ public class ZombieBehaviour : MonoBehaviour
         if (beHit.dmgOwner1 == GameEnums.eDamageOwnerKick &&
             beHit.dmgOwner2 != GameEnums.eDamageOwnerGrenade)
         {
-            transform.rotation = Quaternion.Euler(0f, -90f * GHelper.CheckSing(beHit.impactDir.x), 0f);
+            transform.rotation = Quaternion.Euler(0f, -90f * GHelper.CheckSign(beHit.impactDir.x), 0f);
 
             _zpc.skillCommander.CancleAll();
         }

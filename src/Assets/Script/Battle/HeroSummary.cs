@@ -51,7 +51,7 @@ public class HeroSummary : MonoBehaviour
 
 		GameObject		prefabRngWpn	= null;
 		yield return StartCoroutine( 
-			GameMgr.LoadResourceAync( wpnRngData.prefabPathModel, (GameObject go)=> prefabRngWpn=go ) );
+			GameMgr.LoadResourceAsync( wpnRngData.prefabPathModel, (GameObject go)=> prefabRngWpn=go ) );
 
 		var goRngWpn		= Instantiate( prefabRngWpn, Vector3.zero, Quaternion.identity ) as GameObject;
 		Destroy( _goRngWeapon );

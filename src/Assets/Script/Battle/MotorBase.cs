@@ -155,6 +155,6 @@ public abstract class MotorBase : MonoBehaviour
         isKnockback = true;
         knockbackType = type;
         _knockbackHoldTime = conf.knockBackHoldTime;
-        _curTweener = TweenerPositionX(GHelper.CheckSing(dirX) * dist, conf.knockBackTime).SetEase(Ease.OutCirc).OnComplete(() => _curTweener = null);
+        _curTweener = TweenerPositionX(GHelper.CheckSign(dirX) * dist, conf.knockBackTime).SetEase(Ease.OutCirc).OnComplete(() => _curTweener = null);
     }
 }

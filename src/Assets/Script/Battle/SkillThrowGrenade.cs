@@ -58,7 +58,7 @@ public class SkillThrowGrenade : SkillCommand
         Grenade grenade = goGrenade.GetComponent<Grenade>();
         grenade.Ready(skillData, beginPos);
 
-        Vector3 target = _hpc.transform.position + new Vector3(GHelper.CheckSing(_hpc.transform.forward.x) * _wrd.range, 0f, 0f);
+        Vector3 target = _hpc.transform.position + new Vector3(GHelper.CheckSign(_hpc.transform.forward.x) * _wrd.range, 0f, 0f);
         grenade.TryThrowToTarget(target, _wrd.bulletVecloty, fuseTime, _atk);
     }
 

@@ -230,7 +230,7 @@ public class UIIndicationWidget : MonoBehaviour {
 		{
 			int leftCount = 0;
 			int rightCount = 0;
-			int heroDir = hpc.transform.forward.x.CheckSing();
+			int heroDir = hpc.transform.forward.x.CheckSign();
 
 			for (int i = 0; i < Singleton<GameMgr>.Instance.stageMgr.activeZombies.Count; ++i)
 			{

@@ -137,7 +137,7 @@ public class UIRootPlay5 : MonoBehaviour
                 Singleton<GameMgr>.Instance.heroPropertyCache.heroBuff.ApplyBuff( BuffFactory.Create( HeroBuffTypes.eInvincibleForEnding ) );
             }
         
-            Singleton<GameMgr>.Instance.adMgr.PreLoadForInterstital();
+            Singleton<GameMgr>.Instance.adMgr.PreLoadForInterstitial();
 
             SceneLoader.TweenSlowMotion(0.25f, 1f, 3f);
             DOVirtual.DelayedCall( 3f, () => 

@@ -34,7 +34,7 @@ public class HeroAIAttackState : StateMachineBehaviour
         int dir = stat.leftZombieStat.isNear ? -1 : 1;
         ZombieStat near = (0 > dir) ? stat.leftZombieStat : stat.rightZombieStat;
 
-        if (GHelper.CheckSing(hpc.transform.forward.x) != dir)
+        if (GHelper.CheckSign(hpc.transform.forward.x) != dir)
         {
             hpc.beh.TryMovePress(dir);
             hpc.beh.TryMoveStop();
