@@ -109,7 +109,7 @@ public class SceneLoader : MonoBehaviour {
         });
 
         if (!string.IsNullOrEmpty(bgmName)) {
-            Singleton<GameMgr>.Instance.soundMgr.FadeInBGM(this.fadeTime);
+            Singleton<GameMgr>.Instance.soundMgr.FadeOutBGM(this.fadeTime);
         }
     }
 
@@ -128,7 +128,7 @@ public class SceneLoader : MonoBehaviour {
         UnityEngine.Time.timeScale = 1.0F;
         if (bgmName != null && string.Empty != bgmName) {
             Singleton<GameMgr>.Instance.soundMgr.PlayBGM(this.bgmName);
-            Singleton<GameMgr>.Instance.soundMgr.FadeOutBGM(this.fadeTime * 2.0F);
+            Singleton<GameMgr>.Instance.soundMgr.FadeInBGM(this.fadeTime * 2.0F);
         }
         if (null != onComplete) {
             onComplete();

@@ -195,7 +195,7 @@ public class SoundMgr : MonoBehaviour
         }
     }
 
-    public void FadeInBGM(float fadeTime)
+    public void FadeOutBGM(float fadeTime)
     {
         if (null != _bgm)
         {
@@ -208,7 +208,7 @@ public class SoundMgr : MonoBehaviour
         }
     }
 
-    public void FadeOutBGM(float fadeTime)
+    public void FadeInBGM(float fadeTime)
     {
         if (null != _bgm)
         {
