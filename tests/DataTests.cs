@@ -30,7 +30,7 @@ namespace Tests
             Assert.NotEmpty(dataMgr.products);
             Assert.NotEmpty(dataMgr.missionDailyPack);
             Assert.Equal(101, dataMgr.GetDailyAttendanceCount());
-            Assert.NotEmpty(dataMgr.achievemTable);
+            Assert.NotEmpty(dataMgr.achieverTable);
             Assert.NotEmpty(dataMgr.tutorTable);
             Assert.NotEmpty(dataMgr.loadingTipPack);
             Assert.NotNull(dataMgr.GetPopupTableData("POPUP_CONFLICT_PLAY_DATA"));

@@ -70,7 +70,7 @@ namespace Tests
         public void AKilledZombieDropsBillsThatTheHeroPicksUp()
         {
             GameMgr gameMgr = StartFirstStage();
-            gameMgr.dataMgr.conf.moenyDropRate = 100;
+            gameMgr.dataMgr.conf.moneyDropRate = 100;
             Assert.True(Engine.RunUntil(() => gameMgr.stageMgr.activeZombies.Count > 0, 10f));
             ZombiePropertyCache zpc = gameMgr.stageMgr.activeZombies[0];
 

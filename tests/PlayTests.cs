@@ -76,7 +76,7 @@ namespace Tests
                 penOpt = GameEnums.ePenetrationEach,
                 crtDmgRate = 2f,
                 bullet = 1,
-                bulletVecloty = 60,
+                bulletVelocity = 60,
                 range = 15f,
                 knockBack = 1f,
                 ragdollForce = 5f,

@@ -51,7 +51,7 @@ public class DataMgr : MonoBehaviour
     private Dictionary<int, MissionData> _missionStagePack = new Dictionary<int, MissionData>();
     public List<MissionDailyData> missionDailyPack = new List<MissionDailyData>();
 
-    public List<DailyAttendance> dailyAttendacePack = new List<DailyAttendance>();
+    public List<DailyAttendance> dailyAttendancePack = new List<DailyAttendance>();
 
     private List<ProductItem> _products = new List<ProductItem>();
     public List<ProductItem> products
@@ -68,10 +68,10 @@ public class DataMgr : MonoBehaviour
         get { return this._monsterHPTbl; }
     }
 
-    private List<AchieverItem> _achievemTable = new List<AchieverItem>();
-    public IList<AchieverItem> achievemTable
+    private List<AchieverItem> _achieverTable = new List<AchieverItem>();
+    public IList<AchieverItem> achieverTable
     {
-        get { return this._achievemTable.AsReadOnly(); }
+        get { return this._achieverTable.AsReadOnly(); }
     }
 
     private List<TutorData> _tutorTable = new List<TutorData>();
@@ -219,7 +219,7 @@ public class DataMgr : MonoBehaviour
             int.TryParse(xn["MAX_LEVEL"].InnerText, out this.conf.heroMaxLevel);
             float.TryParse(xn["OVERKILL_PERCENT"].InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out this.conf.overkillPercent);
             float.TryParse(xn["CMD_BUFFER_DURATION"].InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out this.conf.cmdBufferDuration);
-            string[] strDefaultStages = xn["DEFAULT_STAGE"].InnerText.Split(GCVs.SEP_COMA_SPACE_TAB, StringSplitOptions.RemoveEmptyEntries);
+            string[] strDefaultStages = xn["DEFAULT_STAGE"].InnerText.Split(GCVs.SEP_COMMA_SPACE_TAB, StringSplitOptions.RemoveEmptyEntries);
             foreach (string strStageID in strDefaultStages)
             {
                 int stageID = 0;
@@ -236,13 +236,13 @@ public class DataMgr : MonoBehaviour
 
             bool.TryParse(xn["DEBUG_PLAY_INFO"].InnerText, out this.conf.isDebugPlayInfo);
             bool.TryParse(xn["DEBUG_ZOMBIE_HP"].InnerText, out this.conf.isDebugZombieHP);
-            bool.TryParse(xn["DEBUG_ATACK_BOX"].InnerText, out this.conf.isDebugAtackBox);
+            bool.TryParse(xn["DEBUG_ATACK_BOX"].InnerText, out this.conf.isDebugAttackBox);
 
             int.TryParse(xn["BASE_WEAPON_ID"].InnerText, out this.conf.baseWeaponID);
-            int.TryParse(xn["BASE_MELEE_WEAPON_ID"].InnerText, out this.conf.baseMeeleeWeaponID);
+            int.TryParse(xn["BASE_MELEE_WEAPON_ID"].InnerText, out this.conf.baseMeleeWeaponID);
             int.TryParse(xn["BASE_THROW_WEAPON_ID"].InnerText, out this.conf.baseThrowWeaponID);
 
-            int.TryParse(xn["MONEY_DROP_RATE"].InnerText, out this.conf.moenyDropRate);
+            int.TryParse(xn["MONEY_DROP_RATE"].InnerText, out this.conf.moneyDropRate);
             float.TryParse(xn["MONEY_ASSIGN_RATE"].InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out this.conf.moneyAssignRate);
             float.TryParse(xn["MONEY_SUM_VARIATION"].InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out this.conf.moneySumVariation);
 
@@ -280,13 +280,13 @@ public class DataMgr : MonoBehaviour
             missionData.missionID = missionID;
             missionData.missionType = GEnumUtil.StringToEnum(GHelper.XmlInnerTextOrEmpty(xn["TYPE"]));
             missionData.recvType = GEnumUtil.StringToEnum(GHelper.XmlInnerTextOrEmpty(xn["RECV_TYPE"]));
-            missionData.args = GHelper.XmlInnerTextOrEmpty(xn["ARGS"]).Split(GCVs.SEP_COMA_SPACE_TAB, StringSplitOptions.RemoveEmptyEntries);
+            missionData.args = GHelper.XmlInnerTextOrEmpty(xn["ARGS"]).Split(GCVs.SEP_COMMA_SPACE_TAB, StringSplitOptions.RemoveEmptyEntries);
             missionData.nameKey = GHelper.XmlInnerTextOrEmpty(xn["NAMEKEY"]);
 
             for (int rewardOrderNum = 0; rewardOrderNum < 3; ++rewardOrderNum)
             {
                 string nextRewardKey = GHelper.TryStringFormat("REWARD{0}", rewardOrderNum + 1);
-                string[] rewardInfo = GHelper.XmlInnerTextOrEmpty(xn[nextRewardKey]).Split(GCVs.SEP_COMA_SPACE_TAB, StringSplitOptions.RemoveEmptyEntries);
+                string[] rewardInfo = GHelper.XmlInnerTextOrEmpty(xn[nextRewardKey]).Split(GCVs.SEP_COMMA_SPACE_TAB, StringSplitOptions.RemoveEmptyEntries);
 
                 if (0 == rewardInfo.Length || 1 == rewardInfo.Length)
                     break;
@@ -351,7 +351,7 @@ public class DataMgr : MonoBehaviour
             short.TryParse(GHelper.XmlInnerTextOrEmpty(xn["GRADE"]), out missionDailyData.grade);
             missionDailyData.missionType = GEnumUtil.StringToEnum(GHelper.XmlInnerTextOrEmpty(xn["TYPE"]));
             missionDailyData.recvType = GEnumUtil.StringToEnum(GHelper.XmlInnerTextOrEmpty(xn["RECV_TYPE"]));
-            missionDailyData.args = GHelper.XmlInnerTextOrEmpty(xn["ARGS"]).Split(GCVs.SEP_COMA_SPACE_TAB, StringSplitOptions.RemoveEmptyEntries);
+            missionDailyData.args = GHelper.XmlInnerTextOrEmpty(xn["ARGS"]).Split(GCVs.SEP_COMMA_SPACE_TAB, StringSplitOptions.RemoveEmptyEntries);
             missionDailyData.nameKey = GHelper.XmlInnerTextOrEmpty(xn["NAMEKEY"]);
 
             for (int rewardOrderNum = 1; ; ++rewardOrderNum)
@@ -378,7 +378,7 @@ public class DataMgr : MonoBehaviour
             delegate(XmlNodeList thisXnList) { xnList = thisXnList; }
         ));
 
-        dailyAttendacePack.Clear();
+        dailyAttendancePack.Clear();
         foreach (XmlNode xn in xnList)
         {
             DailyAttendance dailyAttendance = new DailyAttendance();
@@ -387,32 +387,32 @@ public class DataMgr : MonoBehaviour
             int.TryParse(GHelper.XmlInnerTextOrEmpty(xn["REWARD_ID"]), out dailyAttendance.rewardID);
             int.TryParse(GHelper.XmlInnerTextOrEmpty(xn["REWARD_QTY"]), out dailyAttendance.rewardQty);
 
-            dailyAttendacePack.Add(dailyAttendance);
+            dailyAttendancePack.Add(dailyAttendance);
         }
-        dailyAttendacePack.Sort(delegate(DailyAttendance a, DailyAttendance b)
+        dailyAttendancePack.Sort(delegate(DailyAttendance a, DailyAttendance b)
         {
             if (a.day < b.day) return -1;
             if (a.day > b.day) return 1;
             return 0;
         });
-        dailyAttendacePack.TrimExcess();
+        dailyAttendancePack.TrimExcess();
     }
 
     public DailyAttendance GetDailyAttendanceByIndex(int index)
     {
-        if (0 <= index && index < dailyAttendacePack.Count)
+        if (0 <= index && index < dailyAttendancePack.Count)
         {
-            return dailyAttendacePack[index];
+            return dailyAttendancePack[index];
         }
         return null;
     }
     public int GetDailyAttendanceCount()
     {
-        return dailyAttendacePack.Count;
+        return dailyAttendancePack.Count;
     }
     public int DayToDailyAttendanceIndex(int day)
     {
-        int cycle = dailyAttendacePack.Count - 1;
+        int cycle = dailyAttendancePack.Count - 1;
         int ret = day % cycle;
         if (cycle <= day && ret == 0)
             ret = 100;
@@ -470,7 +470,7 @@ public class DataMgr : MonoBehaviour
             //parts Table for material index.
             //GEnumUtils.StringToEnum() --> ordinal is not valid for material index!
             weaponData.partsIDs.Clear();
-            string[] partsIDs = xn["PARTS"].InnerText.Split(GCVs.SEP_COMA_SPACE_DOT, StringSplitOptions.RemoveEmptyEntries);
+            string[] partsIDs = xn["PARTS"].InnerText.Split(GCVs.SEP_COMMA_SPACE_DOT, StringSplitOptions.RemoveEmptyEntries);
             for (int i = 0; i < partsIDs.Length; ++i)
             {
                 int partsID = 0;
@@ -489,7 +489,7 @@ public class DataMgr : MonoBehaviour
 
             int.TryParse(xn["PROJECTILE_NUM"].InnerText, out weaponData.bullet);
 
-            int.TryParse(xn["PROJECTILE_VELOCITY"].InnerText, out weaponData.bulletVecloty);
+            int.TryParse(xn["PROJECTILE_VELOCITY"].InnerText, out weaponData.bulletVelocity);
 
             int.TryParse(xn["ANGLE"].InnerText, out weaponData.angle);
 
@@ -944,9 +944,9 @@ public class DataMgr : MonoBehaviour
 
             float.TryParse(xn["DELAY_TIME"].InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out skillData.delayTime);
 
-            float.TryParse(xn["LIFE_TIME"].InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out skillData.lifTime);
+            float.TryParse(xn["LIFE_TIME"].InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out skillData.lifeTime);
 
-            float minCoolTime = skillData.delayTime + skillData.lifTime;
+            float minCoolTime = skillData.delayTime + skillData.lifeTime;
             if (skillData.maxCoolTime < minCoolTime)
             {
                 skillData.maxCoolTime = minCoolTime;
@@ -993,7 +993,7 @@ public class DataMgr : MonoBehaviour
             // Stage Clear Type
             stageProperty.clearType = GEnumUtil.StringToEnum(xn["CLEAR_TYPE"].InnerText);
             
-            stageProperty.clearArgs = xn["CLEAR_ARGS"].InnerText.Split(GCVs.SEP_COMA_SPACE_DOT, StringSplitOptions.RemoveEmptyEntries);
+            stageProperty.clearArgs = xn["CLEAR_ARGS"].InnerText.Split(GCVs.SEP_COMMA_SPACE_DOT, StringSplitOptions.RemoveEmptyEntries);
 
             // Stage Clear Money
             int clearMoney = 0;
@@ -1010,7 +1010,7 @@ public class DataMgr : MonoBehaviour
             int.TryParse(xn["ROBBER_SPAWN_RATE"].InnerText, out stageProperty.robberSpawnRate);
             int.TryParse(xn["ROBBER_CURRENCY_QTY"].InnerText, out stageProperty.robberCurrencyQty);
 
-            string[] strMissionIDs = xn["MISSION_ID"].InnerText.Split(GCVs.SEP_COMA_SPACE_DOT, StringSplitOptions.RemoveEmptyEntries);
+            string[] strMissionIDs = xn["MISSION_ID"].InnerText.Split(GCVs.SEP_COMMA_SPACE_DOT, StringSplitOptions.RemoveEmptyEntries);
             for (int orderID = 0; orderID < strMissionIDs.Length; ++orderID)
             {
                 int missionID = 0;
@@ -1165,7 +1165,7 @@ public class DataMgr : MonoBehaviour
             }
         ));
 
-        this._achievemTable.Clear();
+        this._achieverTable.Clear();
 
         foreach (XmlNode xn in xnList)
         {
@@ -1182,10 +1182,10 @@ public class DataMgr : MonoBehaviour
 
             achieverItem.args = GHelper.XmlInnerTextOrEmpty(xn["ARGS"]);
 
-            this._achievemTable.Add(achieverItem);
+            this._achieverTable.Add(achieverItem);
         }
 
-        this._achievemTable.TrimExcess();
+        this._achieverTable.TrimExcess();
     }
 
     public IEnumerator LoadTutorialsXML()
@@ -1301,7 +1301,7 @@ public class DataMgr : MonoBehaviour
                 for (int i = 0; i < DataMgr.maxItemLv; ++i)
                 {
                     ItemLvHealth itemLvHealth = itemTbl[i] as ItemLvHealth;
-                    int.TryParse(xn["LV" + (i + 1)].InnerText, out itemLvHealth.samll);
+                    int.TryParse(xn["LV" + (i + 1)].InnerText, out itemLvHealth.small);
                 }
             }
         );
@@ -1438,7 +1438,7 @@ public class DataMgr : MonoBehaviour
             short.TryParse(GHelper.XmlInnerTextOrEmpty(xn["GRADE"]), out promotionPack.grade);
 
             string strExposureStage = GHelper.XmlInnerTextOrEmpty(xn["EXPOSURE_STAGE"]);
-            string[] stageIDs = strExposureStage.Split(GCVs.SEP_COMA_SPACE_TAB, StringSplitOptions.RemoveEmptyEntries);
+            string[] stageIDs = strExposureStage.Split(GCVs.SEP_COMMA_SPACE_TAB, StringSplitOptions.RemoveEmptyEntries);
             if (2 != stageIDs.Length)
                 continue;
             int.TryParse(stageIDs[0], out promotionPack.minStageID);
@@ -1724,7 +1724,7 @@ public class DataMgr : MonoBehaviour
         foreach (XmlNode xn in xnList)
         {
             string strRawProperties = GHelper.XmlInnerTextOrEmpty(xn["PROPERTIES"]);
-            string[] strProperties = strRawProperties.Split(GCVs.SEP_COMA_SPACE_TAB, StringSplitOptions.RemoveEmptyEntries);
+            string[] strProperties = strRawProperties.Split(GCVs.SEP_COMMA_SPACE_TAB, StringSplitOptions.RemoveEmptyEntries);
             List<GEnums> properties = new List<GEnums>();
             for (int i = 0; i < strProperties.Length; ++i)
             {
@@ -1931,7 +1931,7 @@ public class DataMgr : MonoBehaviour
         return this._stagePack.Count;
     }
 
-    public List<StageProperty> GetStageIDsByEpisodeID(int episodeID)
+    public List<StageProperty> GetStagesByEpisodeID(int episodeID)
     {
         List<StageProperty> ret = null;
         for (int orderID = 0; orderID < this._stagePackByIndex.Count; ++orderID)

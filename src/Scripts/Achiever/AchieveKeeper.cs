@@ -9,7 +9,7 @@ public class AchieveKeeper
     {
         _achievers.Clear();
 
-        IList<AchieverItem> achieverTable = Singleton<GameMgr>.Instance.dataMgr.achievemTable;
+        IList<AchieverItem> achieverTable = Singleton<GameMgr>.Instance.dataMgr.achieverTable;
         for (int i = 0; i < achieverTable.Count; ++i)
         {
             AchieverItem achieverItem = achieverTable[i];

@@ -51,7 +51,7 @@ public class AchieverKilledZombie : Achiever
     public override void SetAchieverArgs(string args)
     {
         // 좀비 종류, 만큼
-        string[] lrVals = args.Split(GCVs.SEP_COMA_SPACE_DOT, System.StringSplitOptions.RemoveEmptyEntries);
+        string[] lrVals = args.Split(GCVs.SEP_COMMA_SPACE_DOT, System.StringSplitOptions.RemoveEmptyEntries);
         this.targetZombieType = GameEnumUtil.StringToEnum(lrVals[0]);
 
         long.TryParse(lrVals[1], out this.targetValue);
@@ -86,19 +86,19 @@ public class AchieverKilledZombie : Achiever
 // 본작 몇스테이지 이상 클리어
 public class AchieverClearedEpisode : Achiever
 {
-    int clearedEpsiodeID;
+    int clearedEpisodeID;
 
     public override void SetAchieverArgs(string args)
     {
-        int.TryParse(args, out this.clearedEpsiodeID);
+        int.TryParse(args, out this.clearedEpisodeID);
     }
 
     public override void TryCompleteWithCheck()
     {
-        var stagePropetyList = Singleton<GameMgr>.Instance.dataMgr.GetStageIDsByEpisodeID(this.clearedEpsiodeID);
-        for(int i = 0; i < stagePropetyList.Count; ++i)
+        var stagePropertyList = Singleton<GameMgr>.Instance.dataMgr.GetStagesByEpisodeID(this.clearedEpisodeID);
+        for(int i = 0; i < stagePropertyList.Count; ++i)
         {
-            var acl = Singleton<GameMgr>.Instance.savedData.GetStageACL(stagePropetyList[i].stageID);
+            var acl = Singleton<GameMgr>.Instance.savedData.GetStageACL(stagePropertyList[i].stageID);
             if(null == acl || 0 >= acl.successCount)
                 return;
         }
@@ -113,7 +113,7 @@ public class AchieverClearedEpisode : Achiever
         if(this.cachedData.HasState(AchieverStatus.eCompleted))
             return;
 
-        if(this.clearedEpsiodeID != episodeID)
+        if(this.clearedEpisodeID != episodeID)
             return;
 
         TryCompleteWithCheck();

@@ -121,12 +121,12 @@ public class Conf
     public int staminaPromoTime;
     public bool isDebugPlayInfo;
     public bool isDebugZombieHP;
-    public bool isDebugAtackBox;
+    public bool isDebugAttackBox;
     public HashSet<int> defaultStages = new HashSet<int>();
     public int baseWeaponID;
-    public int baseMeeleeWeaponID;
+    public int baseMeleeWeaponID;
 	public int baseThrowWeaponID;
-	public int moenyDropRate;
+	public int moneyDropRate;
     public float moneyAssignRate;
     public float moneySumVariation;
     public int stageFailureTipCount;
@@ -210,7 +210,7 @@ public class WeaponRangeData : ItemData
     public int crtRate;
     // 치명타일 경우 대미지 증가 비율, 스킬 header에 derived로 있음.
     public float crtDmgRate;
-    public int bulletVecloty;
+    public int bulletVelocity;
     public float range;
     public float rangeAI;
     public int angle;

@@ -35,7 +35,7 @@ public class ItemLv
 [Serializable]
 public class ItemLvHealth : ItemLv
 {
-    public int samll;
+    public int small;
     public float largeRate;
 }
 

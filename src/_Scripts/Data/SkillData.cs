@@ -9,7 +9,7 @@ public class SkillData
     public float maxCoolTime;
     public float maxMoveHoldTime;
     public float delayTime;
-    public float lifTime;
+    public float lifeTime;
     public float knockBack;
     public int atk;
 }

@@ -105,7 +105,7 @@ public class SkillCommand : MonoBehaviour
     {
         _isWaiting = false;
         _isLiving = true;
-        _lifeTime = skillData.lifTime;
+        _lifeTime = skillData.lifeTime;
         SetColliders(true);
         ActionSkill();
     }

@@ -59,7 +59,7 @@ public class SkillThrowGrenade : SkillCommand
         grenade.Ready(skillData, beginPos);
 
         Vector3 target = _hpc.transform.position + new Vector3(GHelper.CheckSign(_hpc.transform.forward.x) * _wrd.range, 0f, 0f);
-        grenade.TryThrowToTarget(target, _wrd.bulletVecloty, fuseTime, _atk);
+        grenade.TryThrowToTarget(target, _wrd.bulletVelocity, fuseTime, _atk);
     }
 
     protected override void EndSkill()

@@ -321,7 +321,7 @@ public class SavedData
 		else
 		{
 			AddItem(GameMgr.Instance.dataMgr.conf.baseWeaponID, 1, 1, 0L);
-			AddItem(GameMgr.Instance.dataMgr.conf.baseMeeleeWeaponID, 1, 1, 0L);
+			AddItem(GameMgr.Instance.dataMgr.conf.baseMeleeWeaponID, 1, 1, 0L);
 			AddItem(GameMgr.Instance.dataMgr.conf.baseThrowWeaponID, 1, 1, 0L);
 		}
 		if (null == FindInvItemByID(GameMgr.Instance.dataMgr.conf.baseThrowWeaponID))
@@ -338,8 +338,8 @@ public class SavedData
 		{
 			var baseWeaponItem = FindInvItemByID(GameMgr.Instance.dataMgr.conf.baseWeaponID);
 			EquipToSlot(baseWeaponItem.serialKey);
-			var baseMeeleeWeaponItem = FindInvItemByID(GameMgr.Instance.dataMgr.conf.baseMeeleeWeaponID);
-			EquipToSlot(baseMeeleeWeaponItem.serialKey);
+			var baseMeleeWeaponItem = FindInvItemByID(GameMgr.Instance.dataMgr.conf.baseMeleeWeaponID);
+			EquipToSlot(baseMeleeWeaponItem.serialKey);
 			var baseThrowWeaponItem = FindInvItemByID(GameMgr.Instance.dataMgr.conf.baseThrowWeaponID);
 			EquipToSlot(baseThrowWeaponItem.serialKey);
 		}
@@ -388,7 +388,7 @@ public class SavedData
 		}
 		else
 		{
-			foreach (var doneItem in GameMgr.Instance.dataMgr.achievemTable)
+			foreach (var doneItem in GameMgr.Instance.dataMgr.achieverTable)
 			{
 				AchieverData doneData = new AchieverData();
 				doneData.achieverID = doneItem.achieverID;

@@ -83,7 +83,7 @@ public class PropItem : MonoBehaviour
 
 		if (null != data)
 		{
-			Singleton<GameMgr>.Instance.heroPropertyCache.health.Heal(Mathf.CeilToInt(data.samll));
+			Singleton<GameMgr>.Instance.heroPropertyCache.health.Heal(Mathf.CeilToInt(data.small));
 		}
 	}
 

@@ -8,7 +8,7 @@ public class AttackMeleeBox : MonoBehaviour
 	{
 		var meshRenderer = GetComponent<MeshRenderer>();
 
-		if( false == Singleton<GameMgr>.Instance.dataMgr.conf.isDebugAtackBox )
+		if( false == Singleton<GameMgr>.Instance.dataMgr.conf.isDebugAttackBox )
 		{
 			meshRenderer.enabled = false;
 		}

@@ -30,7 +30,7 @@ public class Bullet : MonoBehaviour
 		oriPos = transform.position;
 
 		float isBullet = (1 < wrd.bullet) ? MT19937.Range(0.3f, 3.0f) : 0.0f;
-		velocity = wrd.bulletVecloty * 0.1f * (1.0f + isBullet);
+		velocity = wrd.bulletVelocity * 0.1f * (1.0f + isBullet);
 		maxDist = wrd.range;
 
 		int probability = MT19937.Range(0, 100);

@@ -246,10 +246,10 @@ public class StageMgr : MonoBehaviour
         }
 
         /*화폐 처리*/
-        if (Singleton<GameMgr>.Instance.dataMgr.conf.moenyDropRate < MT19937.Range(0, 100))
+        if (Singleton<GameMgr>.Instance.dataMgr.conf.moneyDropRate < MT19937.Range(0, 100))
             return;
         float reqMoneyQty = pty.clearMoney.GetValue() * Singleton<GameMgr>.Instance.dataMgr.conf.moneyAssignRate;   
-        float moneySeparateNum = zombieCountWithoutRobber * (Singleton<GameMgr>.Instance.dataMgr.conf.moenyDropRate * 0.01f);
+        float moneySeparateNum = zombieCountWithoutRobber * (Singleton<GameMgr>.Instance.dataMgr.conf.moneyDropRate * 0.01f);
         float eachDroppedMoney = reqMoneyQty / (0f >= moneySeparateNum ? 1f : moneySeparateNum);
         float moneyVariation = (MT19937.Range(1 - Singleton<GameMgr>.Instance.dataMgr.conf.moneySumVariation, 1 + Singleton<GameMgr>.Instance.dataMgr.conf.moneySumVariation));
         int currencyQty = Mathf.RoundToInt(eachDroppedMoney * moneyVariation);

@@ -155,8 +155,8 @@ public class UIPowerUpPanel1 : MonoBehaviour
             ItemLvHealth curLvHealth = curLv as ItemLvHealth;
             ItemLvHealth nextLvHealth = nextLv as ItemLvHealth;
             itemInfo = GHelper.TryStringFormat(itemInfo,
-                                               curLvHealth.samll,
-                                               nextLvHealth.samll,
+                                               curLvHealth.small,
+                                               nextLvHealth.small,
                                                curLvHealth.largeRate * 100.0f,
                                                nextLvHealth.largeRate * 100.0f
                                                );

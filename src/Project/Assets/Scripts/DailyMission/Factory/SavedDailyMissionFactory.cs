@@ -95,7 +95,7 @@ public static class SavedDailyMissionFactory
 		{
 			int rand = MT19937.Range(0, thatMdd.rewards.Count);
 			string thatReward = thatMdd.rewards[rand];
-			string[] rewardArgs = thatReward.Split(GCVs.SEP_COMA_SPACE_TAB, System.StringSplitOptions.RemoveEmptyEntries);
+			string[] rewardArgs = thatReward.Split(GCVs.SEP_COMMA_SPACE_TAB, System.StringSplitOptions.RemoveEmptyEntries);
 
 			GameEnums thatType = GameEnums.None;
 			thatType = GameEnumUtil.StringToEnum(rewardArgs[0]);
