@@ -1238,12 +1238,12 @@ public class DataMgr : MonoBehaviour
         }
     }
 
-    private void ReadyItemLvPack<T>(GEnums c2, int count)
+    private void ReadyItemLvPack<T>(GEnums itemType, int count)
         where T : ItemLv, new()
     {
-        if (this._itemLvPack.ContainsKey(c2))
+        if (this._itemLvPack.ContainsKey(itemType))
         {
-            this._itemLvPack.Remove(c2);
+            this._itemLvPack.Remove(itemType);
         }
         List<ItemLv> itemLvList = new List<ItemLv>();
         for (int i = 0; i < count; ++i)
@@ -1251,7 +1251,7 @@ public class DataMgr : MonoBehaviour
             T itemLv = new T();
             itemLvList.Add((ItemLv)itemLv);
         }
-        this._itemLvPack.Add(c2, itemLvList);
+        this._itemLvPack.Add(itemType, itemLvList);
     }
 
     public IEnumerator LoadItemDropLvXML()

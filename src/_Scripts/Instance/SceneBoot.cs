@@ -52,12 +52,12 @@ public class SceneBoot : MonoBehaviour {
         var loader = SceneLoader.Loader().SetSceneName("Scene_Ep3_Fix").SetSceneMode(SceneLoadMode.eSceneLogo).SetHideSkullAnim(true).OnProgress(bootCanvas.OnProgress).OnComplete(
             () => { 
                 GameObject.Destroy(goBootUI);
-                var materialName = SystemInfo.deviceModel;
-                if (string.IsNullOrEmpty(materialName))
-                    materialName = string.Empty;
+                var deviceModel = SystemInfo.deviceModel;
+                if (string.IsNullOrEmpty(deviceModel))
+                    deviceModel = string.Empty;
 
                 var diffTime = (GHelper.GetUnixTimestampWithUtc() - beginTime);
-                Singleton<GameMgr>.Instance.gaMgr.LogTiming("LoadScene", diffTime * 1000L, "BootToMain", materialName);
+                Singleton<GameMgr>.Instance.gaMgr.LogTiming("LoadScene", diffTime * 1000L, "BootToMain", deviceModel);
             });
         SceneLoader.AsyncLoadScene(loader);
     }

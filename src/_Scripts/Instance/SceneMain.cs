@@ -25,8 +25,8 @@ public class SceneMain : MonoBehaviour {
             prefabCameraMgr = go;
         }));
 
-        GameObject goCamerMan = GameObject.Instantiate(prefabCameraMgr) as GameObject;
-        goCamerMan.name = prefabCameraMgr.name;
+        GameObject goCameraMan = GameObject.Instantiate(prefabCameraMgr) as GameObject;
+        goCameraMan.name = prefabCameraMgr.name;
 
         if (0 >= Singleton<GameMgr>.Instance.savedData.currentStageID)
         {

@@ -53,43 +53,43 @@ public class ScenePlay : MonoBehaviour {
         yield return StartCoroutine(Singleton<GameMgr>.Instance.MakeHero(Singleton<GameMgr>.Instance.savedData.heroID));
 
         string cameraFocusPath = null;
-        Transform cameraFallowTarget = null;
+        Transform cameraFollowTarget = null;
         switch (Singleton<GameMgr>.Instance.stageMgr.pty.clearType)
         {
             case GameEnums.eClearBreak:
             {
                 cameraFocusPath = "Prefabs/Environment/CameraFocusBreak";
-                cameraFallowTarget = Singleton<GameMgr>.Instance.heroPropertyCache.transform;
+                cameraFollowTarget = Singleton<GameMgr>.Instance.heroPropertyCache.transform;
                 break;
             }
             case GameEnums.eClearChase:
             {
                 cameraFocusPath = "Prefabs/Environment/CameraFocusChase";
-                cameraFallowTarget = Singleton<GameMgr>.Instance.heroPropertyCache.transform;
+                cameraFollowTarget = Singleton<GameMgr>.Instance.heroPropertyCache.transform;
                 break;
             }
             case GameEnums.eClearDefence:
             {
                 cameraFocusPath = "Prefabs/Environment/CameraFocusDefence";
-                cameraFallowTarget = Singleton<GameMgr>.Instance.stageMgr.transformHero;
+                cameraFollowTarget = Singleton<GameMgr>.Instance.stageMgr.transformHero;
                 break;
             }
             case GameEnums.eClearHunt:
             {
                 cameraFocusPath = "Prefabs/Environment/CameraFocusHunt";
-                cameraFallowTarget = Singleton<GameMgr>.Instance.heroPropertyCache.transform;
+                cameraFollowTarget = Singleton<GameMgr>.Instance.heroPropertyCache.transform;
                 break;
             }
             case GameEnums.eClearSurvive:
             {
                 cameraFocusPath = "Prefabs/Environment/CameraFocusSurvive";
-                cameraFallowTarget = Singleton<GameMgr>.Instance.heroPropertyCache.transform;
+                cameraFollowTarget = Singleton<GameMgr>.Instance.heroPropertyCache.transform;
                 break;
             }
             default:
             {
                 cameraFocusPath = "Prefabs/Environment/CameraFocusBreak";
-                cameraFallowTarget = Singleton<GameMgr>.Instance.heroPropertyCache.transform;
+                cameraFollowTarget = Singleton<GameMgr>.Instance.heroPropertyCache.transform;
                 break;
             }
         }
@@ -100,7 +100,7 @@ public class ScenePlay : MonoBehaviour {
             prefabCameraFocus = go;
         }));
 
-        Singleton<GameMgr>.Instance.cameraMgr.Focus(prefabCameraFocus, cameraFallowTarget);
+        Singleton<GameMgr>.Instance.cameraMgr.Focus(prefabCameraFocus, cameraFollowTarget);
         if (null != Singleton<GameMgr>.Instance.stageMgr.transformHero)
             Singleton<GameMgr>.Instance.stageMgr.transformHero.gameObject.SetActive(false);
 

@@ -171,10 +171,10 @@ public class GameSigner : MonoBehaviour
         if (null == _playSaverImpl ||
             !authenticated)
         {
-            GameDataResponseBody dea = GameDataResponseBody.Body(GameDataResponseStatus.AuthenticationError, null);
+            GameDataResponseBody errBody = GameDataResponseBody.Body(GameDataResponseStatus.AuthenticationError, null);
             if (null != callback)
             {
-                callback.Invoke(dea);
+                callback.Invoke(errBody);
             }
             return;
         }
@@ -189,19 +189,19 @@ public class GameSigner : MonoBehaviour
         {
             if (!success)
             {
-                GameDataResponseBody dea0 = GameDataResponseBody.Body(GameDataResponseStatus.TimeoutError, null);
+                GameDataResponseBody timeoutBody = GameDataResponseBody.Body(GameDataResponseStatus.TimeoutError, null);
                 if (null != callback)
                 {
-                    callback.Invoke(dea0);
+                    callback.Invoke(timeoutBody);
                 }
             }
             else if (null == _playSaverImpl ||
                 !authenticated)
             {
-                GameDataResponseBody dea1 = GameDataResponseBody.Body(GameDataResponseStatus.AuthenticationError, null);
+                GameDataResponseBody authErrorBody = GameDataResponseBody.Body(GameDataResponseStatus.AuthenticationError, null);
                 if (null != callback)
                 {
-                    callback.Invoke(dea1);
+                    callback.Invoke(authErrorBody);
                 }
             }
             else
@@ -218,19 +218,19 @@ public class GameSigner : MonoBehaviour
         {
             if (!success)
             {
-                GameDataResponseBody dea0 = GameDataResponseBody.Body(GameDataResponseStatus.TimeoutError, null);
+                GameDataResponseBody timeoutBody = GameDataResponseBody.Body(GameDataResponseStatus.TimeoutError, null);
                 if (null != callback)
                 {
-                    callback.Invoke(dea0);
+                    callback.Invoke(timeoutBody);
                 }
             }
             else if (null == _playSaverImpl ||
                 !authenticated)
             {
-                GameDataResponseBody dea1 = GameDataResponseBody.Body(GameDataResponseStatus.AuthenticationError, null);
+                GameDataResponseBody authErrorBody = GameDataResponseBody.Body(GameDataResponseStatus.AuthenticationError, null);
                 if (null != callback)
                 {
-                    callback.Invoke(dea1);
+                    callback.Invoke(authErrorBody);
                 }
             }
             else
@@ -244,8 +244,8 @@ public class GameSigner : MonoBehaviour
     {
         if (SyncTaskStatus.eSyncNone != _syncTaskStatus)
         {
-            GameDataResponseBody errDea = GameDataResponseBody.Body(GameDataResponseStatus.AlreadySynchronization, null);
-            OnSyncResult(errDea);
+            GameDataResponseBody errBody = GameDataResponseBody.Body(GameDataResponseStatus.AlreadySynchronization, null);
+            OnSyncResult(errBody);
             return;
         }
 
@@ -253,18 +253,18 @@ public class GameSigner : MonoBehaviour
         this.ToTaskQueue<string, Action<GameDataResponseBody>>(
             this.LoadGameData,
             "session.eci",
-            this.BindActionToTask<GameDataResponseBody>((GameDataResponseBody dea) =>
+            this.BindActionToTask<GameDataResponseBody>((GameDataResponseBody resBody) =>
             {
-                this.CheckCloudSession(dea);
+                this.CheckCloudSession(resBody);
             })
         );
     }
 
-    private void OnSyncResult(GameDataResponseBody dea)
+    private void OnSyncResult(GameDataResponseBody resBody)
     {
         if (null != onSyncResult)
         {
-            onSyncResult(dea);
+            onSyncResult(resBody);
         }
     }
 
@@ -378,21 +378,21 @@ public class GameSigner : MonoBehaviour
             "gundead_save.eci",
             encrypted,
             Singleton<GameMgr>.Instance.savedData.playedTime,
-            this.BindActionToTask<GameDataResponseBody>((GameDataResponseBody dea) =>
+            this.BindActionToTask<GameDataResponseBody>((GameDataResponseBody resBody) =>
             {
                 this.RemoveSyncTaskStatus(SyncTaskStatus.eSyncSave);
 
                 // 클라우드에 저장했다면 마침내 로컬의 동기화 시간을 저장한다. 
-                if (GameDataResponseStatus.SuccessLoadSave == dea.status)
+                if (GameDataResponseStatus.SuccessLoadSave == resBody.status)
                 {
                     Singleton<GameMgr>.Instance.savedData.SetLastSyncTime(lastSyncTime);
                 }
 
-                this.OnSyncResult(dea);
+                this.OnSyncResult(resBody);
 
                 if (null != callback)
                 {
-                    callback(dea);
+                    callback(resBody);
                 }
             })
         );

@@ -37,7 +37,7 @@ public static class DailyMissionFactory
         return missionInstance;
     }
 
-    public static DailyMission CreateWithReady(MissionDailyData thatMdd, SavedDailyMission thatSmd)
+    public static DailyMission CreateWithReady(MissionDailyData thatMdd, SavedDailyMission thatSdm)
     {
         DailyMission thatMission = Create(thatMdd);
 
@@ -46,7 +46,7 @@ public static class DailyMissionFactory
             return thatMission;
         }
 
-        thatMission.Ready(thatMdd, thatSmd);
+        thatMission.Ready(thatMdd, thatSdm);
 
         return thatMission;
     }

@@ -11,7 +11,7 @@ public static class SavedDailyMissionFactory
 		return targetValue;
 	}
 
-    static public bool BindTargetProperties(long heroLv, MissionDailyData thatMdd, SavedDailyMission thatSmd)
+    static public bool BindTargetProperties(long heroLv, MissionDailyData thatMdd, SavedDailyMission thatSdm)
 	{
 		try
 		{
@@ -19,7 +19,7 @@ public static class SavedDailyMissionFactory
 			{
 				case GameEnums.eMissionDailyKillZombie:
 					{
-						thatSmd.targetValue = GetTargetValue(thatMdd.args, 1);
+						thatSdm.targetValue = GetTargetValue(thatMdd.args, 1);
 					} break;
 
 				case GameEnums.eMissionDailyClearStage:
@@ -39,42 +39,42 @@ public static class SavedDailyMissionFactory
 							int stageId = MT19937.Range(stageIdBegin / 10, (stageIdEnd / 10) + 1); //각각 나머지는 0으로 시작하므로 노상관
 							stageId = stageId * 10;
 
-							thatSmd.properties.Add(CRC32B.Checksum("STAGE_ID"), stageId.ToString());
+							thatSdm.properties.Add(CRC32B.Checksum("STAGE_ID"), stageId.ToString());
 						}
 
-						thatSmd.targetValue = GetTargetValue(thatMdd.args, 3);
+						thatSdm.targetValue = GetTargetValue(thatMdd.args, 3);
 					} break;
 
 					//현재 Lv에 비례
 				case GameEnums.eMissionDailyCollectSoftCurrency:
 					{
-						thatSmd.targetValue = heroLv * GetTargetValue(thatMdd.args, 0);
+						thatSdm.targetValue = heroLv * GetTargetValue(thatMdd.args, 0);
 					} break;
 
 				case GameEnums.eMissionDailyUseBoost:
 					{
-						thatSmd.targetValue = GetTargetValue(thatMdd.args, 1);
+						thatSdm.targetValue = GetTargetValue(thatMdd.args, 1);
 					} break;
 					
 				case GameEnums.eMissionDailyUpgradeWeapon:
 					{
-						thatSmd.targetValue = GetTargetValue(thatMdd.args, 0);
+						thatSdm.targetValue = GetTargetValue(thatMdd.args, 0);
 					} break;
 
 				case GameEnums.eMissionDailyUpgradeBoost:
 					{
-						thatSmd.targetValue = GetTargetValue(thatMdd.args, 0);
+						thatSdm.targetValue = GetTargetValue(thatMdd.args, 0);
 					} break;
 
 				case GameEnums.eMissionDailyUpgradeDropItem:
 					{
-						thatSmd.targetValue = GetTargetValue(thatMdd.args, 0);
+						thatSdm.targetValue = GetTargetValue(thatMdd.args, 0);
 					} break;
 
 					//다중 목표 완료
 				case GameEnums.eMissionDailyComplete:
 					{
-						thatSmd.targetValue = GetTargetValue(thatMdd.args, 0);
+						thatSdm.targetValue = GetTargetValue(thatMdd.args, 0);
 					} break;
 
 				default:
@@ -89,7 +89,7 @@ public static class SavedDailyMissionFactory
 		return true;
 	}
 
-    public static bool BindRewardProperties(long heroLv, MissionDailyData thatMdd, SavedDailyMission smd)
+    public static bool BindRewardProperties(long heroLv, MissionDailyData thatMdd, SavedDailyMission thatSdm)
 	{
 		try
 		{
@@ -139,8 +139,8 @@ public static class SavedDailyMissionFactory
 					} break;
 			}
 
-			smd.properties.Add( CRC32B.Checksum( "REWARD_ID" ),  rewardID.ToString() );
-			smd.properties.Add( CRC32B.Checksum( "REWARD_QTY" ),  rewardQTY.ToString() ); 
+			thatSdm.properties.Add( CRC32B.Checksum( "REWARD_ID" ),  rewardID.ToString() );
+			thatSdm.properties.Add( CRC32B.Checksum( "REWARD_QTY" ),  rewardQTY.ToString() ); 
 		}
 		catch(System.Exception)
 		{
