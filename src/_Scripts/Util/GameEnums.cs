@@ -103,7 +103,6 @@ public enum GameEnums
     eZombieEscaper,
     eZombieRobber,
     eZombieEnd,
-    eReserved5 = eZombieEnd,
     eThrowerProjectile,
 
     eControlBegin,
@@ -187,14 +186,6 @@ public enum GameEnums
     eAchieverGunCollector,
     eAchieverGunCateCollector,
 
-    eAmmunition = eBoostBegin,
-    eMineDumbLandMine = eBoostEnd,
     eDropItemBoostOfFindBegin = eDropBegin,
     eDropItemPickUpBegin = eDropEnd,
-    ePistolDamage = eGunBegin,
-    ePistolMultiLaser = eGunEnd,
-    eCrossbowDamage = eMeleeBegin,
-    eCrossbowMultiLaser = eMeleeEnd,
-    eSniperRifleDamage = eThrowBegin,
-    eSniperRifleMultiLaser = eThrowEnd,
 }

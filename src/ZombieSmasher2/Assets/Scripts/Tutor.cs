@@ -300,7 +300,7 @@ public class KickTutor : Tutor
             Singleton<GameMgr>.Instance.heroPropertyCache.meleeWpn.onResult -= OnMeeleResult;
         };
         
-        if(GameEnums.eZombieAny <= targetType && targetType < GameEnums.eReserved5)
+        if(GameEnums.eZombieAny <= targetType && targetType < GameEnums.eZombieEnd)
         {
             Singleton<GameMgr>.Instance.stageMgr.onWakeUpZombie += OnWakeUpZombie;
             onTutorFinish += () =>
@@ -408,7 +408,7 @@ public class KickTutor : Tutor
 
     public void OnMeeleResult(GameEnums thatTarget, GameObject goTarget)
     {
-        if (GameEnums.eZombieAny <= targetType && targetType < GameEnums.eReserved5 )
+        if (GameEnums.eZombieAny <= targetType && targetType < GameEnums.eZombieEnd )
         {
             if (GameEnums.eZombieAny == targetType || targetType == thatTarget)
             {

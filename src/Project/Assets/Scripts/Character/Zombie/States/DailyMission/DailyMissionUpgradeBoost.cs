@@ -14,7 +14,7 @@ public class DailyMissionUpgradeBoost : DailyMission
 
     public void OnWrite(GameEnums upgradeType)
     {
-        if (upgradeType > GameEnums.eAmmunition && upgradeType < GameEnums.eMineDumbLandMine)
+        if (upgradeType > GameEnums.eBoostBegin && upgradeType < GameEnums.eBoostEnd)
         {
             ++cachedSDM.currentValue;
             Singleton<GameMgr>.Instance.savedData.ChangedSavedDailyMission();

@@ -14,22 +14,22 @@ public class DailyMissionUpgradeWeapon : DailyMission
 
     public void OnWrite(GameEnums upgradeType)
     {
-        //권총
-        if (upgradeType > GameEnums.ePistolDamage && upgradeType < GameEnums.ePistolMultiLaser)
+        //총
+        if (upgradeType > GameEnums.eGunBegin && upgradeType < GameEnums.eGunEnd)
         {
             ++cachedSDM.currentValue;
             Singleton<GameMgr>.Instance.savedData.ChangedSavedDailyMission();
         }
 
-        //석궁
-        else if (upgradeType > GameEnums.eCrossbowDamage && upgradeType < GameEnums.eCrossbowMultiLaser)
+        //근접 무기
+        else if (upgradeType > GameEnums.eMeleeBegin && upgradeType < GameEnums.eMeleeEnd)
         {
             ++cachedSDM.currentValue;
             Singleton<GameMgr>.Instance.savedData.ChangedSavedDailyMission();
         }
 
-        //저격
-        else if (upgradeType > GameEnums.eSniperRifleDamage && upgradeType < GameEnums.eSniperRifleMultiLaser)
+        //투척 무기
+        else if (upgradeType > GameEnums.eThrowBegin && upgradeType < GameEnums.eThrowEnd)
         {
             ++cachedSDM.currentValue;
             Singleton<GameMgr>.Instance.savedData.ChangedSavedDailyMission();

@@ -16,7 +16,7 @@ public class DailyMissionUseBoost : DailyMission
 
     public void OnWrite(GameEnums useType)
     {
-        if (useType > GameEnums.eAmmunition && useType < GameEnums.eMineDumbLandMine)
+        if (useType > GameEnums.eBoostBegin && useType < GameEnums.eBoostEnd)
         {
             ++cachedSDM.currentValue;
             Singleton<GameMgr>.Instance.savedData.ChangedSavedDailyMission();
