@@ -158,7 +158,7 @@ public class GameMgr : Singleton<GameMgr> {
 			yield return StartCoroutine(LoadResourceAsync("Prefabs/Environment/SoundMgr2", (GameObject go) => {
 				prefabSoundMgr = go;
 			}));
-			goSoundMgr = (GameObject)GameObject.Instantiate(prefabSoundMgr, Vector3.zero, Quaternion.identity);
+			goSoundMgr = GameObject.Instantiate(prefabSoundMgr, Vector3.zero, Quaternion.identity);
 			goSoundMgr.name = "SoundMgr";
 			goSoundMgr.transform.SetParent(parent);
 		}
@@ -193,7 +193,7 @@ public class GameMgr : Singleton<GameMgr> {
 			if(null==foundCameraMgr) {
 				GameObject prefabCameraMgr = Singleton<GameMgr>.Instance.prefabLoader.GetPrefab("Prefabs/Environment/CameraMgr");
 			
-				GameObject goCameraRig = Instantiate(prefabCameraMgr) as GameObject;
+				GameObject goCameraRig = Instantiate(prefabCameraMgr);
 				goCameraRig.name = prefabCameraMgr.name;
 				goCameraRig.transform.SetParent(parentMgr.transform);
 				
@@ -220,7 +220,7 @@ public class GameMgr : Singleton<GameMgr> {
 			prefabHero = Singleton<GameMgr>.Instance.prefabLoader.GetPrefab(heroProperty.prefabHero);
 		}
 		
-		GameObject goNewHero = Instantiate(prefabHero, heroSpawnPosition, heroSpawnRotation) as GameObject;
+		GameObject goNewHero = Instantiate(prefabHero, heroSpawnPosition, heroSpawnRotation);
 		goNewHero.SetActive(true);
 		goNewHero.name = prefabHero.name;
 		goNewHero.transform.position = heroSpawnPosition;
@@ -278,7 +278,7 @@ public class GameMgr : Singleton<GameMgr> {
 			prefabStageMgr = Singleton<GameMgr>.Instance.prefabLoader.GetPrefab(stageProperty.prefabSpawner);
 		}
 
-		GameObject goStageMgr = Instantiate(prefabStageMgr, Vector3.zero, Quaternion.identity) as GameObject;
+		GameObject goStageMgr = Instantiate(prefabStageMgr, Vector3.zero, Quaternion.identity);
 		stageMgr = goStageMgr.GetComponent<StageMgr>();
 		yield return StartCoroutine(stageMgr.Ready(stageProperty));
 

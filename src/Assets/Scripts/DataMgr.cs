@@ -1249,7 +1249,7 @@ public class DataMgr : MonoBehaviour
         for (int i = 0; i < count; ++i)
         {
             T itemLv = new T();
-            itemLvList.Add((ItemLv)itemLv);
+            itemLvList.Add(itemLv);
         }
         this._itemLvPack.Add(itemType, itemLvList);
     }

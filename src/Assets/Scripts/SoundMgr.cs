@@ -107,7 +107,7 @@ public class SoundMgr : MonoBehaviour
                 }
             }
 
-            GameObject go = GameObject.Instantiate(sm.gameObject, Vector3.zero, Quaternion.identity) as GameObject;
+            GameObject go = GameObject.Instantiate(sm.gameObject, Vector3.zero, Quaternion.identity);
             go.transform.SetParent(sm.transform.parent);
             sm.transform.parent.gameObject.name = GHelper.TryStringFormat("{0} : {1}", sm.name, sm.transform.parent.childCount);
             cloneSounds.Add(go);

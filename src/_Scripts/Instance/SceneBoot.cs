@@ -12,7 +12,7 @@ public class SceneBoot : MonoBehaviour {
     void Awake()
     {
         Screen.sleepTimeout = SleepTimeout.NeverSleep;
-        goBootUI = GameObject.Instantiate(prefabBootUI) as GameObject;
+        goBootUI = GameObject.Instantiate(prefabBootUI);
         GameObject.DontDestroyOnLoad(goBootUI);
         UIBoot4 uiBoot = goBootUI.GetComponentInChildren<UIBoot4>();
         uiBoot.Ready();

@@ -25,7 +25,7 @@ public class SceneMain : MonoBehaviour {
             prefabCameraMgr = go;
         }));
 
-        GameObject goCameraMan = GameObject.Instantiate(prefabCameraMgr) as GameObject;
+        GameObject goCameraMan = GameObject.Instantiate(prefabCameraMgr);
         goCameraMan.name = prefabCameraMgr.name;
 
         if (0 >= Singleton<GameMgr>.Instance.savedData.currentStageID)

@@ -84,7 +84,7 @@ public class SavedData
 		{
 			HeroLv heroLv = Singleton<GameMgr>.Instance.dataMgr.GetHeroLv(this.heroLv);
 			int stamina = heroLv.stamina + staminaEx;
-			onChangedStamina((long)this.stamina, (long)stamina);
+			onChangedStamina(this.stamina, stamina);
 		}
 	}
 
@@ -121,15 +121,15 @@ public class SavedData
 		dicSaveData.Add("LastSyncTime", SecurityPlayerPrefs.GetLong("LastSyncTime", 0L));
         dicSaveData.Add("UserID", SecurityPlayerPrefs.GetString("UserID", GHelper.GetUniqueSerialKey()));
 		dicSaveData.Add("SessionID", SecurityPlayerPrefs.GetString("SessionID", GHelper.GetUniqueSerialKey()));
-		dicSaveData.Add("HeroID", SecurityPlayerPrefs.GetInt("HeroID", (int)1));
+		dicSaveData.Add("HeroID", SecurityPlayerPrefs.GetInt("HeroID", 1));
 		dicSaveData.Add("HeroLV", SecurityPlayerPrefs.GetLong("HeroLV", 1L));
 		dicSaveData.Add("HeroEXP", SecurityPlayerPrefs.GetLong("HeroEXP", 0L));
-		dicSaveData.Add("Stamina", SecurityPlayerPrefs.GetInt("Stamina", (int)0));
-		dicSaveData.Add("StaminaExtension", SecurityPlayerPrefs.GetInt("StaminaExtension", (int)0));
+		dicSaveData.Add("Stamina", SecurityPlayerPrefs.GetInt("Stamina", 0));
+		dicSaveData.Add("StaminaExtension", SecurityPlayerPrefs.GetInt("StaminaExtension", 0));
 		dicSaveData.Add("StaminaUpdatedTime", SecurityPlayerPrefs.GetLong("StaminaUpdatedTime", 0L));
-		dicSaveData.Add("StaminaPromoRemainAmt", SecurityPlayerPrefs.GetInt("StaminaPromoRemainAmt", (int)0));
+		dicSaveData.Add("StaminaPromoRemainAmt", SecurityPlayerPrefs.GetInt("StaminaPromoRemainAmt", 0));
 		dicSaveData.Add("StaminaPromoUpdatedTime", SecurityPlayerPrefs.GetLong("StaminaPromoUpdatedTime", 0L));
-		dicSaveData.Add("CurrentStageID", SecurityPlayerPrefs.GetInt("CurrentStageID", (int)0));
+		dicSaveData.Add("CurrentStageID", SecurityPlayerPrefs.GetInt("CurrentStageID", 0));
 		dicSaveData.Add("PassiveSkillLVs", SecurityPlayerPrefs.GetString("PassiveSkillLVs", string.Empty));
 		dicSaveData.Add("StageACL", SecurityPlayerPrefs.GetString("StageACL", string.Empty));
 		dicSaveData.Add("SoftCurrency", SecurityPlayerPrefs.GetLong("SoftCurrency", 0L));
@@ -139,7 +139,7 @@ public class SavedData
 		dicSaveData.Add("SavedFlags", SecurityPlayerPrefs.GetInt("SavedFlags", defaultFlags));
 		dicSaveData.Add("CompletionMissions", SecurityPlayerPrefs.GetString("CompletionMissions", string.Empty));
 		dicSaveData.Add("Achievement", SecurityPlayerPrefs.GetString("Achievement", string.Empty));
-		dicSaveData.Add("RateItDeniedCount", SecurityPlayerPrefs.GetInt("RateItDeniedCount", (int)0));
+		dicSaveData.Add("RateItDeniedCount", SecurityPlayerPrefs.GetInt("RateItDeniedCount", 0));
 		dicSaveData.Add("PlayedTime", SecurityPlayerPrefs.GetLong("PlayedTime", 0L));
 		dicSaveData.Add("ClearTutorials", SecurityPlayerPrefs.GetString("ClearTutorials", string.Empty));
 		dicSaveData.Add("SavedDailyMissions", SecurityPlayerPrefs.GetString("SavedDailyMissions", string.Empty));
