@@ -234,8 +234,7 @@ public class SoundMgr : MonoBehaviour
                 return null;
             }
 
-            SoundMarker marker = Singleton<GameMgr>.Instance.soundMgr.FindSourceCopy(audioClip[rand]);
-            return marker;
+            return Singleton<GameMgr>.Instance.soundMgr.FindSourceCopy(audioClip[rand]);
         }
 
         return null;

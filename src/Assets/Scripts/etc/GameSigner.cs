@@ -184,7 +184,6 @@ public class GameSigner : MonoBehaviour
     
     public void SaveGameData(string thatName, byte[] savedData, long playedTime, Action<GameDataResponseBody> callback)
     {
-        string savedFileName = thatName;
         Singleton<GameMgr>.Instance.netMgr.IsInternetConnection((bool success) =>
         {
             if (!success)
@@ -206,14 +205,13 @@ public class GameSigner : MonoBehaviour
             }
             else
             {
-                this._playSaverImpl.SaveGameData(savedFileName, savedData, playedTime, callback);
+                this._playSaverImpl.SaveGameData(thatName, savedData, playedTime, callback);
             }
         });
     }
 
     public void LoadGameData(string thatName, Action<GameDataResponseBody> callback)
     {
-        string savedFileName = thatName;
         Singleton<GameMgr>.Instance.netMgr.IsInternetConnection((bool success) =>
         {
             if (!success)
@@ -235,7 +233,7 @@ public class GameSigner : MonoBehaviour
             }
             else
             {
-                this._playSaverImpl.LoadGameData(savedFileName, callback);
+                this._playSaverImpl.LoadGameData(thatName, callback);
             }
         });
     }

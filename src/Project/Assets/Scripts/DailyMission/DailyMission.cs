@@ -80,8 +80,7 @@ public class DailyMission
     //문자열로 Index에 기입해둔 게임 상태
 	public static GameEnums GetTargetGameEnum(string[] args, int index)
 	{
-		string where = args[index];
-		return GameEnumUtil.StringToEnum(where);
+		return GameEnumUtil.StringToEnum(args[index]);
 	}
 
     public bool HasStatus( MissionStatus status )

@@ -24,8 +24,7 @@ public static class SavedDailyMissionFactory
 
 				case GameEnums.eMissionDailyClearStage:
 					{
-						GameEnums reqStageType = GameEnums.None;
-						reqStageType = GameEnumUtil.StringToEnum(thatMdd.args[0]);
+						GameEnums reqStageType = GameEnumUtil.StringToEnum(thatMdd.args[0]);
 
 						if (reqStageType == GameEnums.eTargetStage)
 						{
@@ -97,8 +96,7 @@ public static class SavedDailyMissionFactory
 			string thatReward = thatMdd.rewards[rand];
 			string[] rewardArgs = thatReward.Split(GCVs.SEP_COMMA_SPACE_TAB, System.StringSplitOptions.RemoveEmptyEntries);
 
-			GameEnums thatType = GameEnums.None;
-			thatType = GameEnumUtil.StringToEnum(rewardArgs[0]);
+			GameEnums thatType = GameEnumUtil.StringToEnum(rewardArgs[0]);
 		
 			int rewardID = 0;
 			int rewardQTY = 0;
@@ -152,9 +150,7 @@ public static class SavedDailyMissionFactory
 
     public static SavedDailyMission CreateWithReady( long heroLv, MissionDailyData thatMdd)
 	{
-        SavedDailyMission thatSdm = null;
-
-        thatSdm = new SavedDailyMission();
+        SavedDailyMission thatSdm = new SavedDailyMission();
         thatSdm.currentValue = 0;
         thatSdm.missionID = thatMdd.missionID;
 
