@@ -6,8 +6,6 @@ using System.Text;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using GEnums = GameEnums;
-using GEnumUtil = GameEnumUtil;
 
 public class DataMgr : MonoBehaviour
 {
@@ -18,7 +16,7 @@ public class DataMgr : MonoBehaviour
     private Dictionary<int, HeroProperty> _heroPack = new Dictionary<int, HeroProperty>();
     private Dictionary<long, HeroLv> _heroLvPack = new Dictionary<long, HeroLv>();
 
-    private Dictionary<GEnums, StageTypeProperty> _stageTypePack = new Dictionary<GEnums, StageTypeProperty>();
+    private Dictionary<GameEnums, StageTypeProperty> _stageTypePack = new Dictionary<GameEnums, StageTypeProperty>();
     private Dictionary<int, StageProperty> _stagePack = new Dictionary<int, StageProperty>();
 
     private List<List<StageProperty>> _stagePackByIndex = new List<List<StageProperty>>();
@@ -30,7 +28,7 @@ public class DataMgr : MonoBehaviour
 
     private Dictionary<int, ItemData> _itemPack = new Dictionary<int, ItemData>();
 
-    private Dictionary<GEnums, List<ItemLv>> _itemLvPack = new Dictionary<GEnums, List<ItemLv>>();
+    private Dictionary<GameEnums, List<ItemLv>> _itemLvPack = new Dictionary<GameEnums, List<ItemLv>>();
 
     private List<PromotionPack> _cachedPromoPackList = new List<PromotionPack>();
 
@@ -61,9 +59,9 @@ public class DataMgr : MonoBehaviour
 
     //monster hp table
     // key : monster HP id, value : (key : monster_type, value : hp)
-    private Dictionary<int, Dictionary<GEnums, int>> _monsterHPTbl = new Dictionary<int, Dictionary<GEnums, int>>();
+    private Dictionary<int, Dictionary<GameEnums, int>> _monsterHPTbl = new Dictionary<int, Dictionary<GameEnums, int>>();
 
-    public Dictionary<int, Dictionary<GEnums, int>> monsterHPTbl
+    public Dictionary<int, Dictionary<GameEnums, int>> monsterHPTbl
     {
         get { return this._monsterHPTbl; }
     }
@@ -278,8 +276,8 @@ public class DataMgr : MonoBehaviour
             MissionData missionData = new MissionData();
 
             missionData.missionID = missionID;
-            missionData.missionType = GEnumUtil.StringToEnum(GHelper.XmlInnerTextOrEmpty(xn["TYPE"]));
-            missionData.recvType = GEnumUtil.StringToEnum(GHelper.XmlInnerTextOrEmpty(xn["RECV_TYPE"]));
+            missionData.missionType = GameEnumUtil.StringToEnum(GHelper.XmlInnerTextOrEmpty(xn["TYPE"]));
+            missionData.recvType = GameEnumUtil.StringToEnum(GHelper.XmlInnerTextOrEmpty(xn["RECV_TYPE"]));
             missionData.args = GHelper.XmlInnerTextOrEmpty(xn["ARGS"]).Split(GCVs.SEP_COMMA_SPACE_TAB, StringSplitOptions.RemoveEmptyEntries);
             missionData.nameKey = GHelper.XmlInnerTextOrEmpty(xn["NAMEKEY"]);
 
@@ -349,8 +347,8 @@ public class DataMgr : MonoBehaviour
 
             missionDailyData.missionID = missionID;
             short.TryParse(GHelper.XmlInnerTextOrEmpty(xn["GRADE"]), out missionDailyData.grade);
-            missionDailyData.missionType = GEnumUtil.StringToEnum(GHelper.XmlInnerTextOrEmpty(xn["TYPE"]));
-            missionDailyData.recvType = GEnumUtil.StringToEnum(GHelper.XmlInnerTextOrEmpty(xn["RECV_TYPE"]));
+            missionDailyData.missionType = GameEnumUtil.StringToEnum(GHelper.XmlInnerTextOrEmpty(xn["TYPE"]));
+            missionDailyData.recvType = GameEnumUtil.StringToEnum(GHelper.XmlInnerTextOrEmpty(xn["RECV_TYPE"]));
             missionDailyData.args = GHelper.XmlInnerTextOrEmpty(xn["ARGS"]).Split(GCVs.SEP_COMMA_SPACE_TAB, StringSplitOptions.RemoveEmptyEntries);
             missionDailyData.nameKey = GHelper.XmlInnerTextOrEmpty(xn["NAMEKEY"]);
 
@@ -465,10 +463,10 @@ public class DataMgr : MonoBehaviour
 
             weaponData.prefabPathModel = xn["PREFAB_PATH_MODEL"].InnerText;
 
-            weaponData.st = GEnumUtil.StringToEnum(xn["EQUIP_TYPE"].InnerText);
+            weaponData.st = GameEnumUtil.StringToEnum(xn["EQUIP_TYPE"].InnerText);
 
             //parts Table for material index.
-            //GEnumUtils.StringToEnum() --> ordinal is not valid for material index!
+            //GameEnumUtil.StringToEnum() --> ordinal is not valid for material index!
             weaponData.partsIDs.Clear();
             string[] partsIDs = xn["PARTS"].InnerText.Split(GCVs.SEP_COMMA_SPACE_DOT, StringSplitOptions.RemoveEmptyEntries);
             for (int i = 0; i < partsIDs.Length; ++i)
@@ -481,7 +479,7 @@ public class DataMgr : MonoBehaviour
 
             int.TryParse(xn["PENETRATION_RATE"].InnerText, out weaponData.penRate);
 
-            weaponData.penOpt = GEnumUtil.StringToEnum(xn["PENETRATION_OPT"].InnerText);
+            weaponData.penOpt = GameEnumUtil.StringToEnum(xn["PENETRATION_OPT"].InnerText);
 
             int.TryParse(xn["CRT_RATE"].InnerText, out weaponData.crtRate);
 
@@ -550,7 +548,7 @@ public class DataMgr : MonoBehaviour
             pitem.shopID = shopID;
             int.TryParse(GHelper.XmlInnerTextOrEmpty(xn["ITEM_ID"]), out pitem.itemID);
 
-            pitem.placeType = GEnumUtil.StringToEnum(xn["PLACE"].InnerText);
+            pitem.placeType = GameEnumUtil.StringToEnum(xn["PLACE"].InnerText);
 
             int qty = 0;
             int.TryParse(xn["QTY"].InnerText, out qty);
@@ -561,7 +559,7 @@ public class DataMgr : MonoBehaviour
 
             }
 
-            pitem.payType = GEnumUtil.StringToEnum(xn["PAY_TYPE"].InnerText);
+            pitem.payType = GameEnumUtil.StringToEnum(xn["PAY_TYPE"].InnerText);
             int price = 0;
             int.TryParse(xn["PRICE"].InnerText, out price);
             pitem.price.SetValue(price);
@@ -630,7 +628,7 @@ public class DataMgr : MonoBehaviour
 
             }
 
-            weaponLv.paymentType = GEnumUtil.StringToEnum(xn["PAYMENT_TYPE"].InnerText);
+            weaponLv.paymentType = GameEnumUtil.StringToEnum(xn["PAYMENT_TYPE"].InnerText);
 
             weaponLvs.Add(weaponLv);
         }
@@ -696,7 +694,7 @@ public class DataMgr : MonoBehaviour
 
             weaponMeleeData.prefabPath = xn["PREFAB_PATH"].InnerText;
 
-            weaponMeleeData.st = GEnums.eSlotMeleePrimary;
+            weaponMeleeData.st = GameEnums.eSlotMeleePrimary;
 
             int.TryParse(xn["ATTACK"].InnerText, out weaponMeleeData.atk);
 
@@ -740,7 +738,7 @@ public class DataMgr : MonoBehaviour
 
             int.TryParse(xn["ID"].InnerText, out zombiePty.id);
 
-            zombiePty.zombieType = GEnumUtil.StringToEnum(xn["MONSTER_TYPE"].InnerText);
+            zombiePty.zombieType = GameEnumUtil.StringToEnum(xn["MONSTER_TYPE"].InnerText);
 
             zombiePty.nameKey = xn["MONSTER_NAMEKEY"].InnerText;
 
@@ -805,13 +803,13 @@ public class DataMgr : MonoBehaviour
                     }
                     if (false == this._monsterHPTbl.ContainsKey(mid))
                     {
-                        this._monsterHPTbl.Add(mid, new Dictionary<GEnums, int>());
+                        this._monsterHPTbl.Add(mid, new Dictionary<GameEnums, int>());
                     }
                 }
                 else
                 {
-                    GEnums monsterType = GEnumUtil.StringToEnum(xnn.Name);
-                    if (GEnums.eUnkown == monsterType)
+                    GameEnums monsterType = GameEnumUtil.StringToEnum(xnn.Name);
+                    if (GameEnums.eUnkown == monsterType)
                         continue;
 
                     int monsterHP = 0;
@@ -991,7 +989,7 @@ public class DataMgr : MonoBehaviour
             stageProperty.storyKey = xn["STORY_KEY"].InnerText;
 
             // Stage Clear Type
-            stageProperty.clearType = GEnumUtil.StringToEnum(xn["CLEAR_TYPE"].InnerText);
+            stageProperty.clearType = GameEnumUtil.StringToEnum(xn["CLEAR_TYPE"].InnerText);
             
             stageProperty.clearArgs = xn["CLEAR_ARGS"].InnerText.Split(GCVs.SEP_COMMA_SPACE_DOT, StringSplitOptions.RemoveEmptyEntries);
 
@@ -1108,7 +1106,7 @@ public class DataMgr : MonoBehaviour
         {
             var stageTypePty = new StageTypeProperty();
 
-            stageTypePty.clearType = GEnumUtil.StringToEnum(xn["TYPE"].InnerText);
+            stageTypePty.clearType = GameEnumUtil.StringToEnum(xn["TYPE"].InnerText);
 
             stageTypePty.typeName = xn["NK"].InnerText;
 
@@ -1178,7 +1176,7 @@ public class DataMgr : MonoBehaviour
 
             achieverItem.achieverID = achieverID;
 
-            achieverItem.achieverType = GEnumUtil.StringToEnum(GHelper.XmlInnerTextOrEmpty(xn["ACHIEVER_TYPE"]));
+            achieverItem.achieverType = GameEnumUtil.StringToEnum(GHelper.XmlInnerTextOrEmpty(xn["ACHIEVER_TYPE"]));
 
             achieverItem.args = GHelper.XmlInnerTextOrEmpty(xn["ARGS"]);
 
@@ -1215,7 +1213,7 @@ public class DataMgr : MonoBehaviour
 
             tutorData.tutorID = tutorID;
 
-            tutorData.tutorType = GEnumUtil.StringToEnum(GHelper.XmlInnerTextOrEmpty(xn["TYPE"]));
+            tutorData.tutorType = GameEnumUtil.StringToEnum(GHelper.XmlInnerTextOrEmpty(xn["TYPE"]));
 
             int.TryParse(GHelper.XmlInnerTextOrEmpty(xn["STAGE_ID"]), out tutorData.stageID);
 
@@ -1238,7 +1236,7 @@ public class DataMgr : MonoBehaviour
         }
     }
 
-    private void ReadyItemLvPack<T>(GEnums itemType, int count)
+    private void ReadyItemLvPack<T>(GameEnums itemType, int count)
         where T : ItemLv, new()
     {
         if (this._itemLvPack.ContainsKey(itemType))
@@ -1267,9 +1265,9 @@ public class DataMgr : MonoBehaviour
             }
         ));
 
-        this.ReadyItemLvPack<ItemLvHealth>(GEnums.eAbilUseItemHealth, DataMgr.maxItemLv);
-        this.ReadyItemLvPack<ItemLvDamageUp>(GEnums.eAbilUseItemDamageUp, DataMgr.maxItemLv);
-        this.ReadyItemLvPack<ItemLvMagazineRate>(GEnums.eAbilUseItemMagazineRate, DataMgr.maxItemLv);
+        this.ReadyItemLvPack<ItemLvHealth>(GameEnums.eAbilUseItemHealth, DataMgr.maxItemLv);
+        this.ReadyItemLvPack<ItemLvDamageUp>(GameEnums.eAbilUseItemDamageUp, DataMgr.maxItemLv);
+        this.ReadyItemLvPack<ItemLvMagazineRate>(GameEnums.eAbilUseItemMagazineRate, DataMgr.maxItemLv);
 
 
         Dictionary<string, Action<XmlNode>> dropItemParser = new Dictionary<string, Action<XmlNode>>();
@@ -1277,7 +1275,7 @@ public class DataMgr : MonoBehaviour
         dropItemParser.Add("HP_UpPrice",
             delegate(XmlNode xn)
             {
-                List<ItemLv> itemTbl = this._itemLvPack[GEnums.eAbilUseItemHealth];
+                List<ItemLv> itemTbl = this._itemLvPack[GameEnums.eAbilUseItemHealth];
 
                 for (int i = 0; i < DataMgr.maxItemLv; ++i)
                 {
@@ -1297,7 +1295,7 @@ public class DataMgr : MonoBehaviour
         dropItemParser.Add("HP_Small",
             delegate(XmlNode xn)
             {
-                List<ItemLv> itemTbl = this._itemLvPack[GEnums.eAbilUseItemHealth];
+                List<ItemLv> itemTbl = this._itemLvPack[GameEnums.eAbilUseItemHealth];
                 for (int i = 0; i < DataMgr.maxItemLv; ++i)
                 {
                     ItemLvHealth itemLvHealth = itemTbl[i] as ItemLvHealth;
@@ -1309,7 +1307,7 @@ public class DataMgr : MonoBehaviour
         dropItemParser.Add("HP_Big",
             delegate(XmlNode xn)
             {
-                List<ItemLv> itemTbl = this._itemLvPack[GEnums.eAbilUseItemHealth];
+                List<ItemLv> itemTbl = this._itemLvPack[GameEnums.eAbilUseItemHealth];
                 for (int i = 0; i < DataMgr.maxItemLv; ++i)
                 {
                     ItemLvHealth itemLvHealth = itemTbl[i] as ItemLvHealth;
@@ -1321,7 +1319,7 @@ public class DataMgr : MonoBehaviour
         dropItemParser.Add("Skull_UpPrice",
             delegate (XmlNode xn)
             {
-                List<ItemLv> itemTbl = this._itemLvPack[GEnums.eAbilUseItemDamageUp];
+                List<ItemLv> itemTbl = this._itemLvPack[GameEnums.eAbilUseItemDamageUp];
                 for (int i = 0; i < DataMgr.maxItemLv; ++i)
                 {
                     ItemLvDamageUp itemLvDmgUp = itemTbl[i] as ItemLvDamageUp;
@@ -1340,7 +1338,7 @@ public class DataMgr : MonoBehaviour
         dropItemParser.Add("Skull_Attack",
             delegate(XmlNode xn)
             {
-                List<ItemLv> itemTbl = this._itemLvPack[GEnums.eAbilUseItemDamageUp];
+                List<ItemLv> itemTbl = this._itemLvPack[GameEnums.eAbilUseItemDamageUp];
                 for (int i = 0; i < DataMgr.maxItemLv; ++i)
                 {
                     ItemLvDamageUp itemLvDmgUp = itemTbl[i] as ItemLvDamageUp;
@@ -1352,7 +1350,7 @@ public class DataMgr : MonoBehaviour
         dropItemParser.Add("Skull_Duration",
             delegate(XmlNode xn)
             {
-                List<ItemLv> itemTbl = this._itemLvPack[GEnums.eAbilUseItemDamageUp];
+                List<ItemLv> itemTbl = this._itemLvPack[GameEnums.eAbilUseItemDamageUp];
                 for (int i = 0; i < DataMgr.maxItemLv; ++i)
                 {
                     ItemLvDamageUp itemLvDmgUp = itemTbl[i] as ItemLvDamageUp;
@@ -1364,7 +1362,7 @@ public class DataMgr : MonoBehaviour
         dropItemParser.Add("RateMag_UpPrice",
             delegate(XmlNode xn)
             {
-                List<ItemLv> itemTbl = this._itemLvPack[GEnums.eAbilUseItemMagazineRate];
+                List<ItemLv> itemTbl = this._itemLvPack[GameEnums.eAbilUseItemMagazineRate];
                 for (int i = 0; i < DataMgr.maxItemLv; ++i)
                 {
                     ItemLvMagazineRate itemLvMagRate = itemTbl[i] as ItemLvMagazineRate;
@@ -1383,7 +1381,7 @@ public class DataMgr : MonoBehaviour
         dropItemParser.Add("RateMag_Rate",
             delegate(XmlNode xn)
             {
-                List<ItemLv> itemTbl = this._itemLvPack[GEnums.eAbilUseItemMagazineRate];
+                List<ItemLv> itemTbl = this._itemLvPack[GameEnums.eAbilUseItemMagazineRate];
                 for (int i = 0; i < DataMgr.maxItemLv; ++i)
                 {
                     ItemLvMagazineRate itemLvMagRate = itemTbl[i] as ItemLvMagazineRate;
@@ -1403,7 +1401,7 @@ public class DataMgr : MonoBehaviour
             dropItemParser[strDropItemType].Invoke(xn);
         }
 
-        foreach (KeyValuePair<GEnums, List<ItemLv>> kv in this._itemLvPack)
+        foreach (KeyValuePair<GameEnums, List<ItemLv>> kv in this._itemLvPack)
         {
             kv.Value.TrimExcess();
         }
@@ -1495,15 +1493,15 @@ public class DataMgr : MonoBehaviour
             delegate(XmlNodeList thisXnList) { xnList = thisXnList; }
         ));
 
-        this.ReadyItemLvPack<ItemLvExHP>(GEnums.eAbilUseItemExHealth, DataMgr.maxItemLv);
-        this.ReadyItemLvPack<ItemLvExMagazine>(GEnums.eAbilUseItemExMagzine, DataMgr.maxItemLv);
-        this.ReadyItemLvPack<ItemLvGear>(GEnums.eAbilUseItemExGrear, DataMgr.maxItemLv);
+        this.ReadyItemLvPack<ItemLvExHP>(GameEnums.eAbilUseItemExHealth, DataMgr.maxItemLv);
+        this.ReadyItemLvPack<ItemLvExMagazine>(GameEnums.eAbilUseItemExMagzine, DataMgr.maxItemLv);
+        this.ReadyItemLvPack<ItemLvGear>(GameEnums.eAbilUseItemExGrear, DataMgr.maxItemLv);
 
         Dictionary<string, Action<XmlNode>> boostItemParser = new Dictionary<string, Action<XmlNode>>();
         boostItemParser.Add("ExHP_Price",
             delegate(XmlNode xn)
             {
-                List<ItemLv> itemTbl = this._itemLvPack[GEnums.eAbilUseItemExHealth];
+                List<ItemLv> itemTbl = this._itemLvPack[GameEnums.eAbilUseItemExHealth];
                 for (int i = 0; i < DataMgr.maxItemLv; ++i)
                 {
                     ItemLvExHP itemLvExHP = itemTbl[i] as ItemLvExHP;
@@ -1521,7 +1519,7 @@ public class DataMgr : MonoBehaviour
         boostItemParser.Add("ExHP_UpPrice",
             delegate(XmlNode xn)
             {
-                List<ItemLv> itemTbl = this._itemLvPack[GEnums.eAbilUseItemExHealth];
+                List<ItemLv> itemTbl = this._itemLvPack[GameEnums.eAbilUseItemExHealth];
                 for (int i = 0; i < DataMgr.maxItemLv; ++i)
                 {
                     ItemLvExHP itemLvExHP = itemTbl[i] as ItemLvExHP;
@@ -1539,7 +1537,7 @@ public class DataMgr : MonoBehaviour
         boostItemParser.Add("ExHP_HP",
             delegate(XmlNode xn)
             {
-                List<ItemLv> itemTbl = this._itemLvPack[GEnums.eAbilUseItemExHealth];
+                List<ItemLv> itemTbl = this._itemLvPack[GameEnums.eAbilUseItemExHealth];
                 for (int i = 0; i < DataMgr.maxItemLv; ++i)
                 {
                     ItemLvExHP itemLvExHP = itemTbl[i] as ItemLvExHP;
@@ -1550,7 +1548,7 @@ public class DataMgr : MonoBehaviour
         boostItemParser.Add("ExMag_Price",
             delegate(XmlNode xn)
             {
-                List<ItemLv> itemTbl = this._itemLvPack[GEnums.eAbilUseItemExMagzine];
+                List<ItemLv> itemTbl = this._itemLvPack[GameEnums.eAbilUseItemExMagzine];
                 for (int i = 0; i < DataMgr.maxItemLv; ++i)
                 {
                     ItemLvExMagazine itemLvExMag = itemTbl[i] as ItemLvExMagazine;
@@ -1568,7 +1566,7 @@ public class DataMgr : MonoBehaviour
         boostItemParser.Add("ExMag_UpPrice",
             delegate(XmlNode xn)
             {
-                List<ItemLv> itemTbl = this._itemLvPack[GEnums.eAbilUseItemExMagzine];
+                List<ItemLv> itemTbl = this._itemLvPack[GameEnums.eAbilUseItemExMagzine];
                 for (int i = 0; i < DataMgr.maxItemLv; ++i)
                 {
                     ItemLvExMagazine itemLvExMag = itemTbl[i] as ItemLvExMagazine;
@@ -1586,7 +1584,7 @@ public class DataMgr : MonoBehaviour
         boostItemParser.Add("ExMag_Rate",
             delegate(XmlNode xn)
             {
-                List<ItemLv> itemTbl = this._itemLvPack[GEnums.eAbilUseItemExMagzine];
+                List<ItemLv> itemTbl = this._itemLvPack[GameEnums.eAbilUseItemExMagzine];
                 for (int i = 0; i < DataMgr.maxItemLv; ++i)
                 {
                     ItemLvExMagazine itemLvExMag = itemTbl[i] as ItemLvExMagazine;
@@ -1597,7 +1595,7 @@ public class DataMgr : MonoBehaviour
         boostItemParser.Add("Gear_Price",
             delegate(XmlNode xn)
             {
-                List<ItemLv> itemTbl = this._itemLvPack[GEnums.eAbilUseItemExGrear];
+                List<ItemLv> itemTbl = this._itemLvPack[GameEnums.eAbilUseItemExGrear];
                 for (int i = 0; i < DataMgr.maxItemLv; ++i)
                 {
                     ItemLvGear itemLvGear = itemTbl[i] as ItemLvGear;
@@ -1615,7 +1613,7 @@ public class DataMgr : MonoBehaviour
         boostItemParser.Add("Gear_UpPrice",
             delegate(XmlNode xn)
             {
-                List<ItemLv> itemTbl = this._itemLvPack[GEnums.eAbilUseItemExGrear];
+                List<ItemLv> itemTbl = this._itemLvPack[GameEnums.eAbilUseItemExGrear];
                 for (int i = 0; i < DataMgr.maxItemLv; ++i)
                 {
                     ItemLvGear itemLvGear = itemTbl[i] as ItemLvGear;
@@ -1633,7 +1631,7 @@ public class DataMgr : MonoBehaviour
         boostItemParser.Add("Gear_DecRate",
             delegate(XmlNode xn)
             {
-                List<ItemLv> itemTbl = this._itemLvPack[GEnums.eAbilUseItemExGrear];
+                List<ItemLv> itemTbl = this._itemLvPack[GameEnums.eAbilUseItemExGrear];
                 for (int i = 0; i < DataMgr.maxItemLv; ++i)
                 {
                     ItemLvGear itemLvGear = itemTbl[i] as ItemLvGear;
@@ -1652,7 +1650,7 @@ public class DataMgr : MonoBehaviour
             boostItemParser[boostItemType].Invoke(xn);
         }
 
-        foreach (KeyValuePair<GEnums, List<ItemLv>> kv in this._itemLvPack)
+        foreach (KeyValuePair<GameEnums, List<ItemLv>> kv in this._itemLvPack)
         {
             kv.Value.TrimExcess();
         }
@@ -1725,38 +1723,38 @@ public class DataMgr : MonoBehaviour
         {
             string strRawProperties = GHelper.XmlInnerTextOrEmpty(xn["PROPERTIES"]);
             string[] strProperties = strRawProperties.Split(GCVs.SEP_COMMA_SPACE_TAB, StringSplitOptions.RemoveEmptyEntries);
-            List<GEnums> properties = new List<GEnums>();
+            List<GameEnums> properties = new List<GameEnums>();
             for (int i = 0; i < strProperties.Length; ++i)
             {
                 string strProperty = strProperties[i];
-                GEnums gameProperty = GEnumUtil.StringToEnum(strProperty);
-                if (gameProperty == GEnums.eUnkown)
+                GameEnums gameProperty = GameEnumUtil.StringToEnum(strProperty);
+                if (gameProperty == GameEnums.eUnkown)
                     continue;
                 properties.Add(gameProperty);
             }
 
-            if (true == properties.Contains(GEnums.eDataDummy))
+            if (true == properties.Contains(GameEnums.eDataDummy))
                 continue;
 
             ItemData itemData = null;
 
-            if (ItemData.GetPropertyByRange(properties, GEnums.eGunBegin, GEnums.eGunEnd) != GEnums.eUnkown)
+            if (ItemData.GetPropertyByRange(properties, GameEnums.eGunBegin, GameEnums.eGunEnd) != GameEnums.eUnkown)
             {
                 itemData = new WeaponRangeData();
             }
-            else if (ItemData.GetPropertyByRange(properties, GEnums.eThrowBegin, GEnums.eThrowEnd) != GEnums.eUnkown)
+            else if (ItemData.GetPropertyByRange(properties, GameEnums.eThrowBegin, GameEnums.eThrowEnd) != GameEnums.eUnkown)
             {
                 itemData = new WeaponRangeData();
             }
-            else if (ItemData.GetPropertyByRange(properties, GEnums.eMeleeBegin, GEnums.eMeleeEnd) != GEnums.eUnkown)
+            else if (ItemData.GetPropertyByRange(properties, GameEnums.eMeleeBegin, GameEnums.eMeleeEnd) != GameEnums.eUnkown)
             {
                 itemData = new WeaponMeleeData();
             }
-            else if (ItemData.GetPropertyByRange(properties, GEnums.eDropBegin, GEnums.eDropEnd) != GEnums.eUnkown)
+            else if (ItemData.GetPropertyByRange(properties, GameEnums.eDropBegin, GameEnums.eDropEnd) != GameEnums.eUnkown)
             {
                 itemData = new DropItem();
             }
-            else if (ItemData.HasProperty(properties, GEnums.ePromotionPack))
+            else if (ItemData.HasProperty(properties, GameEnums.ePromotionPack))
             {
                 itemData = new PromotionPack();
             }
@@ -1769,7 +1767,7 @@ public class DataMgr : MonoBehaviour
 
             itemData.properties = properties;
 
-            itemData.st = GEnums.eInvSlotBegin;
+            itemData.st = GameEnums.eInvSlotBegin;
 
             itemData.nk = GHelper.XmlInnerTextOrEmpty(xn["NAME_KEY"]);
 
@@ -1782,7 +1780,7 @@ public class DataMgr : MonoBehaviour
             this._itemPack.Add(itemData.id, itemData);
         }
 
-        this.cachedStaminaULItemID = this.GetItemIDByProperty(GEnums.eStaminaUL);
+        this.cachedStaminaULItemID = this.GetItemIDByProperty(GameEnums.eStaminaUL);
     }
 
     public IEnumerator LoadItemDropBaseXML()
@@ -1890,7 +1888,7 @@ public class DataMgr : MonoBehaviour
         return null;
     }
 
-    public ZombieProperty GetZombiePropByType(GEnums zombieType)
+    public ZombieProperty GetZombiePropByType(GameEnums zombieType)
     {
         foreach (KeyValuePair<int, ZombieProperty> kv in this._monsterPack)
         {
@@ -1914,7 +1912,7 @@ public class DataMgr : MonoBehaviour
         return stagePty;
     }
 
-    private StageTypeProperty GetStageTypeProperty(GEnums stageClearType)
+    private StageTypeProperty GetStageTypeProperty(GameEnums stageClearType)
     {
         StageTypeProperty stageTyPty = null;
 
@@ -2015,7 +2013,7 @@ public class DataMgr : MonoBehaviour
         return null;
     }
 
-    public int GetItemIDByProperty(GEnums pty)
+    public int GetItemIDByProperty(GameEnums pty)
     {
         foreach (KeyValuePair<int, ItemData> kv in this._itemPack)
         {
@@ -2027,7 +2025,7 @@ public class DataMgr : MonoBehaviour
         return -1;
     }
 
-    public List<int> GetItemDataByProperty(GEnums pty)
+    public List<int> GetItemDataByProperty(GameEnums pty)
     {
         var ret = new List<int>();
         foreach (KeyValuePair<int, ItemData> kv in this._itemPack)
@@ -2040,7 +2038,7 @@ public class DataMgr : MonoBehaviour
         return ret;
     }
 
-    public List<ItemData> GetItemDataWithPropertyByRange(GEnums begin, GEnums end)
+    public List<ItemData> GetItemDataWithPropertyByRange(GameEnums begin, GameEnums end)
     {
         var ret = new List<ItemData>();
         foreach (KeyValuePair<int, ItemData> kv in _itemPack)
@@ -2053,7 +2051,7 @@ public class DataMgr : MonoBehaviour
         return ret;
     }
 
-    public T GetItemLvData<T>(GEnums key, int itemLv) where T : ItemLv
+    public T GetItemLvData<T>(GameEnums key, int itemLv) where T : ItemLv
     {
         if (0 < itemLv && itemLv <= DataMgr.maxItemLv)
         {
@@ -2226,25 +2224,25 @@ public class DataMgr : MonoBehaviour
         return null;
     }
 
-    public GEnums GetWeaponType(ItemData itemData)
+    public GameEnums GetWeaponType(ItemData itemData)
     {
-        GEnums ret = GEnums.eUnkown;
+        GameEnums ret = GameEnums.eUnkown;
         if (null == itemData)
             return ret;
 
         //총
-        ret = itemData.GetPropertyByRange(GEnums.eGunBegin, GEnums.eGunEnd);
-        if (GEnums.eUnkown != ret)
+        ret = itemData.GetPropertyByRange(GameEnums.eGunBegin, GameEnums.eGunEnd);
+        if (GameEnums.eUnkown != ret)
             return ret;
 
         //근접 무기
-        ret = itemData.GetPropertyByRange(GEnums.eMeleeBegin, GEnums.eMeleeEnd);
-        if (GEnums.eUnkown != ret)
+        ret = itemData.GetPropertyByRange(GameEnums.eMeleeBegin, GameEnums.eMeleeEnd);
+        if (GameEnums.eUnkown != ret)
             return ret;
 
         //투척 무기
-        ret = itemData.GetPropertyByRange(GEnums.eThrowBegin, GEnums.eThrowEnd);
-        if (GEnums.eUnkown != ret)
+        ret = itemData.GetPropertyByRange(GameEnums.eThrowBegin, GameEnums.eThrowEnd);
+        if (GameEnums.eUnkown != ret)
             return ret;
 
         return ret;
