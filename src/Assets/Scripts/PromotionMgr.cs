@@ -7,7 +7,7 @@ public class PromotionMgr : MonoBehaviour {
     public PromotionPack cachedPromotionPack { get; private set; }
 
     public void Ready() {
-        cachedSpd = Singleton<GameMgr>.Instance.savedData.GetSavedPromotionPack();
+        cachedSpd = Singleton<GameMgr>.Instance.savedData.GetSavedPromotionData();
         if(null == cachedSpd) {
             cachedSpd = new SavedPromotionData();
             cachedSpd.exposureItemID = -1;

@@ -7,7 +7,7 @@ public class ThrowerProjectileAttack : MonoBehaviour {
     public ThrowerProjectile tp;
     private void OnTriggerEnter(Collider c)
     {
-        if(GHelper.ColliderThrowerProjectile(tp, c))
+        if(GHelper.CollideThrowerProjectile(tp, c))
         {
             tp.Disuse();
         }

@@ -180,7 +180,7 @@ public static partial class GHelper
         HitZombie(zpc, p, s.skillData.knockBack, MotorBase.knockbackRange);
     }
 
-    public static void ColliderBoomerHead(BoomerHead h, Collider c)
+    public static void CollideBoomerHead(BoomerHead h, Collider c)
     {
         ZombiePropertyCache zpc = FindZombie(c);
         if (null == zpc)
@@ -199,7 +199,7 @@ public static partial class GHelper
         HitZombie(zpc, p, h.knockBack, MotorBase.knockbackRange);
     }
 
-    public static bool ColliderThrowerProjectile(ThrowerProjectile tp, Collider c)
+    public static bool CollideThrowerProjectile(ThrowerProjectile tp, Collider c)
     {
         BeHitParams p = new BeHitParams();
         p.impactPos = tp.transform.position;

@@ -1398,7 +1398,7 @@ public class SavedData
 #region #Promotion
 	private SavedPromotionData _savedPromotionData = null;
 	
-	public SavedPromotionData GetSavedPromotionPack()
+	public SavedPromotionData GetSavedPromotionData()
 	{
 		return this._savedPromotionData;
 	}

@@ -80,7 +80,7 @@ public class BoomerHead : MonoBehaviour
 		}
 		else if( goColliderSplash.activeSelf && c.CompareTag("MonsterDamage") )
 		{
-			GHelper.ColliderBoomerHead(this, c);
+			GHelper.CollideBoomerHead(this, c);
 		}
 	}
 }
