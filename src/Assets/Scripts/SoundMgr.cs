@@ -73,11 +73,11 @@ public class SoundMgr : MonoBehaviour
         return FindSource(audioClip.name);
     }
 
-    public SoundMarker FindSource(string objecjtName)
+    public SoundMarker FindSource(string objectName)
     {
-        if (soundPack.ContainsKey(objecjtName))
+        if (soundPack.ContainsKey(objectName))
         {
-            return soundPack[objecjtName];
+            return soundPack[objectName];
         }
 
         return null;
@@ -107,7 +107,7 @@ public class SoundMgr : MonoBehaviour
                 }
             }
 
-            GameObject go = GameObject.Instantiate(sm.gameObject, Vector3.zero, Quaternion.identity) as GameObject;
+            GameObject go = GameObject.Instantiate(sm.gameObject, Vector3.zero, Quaternion.identity);
             go.transform.SetParent(sm.transform.parent);
             sm.transform.parent.gameObject.name = GHelper.TryStringFormat("{0} : {1}", sm.name, sm.transform.parent.childCount);
             cloneSounds.Add(go);
@@ -195,7 +195,7 @@ public class SoundMgr : MonoBehaviour
         }
     }
 
-    public void FadeInBGM(float fadeTime)
+    public void FadeOutBGM(float fadeTime)
     {
         if (null != _bgm)
         {
@@ -208,7 +208,7 @@ public class SoundMgr : MonoBehaviour
         }
     }
 
-    public void FadeOutBGM(float fadeTime)
+    public void FadeInBGM(float fadeTime)
     {
         if (null != _bgm)
         {
@@ -234,8 +234,7 @@ public class SoundMgr : MonoBehaviour
                 return null;
             }
 
-            SoundMarker marker = Singleton<GameMgr>.Instance.soundMgr.FindSourceCopy(audioClip[rand]);
-            return marker;
+            return Singleton<GameMgr>.Instance.soundMgr.FindSourceCopy(audioClip[rand]);
         }
 
         return null;

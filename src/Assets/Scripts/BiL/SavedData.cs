@@ -84,7 +84,7 @@ public class SavedData
 		{
 			HeroLv heroLv = Singleton<GameMgr>.Instance.dataMgr.GetHeroLv(this.heroLv);
 			int stamina = heroLv.stamina + staminaEx;
-			onChangedStamina((long)this.stamina, (long)stamina);
+			onChangedStamina(this.stamina, stamina);
 		}
 	}
 
@@ -113,7 +113,7 @@ public class SavedData
 	}
 
 	#region #ISaveload
-	public Dictionary<string, object> LocaclToDictionary()
+	public Dictionary<string, object> LocalToDictionary()
     {
         Dictionary<string, object> dicSaveData = new Dictionary<string, object>();
 		dicSaveData.Add( "GameVer", SecurityPlayerPrefs.GetString("GameVer", string.Empty) );
@@ -121,15 +121,15 @@ public class SavedData
 		dicSaveData.Add("LastSyncTime", SecurityPlayerPrefs.GetLong("LastSyncTime", 0L));
         dicSaveData.Add("UserID", SecurityPlayerPrefs.GetString("UserID", GHelper.GetUniqueSerialKey()));
 		dicSaveData.Add("SessionID", SecurityPlayerPrefs.GetString("SessionID", GHelper.GetUniqueSerialKey()));
-		dicSaveData.Add("HeroID", SecurityPlayerPrefs.GetInt("HeroID", (int)1));
+		dicSaveData.Add("HeroID", SecurityPlayerPrefs.GetInt("HeroID", 1));
 		dicSaveData.Add("HeroLV", SecurityPlayerPrefs.GetLong("HeroLV", 1L));
 		dicSaveData.Add("HeroEXP", SecurityPlayerPrefs.GetLong("HeroEXP", 0L));
-		dicSaveData.Add("Stamina", SecurityPlayerPrefs.GetInt("Stamina", (int)0));
-		dicSaveData.Add("StaminaExtension", SecurityPlayerPrefs.GetInt("StaminaExtension", (int)0));
+		dicSaveData.Add("Stamina", SecurityPlayerPrefs.GetInt("Stamina", 0));
+		dicSaveData.Add("StaminaExtension", SecurityPlayerPrefs.GetInt("StaminaExtension", 0));
 		dicSaveData.Add("StaminaUpdatedTime", SecurityPlayerPrefs.GetLong("StaminaUpdatedTime", 0L));
-		dicSaveData.Add("StaminaPromoRemainAmt", SecurityPlayerPrefs.GetInt("StaminaPromoRemainAmt", (int)0));
+		dicSaveData.Add("StaminaPromoRemainAmt", SecurityPlayerPrefs.GetInt("StaminaPromoRemainAmt", 0));
 		dicSaveData.Add("StaminaPromoUpdatedTime", SecurityPlayerPrefs.GetLong("StaminaPromoUpdatedTime", 0L));
-		dicSaveData.Add("CurrentStageID", SecurityPlayerPrefs.GetInt("CurrentStageID", (int)0));
+		dicSaveData.Add("CurrentStageID", SecurityPlayerPrefs.GetInt("CurrentStageID", 0));
 		dicSaveData.Add("PassiveSkillLVs", SecurityPlayerPrefs.GetString("PassiveSkillLVs", string.Empty));
 		dicSaveData.Add("StageACL", SecurityPlayerPrefs.GetString("StageACL", string.Empty));
 		dicSaveData.Add("SoftCurrency", SecurityPlayerPrefs.GetLong("SoftCurrency", 0L));
@@ -139,7 +139,7 @@ public class SavedData
 		dicSaveData.Add("SavedFlags", SecurityPlayerPrefs.GetInt("SavedFlags", defaultFlags));
 		dicSaveData.Add("CompletionMissions", SecurityPlayerPrefs.GetString("CompletionMissions", string.Empty));
 		dicSaveData.Add("Achievement", SecurityPlayerPrefs.GetString("Achievement", string.Empty));
-		dicSaveData.Add("RateItDeniedCount", SecurityPlayerPrefs.GetInt("RateItDeniedCount", (int)0));
+		dicSaveData.Add("RateItDeniedCount", SecurityPlayerPrefs.GetInt("RateItDeniedCount", 0));
 		dicSaveData.Add("PlayedTime", SecurityPlayerPrefs.GetLong("PlayedTime", 0L));
 		dicSaveData.Add("ClearTutorials", SecurityPlayerPrefs.GetString("ClearTutorials", string.Empty));
 		dicSaveData.Add("SavedDailyMissions", SecurityPlayerPrefs.GetString("SavedDailyMissions", string.Empty));
@@ -151,7 +151,7 @@ public class SavedData
 
 	public string LocalToJson()
 	{
-		return fastJSON.JSON.ToJSON(LocaclToDictionary());
+		return fastJSON.JSON.ToJSON(LocalToDictionary());
 	}
 
 	public void SaveToLocal()
@@ -321,7 +321,7 @@ public class SavedData
 		else
 		{
 			AddItem(GameMgr.Instance.dataMgr.conf.baseWeaponID, 1, 1, 0L);
-			AddItem(GameMgr.Instance.dataMgr.conf.baseMeeleeWeaponID, 1, 1, 0L);
+			AddItem(GameMgr.Instance.dataMgr.conf.baseMeleeWeaponID, 1, 1, 0L);
 			AddItem(GameMgr.Instance.dataMgr.conf.baseThrowWeaponID, 1, 1, 0L);
 		}
 		if (null == FindInvItemByID(GameMgr.Instance.dataMgr.conf.baseThrowWeaponID))
@@ -338,10 +338,10 @@ public class SavedData
 		{
 			var baseWeaponItem = FindInvItemByID(GameMgr.Instance.dataMgr.conf.baseWeaponID);
 			EquipToSlot(baseWeaponItem.serialKey);
-			var baseMeeleeWeaponItem = FindInvItemByID(GameMgr.Instance.dataMgr.conf.baseMeeleeWeaponID);
-			EquipToSlot(baseMeeleeWeaponItem.serialKey);
-			var baseThrowWeaponID = FindInvItemByID(GameMgr.Instance.dataMgr.conf.baseThrowWeaponID);
-			EquipToSlot(baseThrowWeaponID.serialKey);
+			var baseMeleeWeaponItem = FindInvItemByID(GameMgr.Instance.dataMgr.conf.baseMeleeWeaponID);
+			EquipToSlot(baseMeleeWeaponItem.serialKey);
+			var baseThrowWeaponItem = FindInvItemByID(GameMgr.Instance.dataMgr.conf.baseThrowWeaponID);
+			EquipToSlot(baseThrowWeaponItem.serialKey);
 		}
 		GHelper.DicToObject<int>(dic, "SavedFlags", defaultFlags, out _savedFlags);
 		_cms.Clear();
@@ -388,7 +388,7 @@ public class SavedData
 		}
 		else
 		{
-			foreach (var doneItem in GameMgr.Instance.dataMgr.achievemTable)
+			foreach (var doneItem in GameMgr.Instance.dataMgr.achieverTable)
 			{
 				AchieverData doneData = new AchieverData();
 				doneData.achieverID = doneItem.achieverID;
@@ -727,7 +727,7 @@ public class SavedData
 		}
 	}
 
-	public void IncreseCharacterLevel(int incAmt)
+	public void IncreaseCharacterLevel(int incAmt)
 	{
 		_heroLv.SetValue(heroLv + incAmt);
 		
@@ -753,7 +753,7 @@ public class SavedData
 			{
 				break;
 			}
-			IncreseCharacterLevel(1);
+			IncreaseCharacterLevel(1);
 			lvUp++;
 		}
 
@@ -1016,11 +1016,11 @@ public class SavedData
 		SecurityPlayerPrefs.Save();
 	}
 
-	public bool ConsumeItem(IReadOnlyInvItem invItem, Func<IReadOnlyInvItem, bool> toComsume)
+	public bool ConsumeItem(IReadOnlyInvItem invItem, Func<IReadOnlyInvItem, bool> toConsume)
 	{
 		if (null == invItem || 0 >= invItem.number) return false;
 
-		bool bConsume = toComsume(invItem);
+		bool bConsume = toConsume(invItem);
 		if (false == bConsume) return false;
 
 		SubItem(invItem.serialKey, 1);
@@ -1352,10 +1352,10 @@ public class SavedData
 		{
 			this._sdmList.Add(dailyMissions[i].cachedSDM);
 		}
-		this.ChangedSavedDialyMission();
+		this.ChangedSavedDailyMission();
 	}
 	
-	public void ChangedSavedDialyMission()
+	public void ChangedSavedDailyMission()
 	{
 		string _savedDailyMissionJson = fastJSON.JSON.ToJSON(this._sdmList);
 		if (!string.IsNullOrEmpty( _savedDailyMissionJson ))
@@ -1398,7 +1398,7 @@ public class SavedData
 #region #Promotion
 	private SavedPromotionData _savedPromotionData = null;
 	
-	public SavedPromotionData GetSavedPromotionPack()
+	public SavedPromotionData GetSavedPromotionData()
 	{
 		return this._savedPromotionData;
 	}
@@ -1421,10 +1421,10 @@ public class SavedData
 	{
 		this._savedResolution.width = width;
 		this._savedResolution.height = height;
-		string savedPromotionData = fastJSON.JSON.ToJSON(_savedResolution);
-		if (!string.IsNullOrEmpty(savedPromotionData))
+		string resolutionData = fastJSON.JSON.ToJSON(_savedResolution);
+		if (!string.IsNullOrEmpty(resolutionData))
 		{
-			SecurityPlayerPrefs.SetString("ResolutionData", savedPromotionData);
+			SecurityPlayerPrefs.SetString("ResolutionData", resolutionData);
 			SecurityPlayerPrefs.Save();
 		}
 	}

@@ -16,17 +16,17 @@ public class DailyMissionUseBoost : DailyMission
 
     public void OnWrite(GameEnums useType)
     {
-        if (useType > GameEnums.eAmmunition && useType < GameEnums.eMineDumbLandMine)
+        if (useType > GameEnums.eBoostBegin && useType < GameEnums.eBoostEnd)
         {
             ++cachedSDM.currentValue;
-            Singleton<GameMgr>.Instance.savedData.ChangedSavedDialyMission();
+            Singleton<GameMgr>.Instance.savedData.ChangedSavedDailyMission();
         }
 
         if (cachedSDM.targetValue <= cachedSDM.currentValue)
         {
             //완료
             cachedSDM.status = cachedSDM.status.Inc(MissionStatus.eComplete);
-            Singleton<GameMgr>.Instance.savedData.ChangedSavedDialyMission();
+            Singleton<GameMgr>.Instance.savedData.ChangedSavedDailyMission();
         }
     }
 }

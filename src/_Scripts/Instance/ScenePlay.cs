@@ -53,54 +53,54 @@ public class ScenePlay : MonoBehaviour {
         yield return StartCoroutine(Singleton<GameMgr>.Instance.MakeHero(Singleton<GameMgr>.Instance.savedData.heroID));
 
         string cameraFocusPath = null;
-        Transform cameraFallowTarget = null;
+        Transform cameraFollowTarget = null;
         switch (Singleton<GameMgr>.Instance.stageMgr.pty.clearType)
         {
             case GameEnums.eClearBreak:
             {
                 cameraFocusPath = "Prefabs/Environment/CameraFocusBreak";
-                cameraFallowTarget = Singleton<GameMgr>.Instance.heroPropertyCache.transform;
+                cameraFollowTarget = Singleton<GameMgr>.Instance.heroPropertyCache.transform;
                 break;
             }
             case GameEnums.eClearChase:
             {
                 cameraFocusPath = "Prefabs/Environment/CameraFocusChase";
-                cameraFallowTarget = Singleton<GameMgr>.Instance.heroPropertyCache.transform;
+                cameraFollowTarget = Singleton<GameMgr>.Instance.heroPropertyCache.transform;
                 break;
             }
             case GameEnums.eClearDefence:
             {
                 cameraFocusPath = "Prefabs/Environment/CameraFocusDefence";
-                cameraFallowTarget = Singleton<GameMgr>.Instance.stageMgr.transformHero;
+                cameraFollowTarget = Singleton<GameMgr>.Instance.stageMgr.transformHero;
                 break;
             }
             case GameEnums.eClearHunt:
             {
                 cameraFocusPath = "Prefabs/Environment/CameraFocusHunt";
-                cameraFallowTarget = Singleton<GameMgr>.Instance.heroPropertyCache.transform;
+                cameraFollowTarget = Singleton<GameMgr>.Instance.heroPropertyCache.transform;
                 break;
             }
             case GameEnums.eClearSurvive:
             {
                 cameraFocusPath = "Prefabs/Environment/CameraFocusSurvive";
-                cameraFallowTarget = Singleton<GameMgr>.Instance.heroPropertyCache.transform;
+                cameraFollowTarget = Singleton<GameMgr>.Instance.heroPropertyCache.transform;
                 break;
             }
             default:
             {
                 cameraFocusPath = "Prefabs/Environment/CameraFocusBreak";
-                cameraFallowTarget = Singleton<GameMgr>.Instance.heroPropertyCache.transform;
+                cameraFollowTarget = Singleton<GameMgr>.Instance.heroPropertyCache.transform;
                 break;
             }
         }
 
         GameObject prefabCameraFocus = null;
-        yield return StartCoroutine(GameMgr.LoadResourceAync(cameraFocusPath, (GameObject go) =>
+        yield return StartCoroutine(GameMgr.LoadResourceAsync(cameraFocusPath, (GameObject go) =>
         {
             prefabCameraFocus = go;
         }));
 
-        Singleton<GameMgr>.Instance.cameraMgr.Focus(prefabCameraFocus, cameraFallowTarget);
+        Singleton<GameMgr>.Instance.cameraMgr.Focus(prefabCameraFocus, cameraFollowTarget);
         if (null != Singleton<GameMgr>.Instance.stageMgr.transformHero)
             Singleton<GameMgr>.Instance.stageMgr.transformHero.gameObject.SetActive(false);
 
@@ -123,7 +123,7 @@ public class ScenePlay : MonoBehaviour {
 
         // 광고 시청후 부상 P.A.R.T 종료.
         Singleton<GameMgr>.Instance.adMgr.RequestBottomBanner();
-        Singleton<GameMgr>.Instance.adMgr.DestoryMediumBanner();
+        Singleton<GameMgr>.Instance.adMgr.DestroyMediumBanner();
 
         Singleton<GameMgr>.Instance.gaMgr.LogEvent("StageStats", "StageOpen", nowStageID.ToString(), Singleton<GameMgr>.Instance.savedData.heroLv);
         yield return new WaitForSeconds(0.2f);

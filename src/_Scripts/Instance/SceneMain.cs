@@ -21,12 +21,12 @@ public class SceneMain : MonoBehaviour {
         yield return StartCoroutine(main4.Ready(mode));
 
         GameObject prefabCameraMgr = null;
-        yield return StartCoroutine(GameMgr.LoadResourceAync("Prefabs/Zombies/CameraMan", (GameObject go)=>{
+        yield return StartCoroutine(GameMgr.LoadResourceAsync("Prefabs/Zombies/CameraMan", (GameObject go)=>{
             prefabCameraMgr = go;
         }));
 
-        GameObject goCamerMan = GameObject.Instantiate(prefabCameraMgr) as GameObject;
-        goCamerMan.name = prefabCameraMgr.name;
+        GameObject goCameraMan = GameObject.Instantiate(prefabCameraMgr);
+        goCameraMan.name = prefabCameraMgr.name;
 
         if (0 >= Singleton<GameMgr>.Instance.savedData.currentStageID)
         {
