@@ -205,7 +205,7 @@ namespace Tests
             Assert.NotNull(GameObject.Find(Weapon + "UpgradeFrame"));
 
             Click("UIRootMain4/BottomMenu/goBtnEmpty");
-            GameObject.Find("UIRootMain4").GetComponent<UIRootMain4>().weaponPanel.OnClickRecommandWeapon();
+            GameObject.Find("UIRootMain4").GetComponent<UIRootMain4>().weaponPanel.OnClickRecommendWeapon();
             Engine.RunFor(0.1f);
             Assert.Equal(2, Items().Length);
             Assert.Equal("10", Label(Weapon + "WeaponStatus/LabelDamage"));

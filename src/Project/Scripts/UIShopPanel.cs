@@ -4,7 +4,7 @@ using System.Collections;
 public class UIShopPanel : MonoBehaviour {
 	public UIShopScrollView     shopScrollView;
 	public UIShopCategory[]     arShopCategory;
-	public GameObject           goRecommandAlarm;
+	public GameObject           goRecommendAlarm;
 	public UILabel              labelDescription;
 
 	public UISprite             spriteHardCurrency;
@@ -37,8 +37,8 @@ public class UIShopPanel : MonoBehaviour {
 
         Singleton<GameMgr>.Instance.biller.onComsumeResultEvent += BillingEventConsume;
 
-        if (null != goRecommandAlarm) {
-            goRecommandAlarm.SetActive(Singleton<GameMgr>.Instance.savedData.HasTempStatus( TempStatus.eTempHasAlarmPromotionPack));
+        if (null != goRecommendAlarm) {
+            goRecommendAlarm.SetActive(Singleton<GameMgr>.Instance.savedData.HasTempStatus( TempStatus.eTempHasAlarmPromotionPack));
         }
 
 		StartCoroutine(SelectCateCoroutine ());
@@ -132,9 +132,9 @@ public class UIShopPanel : MonoBehaviour {
         if (openedShopType == GameEnums.eShopRecommend) {
             Singleton<GameMgr>.Instance.promotionMgr.UpdatePromotionPack(Singleton<GameMgr>.Instance.savedData.cachedHighStageID);
 
-            if (null != goRecommandAlarm) {
+            if (null != goRecommendAlarm) {
                 Singleton<GameMgr>.Instance.savedData.RemTempStatus(TempStatus.eTempHasAlarmPromotionPack);
-                goRecommandAlarm.SetActive(false);
+                goRecommendAlarm.SetActive(false);
             }
         }
 

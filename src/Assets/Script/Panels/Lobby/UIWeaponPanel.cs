@@ -8,7 +8,7 @@ public class UIWeaponPanel : MonoBehaviour {
 	public UIButton[] btnWeaponCate;
 	public UIWeaponUpgradeFrame uiUpgradeFrame;
 	public UIWeaponBuyFrame uiBuyFrame;
-	public UILabel labelStartQty;
+	public UILabel labelStarQty;
 	public WeaponStatusForUI weaponStatusForUI;
 	
 	private UIWeaponItem _selectedItem = null;
@@ -29,7 +29,7 @@ public class UIWeaponPanel : MonoBehaviour {
 		});
 		
 		if(null != Singleton<GameMgr>.Instance.savedData) {
-			this.labelStartQty.text = GHelper.TryStringFormat("{0}", Singleton<GameMgr>.Instance.savedData.CountCompletionMission());
+			this.labelStarQty.text = GHelper.TryStringFormat("{0}", Singleton<GameMgr>.Instance.savedData.CountCompletionMission());
 		}
 		
 		UITweener[] tweens = weaponStatusForUI.labelDamageTween.gameObject.GetComponents<UITweener>();
@@ -420,7 +420,7 @@ public class UIWeaponPanel : MonoBehaviour {
 		main4.goBtnWeapon.SendMessage("OnClick");
 	}
 
-	public void OnClickRecommandWeapon() {
+	public void OnClickRecommendWeapon() {
 		StageProperty sp = Singleton<GameMgr>.Instance.dataMgr.GetStagePropertyByID(Singleton<GameMgr>.Instance.savedData.currentStageID);
 		if(null == sp) {
 			return;

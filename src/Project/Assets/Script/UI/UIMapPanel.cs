@@ -5,7 +5,7 @@ using System;
 public class UIMapPanel : MonoBehaviour
 {
     public UILabel labelStageStory;
-    public UIButton[] buttonEpisoeds;
+    public UIButton[] buttonEpisodes;
 
     private UIStageItem1 selectedStageItem;
 
@@ -18,17 +18,17 @@ public class UIMapPanel : MonoBehaviour
                       , delegate() { main.goBtnMap.SendMessage("OnClick"); }
                       );
         
-        StartCoroutine(SelectEpsiode());
+        StartCoroutine(SelectEpisode());
     }
     
-    IEnumerator SelectEpsiode()
+    IEnumerator SelectEpisode()
     {
         yield return null;
         // 시간 흐른 뒤
         if ( null != Singleton<GameMgr>.Instance.savedData ) {
             StageProperty spty = Singleton<GameMgr>.Instance.dataMgr.GetStagePropertyByID(Singleton<GameMgr>.Instance.savedData.currentStageID);
             int episodeIndex = spty.epIndex;
-            buttonEpisoeds[episodeIndex].gameObject.SendMessage("OnClick");
+            buttonEpisodes[episodeIndex].gameObject.SendMessage("OnClick");
         }
     }
     
@@ -62,8 +62,8 @@ public class UIMapPanel : MonoBehaviour
     {
         UIButton btn = sender.GetComponent<UIButton>();
         int episodeIndex = 0;
-        for ( int i = 0; i < buttonEpisoeds.Length; ++ i ) {
-            if ( btn == buttonEpisoeds[i] ) {
+        for ( int i = 0; i < buttonEpisodes.Length; ++ i ) {
+            if ( btn == buttonEpisodes[i] ) {
                 episodeIndex = i;
             }
         }

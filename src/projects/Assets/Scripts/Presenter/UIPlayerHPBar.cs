@@ -7,7 +7,7 @@ public class UIPlayerHPBar : MonoBehaviour
 
     public UIProgressBar barHP;
     public UIProgressBar barIngHP;
-    public UISprite spriteBarFame;
+    public UISprite spriteBarFrame;
     public UISprite spriteBarBG;
     public UISprite spriteBarIngHP;
     public UISprite spriteBarHP;
@@ -21,10 +21,10 @@ public class UIPlayerHPBar : MonoBehaviour
         int maxHP = hpc.prop.hp + hlvData.health + iexHPData.health;    // HeroLv + ItemLvExHP + HeroProp
         float gap = hpc.health.maxHealthAmt / (float)maxHP;
 
-        spriteBarFame.width = Mathf.CeilToInt(spriteBarFame.width * gap);
-        spriteBarBG.width = spriteBarFame.width - 10;
-        spriteBarIngHP.width = spriteBarFame.width - 10;
-        spriteBarHP.width = spriteBarFame.width - 10;
+        spriteBarFrame.width = Mathf.CeilToInt(spriteBarFrame.width * gap);
+        spriteBarBG.width = spriteBarFrame.width - 10;
+        spriteBarIngHP.width = spriteBarFrame.width - 10;
+        spriteBarHP.width = spriteBarFrame.width - 10;
         Sequence seq = DOTween.Sequence();
 
         barIngHP.value = 0;

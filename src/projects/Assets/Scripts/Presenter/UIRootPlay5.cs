@@ -42,7 +42,7 @@ public class UIRootPlay5 : MonoBehaviour
 
     public UIPausePanel1 pausePanel;
     public UIReviveOrRetryPanel reviveOrRetryPanel;
-    public UIStageFailurePanel stageFaiurePanel;
+    public UIStageFailurePanel stageFailurePanel;
 
     public UITutorKit tutorKit;
 
@@ -143,7 +143,7 @@ public class UIRootPlay5 : MonoBehaviour
             DOVirtual.DelayedCall( 3f, () => 
             {
                 indicationWidget.labelStageResult.text = string.Empty;
-                stageFaiurePanel.Open();
+                stageFailurePanel.Open();
             }, true );
         };
 
@@ -219,7 +219,7 @@ public class UIRootPlay5 : MonoBehaviour
             }
             else
             {
-                stageFaiurePanel.Open();
+                stageFailurePanel.Open();
             }
 #if UNITY_TVOS
                 tvInvoker.Clear();
@@ -251,7 +251,7 @@ public class UIRootPlay5 : MonoBehaviour
             }
             else if ( Input.GetKeyDown( KeyCode.Escape ) )
             {
-                if ( false == pausePanel.gameObject.activeSelf && false == stageFaiurePanel.gameObject.activeSelf )
+                if ( false == pausePanel.gameObject.activeSelf && false == stageFailurePanel.gameObject.activeSelf )
                 {
                     pausePanel.OpenPausePanel();
                 }
@@ -259,9 +259,9 @@ public class UIRootPlay5 : MonoBehaviour
                 {
                     pausePanel.OnClickResume();
                 }
-                else if ( stageFaiurePanel.gameObject.activeSelf )
+                else if ( stageFailurePanel.gameObject.activeSelf )
                 {
-                    stageFaiurePanel.OnClickRetire();
+                    stageFailurePanel.OnClickRetire();
                 }
             }
         }

@@ -11,7 +11,7 @@ public class WeaponHUD
     public UILabel labelAmmoInMag;
     public int height;
     [HideInInspector]
-    public int instaceID;
+    public int instanceID;
 }
 
 public class UIWeaponWidget : MonoBehaviour
@@ -39,7 +39,7 @@ public class UIWeaponWidget : MonoBehaviour
             weaponHUD.spriteIcon.MakePixelPerfect();
             weaponHUD.spriteIcon.keepAspectRatio = UIWidget.AspectRatioSource.BasedOnHeight;
             weaponHUD.spriteIcon.height = Mathf.RoundToInt(weaponHUD.height * 1.5f);
-            weaponHUD.instaceID = rngWpn.GetInstanceID();
+            weaponHUD.instanceID = rngWpn.GetInstanceID();
 
             rngWpn.OnChangedAmmo();
         }
@@ -54,7 +54,7 @@ public class UIWeaponWidget : MonoBehaviour
         int instanceID = rngWpn.GetInstanceID();
         for ( int i = 0; i < weaponHUDs.Length; ++i )
         {
-            if ( instanceID == weaponHUDs[ i ].instaceID )
+            if ( instanceID == weaponHUDs[ i ].instanceID )
             {
                 weaponHUDs[ i ].labelAmmoInMag.text = GHelper.TryStringFormat("{0}", curRemainAmmo);
                 weaponHUDs[ i ].labelAmmoInWeapon.text = GHelper.TryStringFormat("{0}", totalRemainAmmo);
