@@ -67,7 +67,7 @@ public class UIReadyPanel1 : MonoBehaviour
             }
 
             mf.missionID = spty.missionIDs[i];
-            SetMissionFiled(mf, missionData);
+            SetMissionField(mf, missionData);
         }
     }
 	
@@ -89,7 +89,7 @@ public class UIReadyPanel1 : MonoBehaviour
 		}
 	}
 
-    public static void SetMissionFiled(UIMissionField mf, MissionData missionData)
+    public static void SetMissionField(UIMissionField mf, MissionData missionData)
     {
         mf.spriteStar.gameObject.SetActive(Singleton<GameMgr>.Instance.savedData.IsCompletionMission(missionData.missionID));
         mf.labelMissionName.text = StageMissionFactory.CreateContent(missionData.missionID);

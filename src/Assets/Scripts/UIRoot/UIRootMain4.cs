@@ -49,7 +49,7 @@ public class UIRootMain4 : MonoBehaviour
 		}
 
 		// sequence 
-		logoPanel.onComplte += TitleMode;
+		logoPanel.onComplete += TitleMode;
 		titlePanel.onTouchToStart += MainMode;
 
 		goBtnCheat.SetActive (false);
@@ -90,7 +90,7 @@ public class UIRootMain4 : MonoBehaviour
 	{
 		if (null != Singleton<GameMgr>.Instance.gameSigner)
 		{
-			Singleton<GameMgr>.Instance.gameSigner.onSyncResult += ConflicCallback;
+			Singleton<GameMgr>.Instance.gameSigner.onSyncResult += ConflictCallback;
 		}
 	}
 
@@ -99,7 +99,7 @@ public class UIRootMain4 : MonoBehaviour
 		if (Singleton<GameMgr>.isQuitting) return;
 		if (null == Singleton<GameMgr>.Instance.gameSigner) return;
 
-		Singleton<GameMgr>.Instance.gameSigner.onSyncResult -= ConflicCallback;
+		Singleton<GameMgr>.Instance.gameSigner.onSyncResult -= ConflictCallback;
 	}
 	#endregion
 
@@ -231,8 +231,8 @@ public class UIRootMain4 : MonoBehaviour
 	}
 	#endregion
 
-	#region Cloud Sync Conflic
-	public void ConflicCallback(GameDataResponseBody resBody)
+	#region Cloud Sync Conflict
+	public void ConflictCallback(GameDataResponseBody resBody)
 	{
 		if(GameDataResponseStatus.ConflictSession == resBody.status)
 		{

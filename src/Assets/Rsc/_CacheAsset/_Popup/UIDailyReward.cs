@@ -30,11 +30,11 @@ public class UIDailyReward : MonoBehaviour
     
 	public void OnEnableByReady()
 	{
-        SequnceAction();
+        SequenceAction();
         SettingUIRewardFrame();
 	}
 
-    void SequnceAction()
+    void SequenceAction()
     {
         var sequence = DOTween.Sequence();
         sequence.Append(DOVirtual.DelayedCall(0.01f, () =>

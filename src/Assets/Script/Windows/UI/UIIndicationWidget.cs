@@ -65,7 +65,7 @@ public class UIIndicationWidget : MonoBehaviour {
 		Array.ForEach(zombieIndications, zi => zi.goRoot.SetActive(false));
 		Array.ForEach(escapeIndications, ei => ei.goRoot.SetActive(false));
 		
-		coroutineController = this.StartCoroutineEx(this.UpdateZombieIndecation(hpc));
+		coroutineController = this.StartCoroutineEx(this.UpdateZombieIndication(hpc));
 
 		BindSurvivalEscapeIndication(stageMgr);
 
@@ -224,7 +224,7 @@ public class UIIndicationWidget : MonoBehaviour {
 		});
 	}
 
-	IEnumerator UpdateZombieIndecation(HeroPropertyCache hpc)
+	IEnumerator UpdateZombieIndication(HeroPropertyCache hpc)
 	{
 		while (true)
 		{

@@ -25,7 +25,7 @@ public class UIMissionScrollView : MonoBehaviour {
 		if (0 < grid.transform.childCount) {
 			foreach (Transform invenSlotTr in grid.transform) {
 				UIMissionItem1 invenSlot = invenSlotTr.GetComponent<UIMissionItem1> ();
-				UIReadyPanel1.SetMissionFiled (invenSlot.missionField, invenSlot.missionData);
+				UIReadyPanel1.SetMissionField (invenSlot.missionField, invenSlot.missionData);
 			}		
 		}
 	}

@@ -43,13 +43,13 @@ public class UIPausePanel1 : MonoBehaviour
 		this.spriteFrame.gameObject.SetActive (true);
 		this.labelPauseCount.gameObject.SetActive (false);
 
-		UIPausePanel1.SetRestryStaminaLabel (goRetryBtn, labelRetryStaminaAmt, labelRetryCount);
+		UIPausePanel1.SetRetryStaminaLabel (goRetryBtn, labelRetryStaminaAmt, labelRetryCount);
 
 		Time.timeScale = 0.0f;
 	}
 
 
-	public static void SetRestryStaminaLabel(GameObject goBtnRoot, UILabel thatLabelRetryStaminaAmt, UILabel thatLabelRetryCount)
+	public static void SetRetryStaminaLabel(GameObject goBtnRoot, UILabel thatLabelRetryStaminaAmt, UILabel thatLabelRetryCount)
 	{
 		bool enoughStamina = false;
 		goBtnRoot.GetComponent<BoxCollider>().enabled = true;

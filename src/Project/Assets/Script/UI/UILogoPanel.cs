@@ -6,7 +6,7 @@ public class UILogoPanel : MonoBehaviour
 {
     public UISprite spriteLogo1;
 
-    public Action onComplte = delegate {};
+    public Action onComplete = delegate {};
     
     private float stayDuration = 2.0f;
     
@@ -14,8 +14,8 @@ public class UILogoPanel : MonoBehaviour
     {
         Sequence seq = DOTween.Sequence();
         seq.OnComplete(delegate {
-            if ( null != onComplte ) {
-                onComplte();
+            if ( null != onComplete ) {
+                onComplete();
             }
         });
         

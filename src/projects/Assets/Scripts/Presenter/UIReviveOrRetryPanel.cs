@@ -51,7 +51,7 @@ public class UIReviveOrRetryPanel : MonoBehaviour {
     {
         this.gameObject.SetActive( true );
 
-        UIPausePanel1.SetRestryStaminaLabel(goRetryBtn, labelRetryStaminaAmt, labelRetryCount);
+        UIPausePanel1.SetRetryStaminaLabel(goRetryBtn, labelRetryStaminaAmt, labelRetryCount);
         labelRevivalCount.text = GHelper.TryStringFormat("{0}", Singleton<GameMgr>.Instance.resultMgr.remainRevivalCount);
     }
 

@@ -26,7 +26,7 @@ public class UIStageFailurePanel : MonoBehaviour
     public void Open()
     {
         this.gameObject.SetActive( true );
-        UIPausePanel1.SetRestryStaminaLabel(goRetryBtn, labelRetryStaminaAmt, labelRetryCount);
+        UIPausePanel1.SetRetryStaminaLabel(goRetryBtn, labelRetryStaminaAmt, labelRetryCount);
     }
 
     public void OnClickRetire()
