@@ -180,7 +180,7 @@ public class UIReadyPanel1 : MonoBehaviour
         Singleton<GameMgr>.Instance.savedData.TryRemoveExpirationItems();
         var spty = Singleton<GameMgr>.Instance.dataMgr.GetStagePropertyByID(Singleton<GameMgr>.Instance.savedData.currentStageID);
         int staminaNeed = 0;
-        var catchCondition = true;
+        var canStart = true;
         {
             var unlimitedStamina = Singleton<GameMgr>.Instance.savedData.FindInvItemByID(Singleton<GameMgr>.Instance.dataMgr.cachedStaminaULItemID);
             if(unlimitedStamina != null && unlimitedStamina.expiration > GHelper.GetUnixTimestampWithUtc()){
@@ -195,11 +195,11 @@ public class UIReadyPanel1 : MonoBehaviour
                 main4.commonPopup.onConfirm += ()=>{
                     main4.shopPanel.OpenByCategory(GameEnums.eShopStamina);
                 };
-                catchCondition = false;
+                canStart = false;
             }
         }
 
-        if(catchCondition){
+        if(canStart){
             var tweenSequence = DOTween.Sequence();
             tweenSequence.Append(labelStaminaAmt.transform.DOScale(0.7f,.2f).SetEase(Ease.OutCirc));
             tweenSequence.Append(labelStaminaAmt.transform.DOScale(1.5f,.15f).SetEase(Ease.InCirc));

@@ -51,9 +51,9 @@ public class UIResultPanel1 : MonoBehaviour
 
         SettingClearInfo();
         UIReadyPanel1.SettingMissionFields(missionFields, Singleton<GameMgr>.Instance.resultMgr.stagePty);
-        var totalSequnce = DOTween.Sequence();
-        totalSequnce = BeginDesignClearInfo(totalSequnce);
-        totalSequnce = BeginDesignMissionStar(totalSequnce);
+        var totalSequence = DOTween.Sequence();
+        totalSequence = BeginDesignClearInfo(totalSequence);
+        totalSequence = BeginDesignMissionStar(totalSequence);
         SettingTipInfo();
         SettingDebugInfo();
 
@@ -92,7 +92,7 @@ public class UIResultPanel1 : MonoBehaviour
         stageClearElements.labelResultBill.text = GHelper.TryStringFormat("{0}", resultBill);
     }
 
-    public Sequence BeginDesignClearInfo(Sequence totalSequnce)
+    public Sequence BeginDesignClearInfo(Sequence totalSequence)
     {
         float viewTime = 0.3f;
         System.Func<UILabel, bool, Sequence> designInfoNum = (label, isShaking)=>{
@@ -117,18 +117,18 @@ public class UIResultPanel1 : MonoBehaviour
         stageClearElements.labelResultEXP.alpha = 0;
         stageClearElements.labelResultBill.alpha = 0;
 
-        totalSequnce.Append(   designInfoNum(stageClearElements.labelEarnedEXP          , false)    );
-        totalSequnce.Append(   designInfoNum(stageClearElements.labelEarnedBill         , false)    );
-        totalSequnce.Append(   designInfoNum(stageClearElements.labelClearBonusEXP      , false)    );
-        totalSequnce.Append(   designInfoNum(stageClearElements.labelClearBonusBill     , false)    );
-        totalSequnce.Append(   designInfoNum(stageClearElements.labelBuffBonusEXP        , false)    );
-        totalSequnce.Append(   designInfoNum(stageClearElements.labelBuffBonusBill       , false)    );
-        totalSequnce.Append(   designInfoNum(stageClearElements.labelResultEXP           , true)    );
-        totalSequnce.Append(   designInfoNum(stageClearElements.labelResultBill          , true)    );
-        return totalSequnce;
+        totalSequence.Append(   designInfoNum(stageClearElements.labelEarnedEXP          , false)    );
+        totalSequence.Append(   designInfoNum(stageClearElements.labelEarnedBill         , false)    );
+        totalSequence.Append(   designInfoNum(stageClearElements.labelClearBonusEXP      , false)    );
+        totalSequence.Append(   designInfoNum(stageClearElements.labelClearBonusBill     , false)    );
+        totalSequence.Append(   designInfoNum(stageClearElements.labelBuffBonusEXP        , false)    );
+        totalSequence.Append(   designInfoNum(stageClearElements.labelBuffBonusBill       , false)    );
+        totalSequence.Append(   designInfoNum(stageClearElements.labelResultEXP           , true)    );
+        totalSequence.Append(   designInfoNum(stageClearElements.labelResultBill          , true)    );
+        return totalSequence;
     }
     
-    public Sequence BeginDesignMissionStar(Sequence totalSequnce)
+    public Sequence BeginDesignMissionStar(Sequence totalSequence)
     {
         float viewTime = 0.3f;
         for(int k = 0; k < missionFields.Length; ++k){
@@ -147,11 +147,11 @@ public class UIResultPanel1 : MonoBehaviour
                 localSequence.Insert(0, DOTween.To((float value)=>{mf.spriteStar.transform.localScale = Vector3.one*value;}, 8.0f, 1.0f, viewTime)   );
                 localSequence.Append(   mf.spriteStar.transform.DOShakeRotation(viewTime, 30, 10, 90)   );
 
-                totalSequnce.Append(localSequence);
+                totalSequence.Append(localSequence);
             }
         }
 
-        return totalSequnce;
+        return totalSequence;
     }
 
     public void SettingDebugInfo()
@@ -161,12 +161,12 @@ public class UIResultPanel1 : MonoBehaviour
 
     public void SettingTipInfo()
     {
-        var tipKtag = "no tip";
+        var tipKey = "no tip";
         if(0 < Singleton<GameMgr>.Instance.dataMgr.resultTipPack.Count){
             var tipIndex = MT19937.Range(0, Singleton<GameMgr>.Instance.dataMgr.resultTipPack.Count);
-            tipKtag = Singleton<GameMgr>.Instance.dataMgr.resultTipPack[tipIndex];
+            tipKey = Singleton<GameMgr>.Instance.dataMgr.resultTipPack[tipIndex];
         }
-        tipElements.labelTip.text = Singleton<GameMgr>.Instance.dataMgr.GetLang(tipKtag);
+        tipElements.labelTip.text = Singleton<GameMgr>.Instance.dataMgr.GetLang(tipKey);
     }
     
     //======sch======

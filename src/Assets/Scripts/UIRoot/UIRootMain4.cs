@@ -244,12 +244,12 @@ public class UIRootMain4 : MonoBehaviour
 			Dictionary<string, object> jsonToken = fastJSON.JSON.ToObject<Dictionary<string, object>>(decode);
 			long utcTime = 0L;
 			GHelper.DicToObject<long>(jsonToken, "LastSyncTime", 0L, out utcTime);
-			DateTime utcDatatime = GHelper.ToDateTimeUtcByUnixTime(utcTime);
+			DateTime utcDateTime = GHelper.ToDateTimeUtcByUnixTime(utcTime);
 
 			PopupTableData ptd = Singleton<GameMgr>.Instance.dataMgr.GetPopupTableData("POPUP_CONFLICT_PLAY_DATA");
 			string popupTitle = Singleton<GameMgr>.Instance.dataMgr.GetLang(ptd.titleKey);
 			string popupContent = Singleton<GameMgr>.Instance.dataMgr.GetLang(ptd.contentKey);
-			popupContent = GHelper.TryStringFormat(popupContent, utcDatatime.ToLocalTime());
+			popupContent = GHelper.TryStringFormat(popupContent, utcDateTime.ToLocalTime());
 
 			bool bOpened = commonPopup.Open("POPUP_CONFLICT_PLAY_DATA", popupTitle, popupContent);
 			if(false == bOpened)
@@ -263,11 +263,11 @@ public class UIRootMain4 : MonoBehaviour
 			commonPopup.onClose += delegate() {
 				Singleton<GameMgr>.Instance.gameSigner.SaveLocalToCloudWithNewSession
 				(
-					delegate(GameDataResponseBody dea2) {
+					delegate(GameDataResponseBody saveResBody) {
 						navi.UnlockHWKey();
 						wallPanel.UnlockWithAnim();
 
-						if(dea2.status != GameDataResponseStatus.SuccessLoadSave)
+						if(saveResBody.status != GameDataResponseStatus.SuccessLoadSave)
 						{
 							commonPopup.Open("POPUP_PLAY_DATA_SYNC_FAILUE");
 						}
@@ -278,11 +278,11 @@ public class UIRootMain4 : MonoBehaviour
 			commonPopup.onConfirm += delegate() {
 				Singleton<GameMgr>.Instance.gameSigner.SaveCloudToLocalWithNewSession
 				(
-					delegate(GameDataResponseBody dea2) {
+					delegate(GameDataResponseBody saveResBody) {
 						navi.UnlockHWKey();
 						wallPanel.UnlockWithAnim();
 
-						if(dea2.status != GameDataResponseStatus.SuccessLoadSave)
+						if(saveResBody.status != GameDataResponseStatus.SuccessLoadSave)
 						{
 							commonPopup.Open("POPUP_PLAY_DATA_SYNC_FAILUE");
 							commonPopup.onFinish += delegate() {

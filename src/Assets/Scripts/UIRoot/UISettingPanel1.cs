@@ -86,11 +86,11 @@ public class UISettingPanel1 : MonoBehaviour
 		}
 		else
 		{
-			DateTime utcDatatime = GHelper.ToDateTimeUtcByUnixTime(Singleton<GameMgr>.Instance.savedData.lastSyncTime);
+			DateTime utcDateTime = GHelper.ToDateTimeUtcByUnixTime(Singleton<GameMgr>.Instance.savedData.lastSyncTime);
 			
 			string format = Singleton<GameMgr>.Instance.dataMgr.GetLang("KeyTimeFormat");
 
-			labelLastSyncTime.text = GHelper.TryStringFormat(format, utcDatatime.ToLocalTime());
+			labelLastSyncTime.text = GHelper.TryStringFormat(format, utcDateTime.ToLocalTime());
 		}
 	}
 
@@ -341,7 +341,7 @@ public class UISettingPanel1 : MonoBehaviour
 		Singleton<GameMgr>.Instance.gameSigner.SyncToCloud ();
 	}
 
-	void ForceSyncResult(GameDataResponseBody dea)
+	void ForceSyncResult(GameDataResponseBody resBody)
 	{
 		UIRootMain4 comp = GetComponentInParent<UIRootMain4>();
 
@@ -352,11 +352,11 @@ public class UISettingPanel1 : MonoBehaviour
 			hasLockInSetting = false;
 		}
 
-		if(GameDataResponseStatus.SuccessLoadSave == dea.status)
+		if(GameDataResponseStatus.SuccessLoadSave == resBody.status)
 		{
 			UpdateSyncTime();
 		}
-		else if(GameDataResponseStatus.ConflictSession == dea.status)
+		else if(GameDataResponseStatus.ConflictSession == resBody.status)
 		{
 			
 		}

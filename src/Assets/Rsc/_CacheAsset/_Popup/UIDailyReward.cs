@@ -70,20 +70,20 @@ public class UIDailyReward : MonoBehaviour
     
     void SettingUIRewardFrame()
     {
-        var samissionDaily = Singleton<GameMgr>.Instance.missionMgr.cachedSAM;
+        var attendanceMission = Singleton<GameMgr>.Instance.missionMgr.cachedSAM;
         
         for (int i = 0; i < arRewardFrame.Length - 1; ++i)
         {
             var uiRewardFrame = arRewardFrame[i];
 
-            var itemDay = samissionDaily.day - 1 + i;
+            var itemDay = attendanceMission.day - 1 + i;
             var itemAttenIdx = Singleton<GameMgr>.Instance.dataMgr.DayToDailyAttendanceIndex(itemDay);
             var dailyAttendance = Singleton<GameMgr>.Instance.dataMgr.GetDailyAttendanceByIndex(itemAttenIdx);
 
             var isView = false;
             
             // 현재값을 체크 (보통이라거나 스페셜이라거나 이런 세부 룰 따름)
-            if (samissionDaily.day > itemDay)
+            if (attendanceMission.day > itemDay)
             {
                 isView = true;
             }
@@ -91,9 +91,9 @@ public class UIDailyReward : MonoBehaviour
             {
                 isView = true;
             }
-            else if (itemDay == samissionDaily.day)
+            else if (itemDay == attendanceMission.day)
             {
-                if (MSUtil.Has(samissionDaily.status, MissionStatus.ePaid))
+                if (MSUtil.Has(attendanceMission.status, MissionStatus.ePaid))
                 {
                     isView = true;
                 }
@@ -101,7 +101,7 @@ public class UIDailyReward : MonoBehaviour
             
             // 프레임 색
             var colorTint = nextColorTint;
-            if (samissionDaily.day >= itemDay)
+            if (attendanceMission.day >= itemDay)
             {
                 colorTint = prevColorTint;
             }
@@ -114,21 +114,21 @@ public class UIDailyReward : MonoBehaviour
         }
 
         #region after
-        var idx = samissionDaily.day + 1;
+        var idx = attendanceMission.day + 1;
         while (true)
         {
-            var aiidx = Singleton<GameMgr>.Instance.dataMgr.DayToDailyAttendanceIndex(idx);
-            var daI = Singleton<GameMgr>.Instance.dataMgr.GetDailyAttendanceByIndex(aiidx);
-            if (null != daI && 1 < daI.grade)
+            var afterAttenIdx = Singleton<GameMgr>.Instance.dataMgr.DayToDailyAttendanceIndex(idx);
+            var afterAttendance = Singleton<GameMgr>.Instance.dataMgr.GetDailyAttendanceByIndex(afterAttenIdx);
+            if (null != afterAttendance && 1 < afterAttendance.grade)
             {
-                var itemData = Singleton<GameMgr>.Instance.dataMgr.GetItemDataByID<ItemData>(daI.rewardID);
+                var itemData = Singleton<GameMgr>.Instance.dataMgr.GetItemDataByID<ItemData>(afterAttendance.rewardID);
                 
                 var contentFormat = Singleton<GameMgr>.Instance.dataMgr.GetLang("LabelAfterNumber");
                 var uiRewardFrame = arRewardFrame[7];
-                afterDay = idx - samissionDaily.day;
-                uiRewardFrame.labelDay.text = GHelper.TryStringFormat(contentFormat, idx - samissionDaily.day);
+                afterDay = idx - attendanceMission.day;
+                uiRewardFrame.labelDay.text = GHelper.TryStringFormat(contentFormat, idx - attendanceMission.day);
                 uiRewardFrame.spriteRewardIcon.spriteName = itemData.img;
-                uiRewardFrame.labelRewardQty.text = GHelper.TryStringFormat("x {0}", daI.rewardQty);
+                uiRewardFrame.labelRewardQty.text = GHelper.TryStringFormat("x {0}", afterAttendance.rewardQty);
                 break;
             }
 
@@ -137,11 +137,11 @@ public class UIDailyReward : MonoBehaviour
         #endregion
         
         #region today
-        var todaiidx = Singleton<GameMgr>.Instance.dataMgr.DayToDailyAttendanceIndex(samissionDaily.day);
-        var todayData = Singleton<GameMgr>.Instance.dataMgr.GetDailyAttendanceByIndex(todaiidx);
+        var todayAttenIdx = Singleton<GameMgr>.Instance.dataMgr.DayToDailyAttendanceIndex(attendanceMission.day);
+        var todayData = Singleton<GameMgr>.Instance.dataMgr.GetDailyAttendanceByIndex(todayAttenIdx);
         
         #region  해금조건 - 좋은거
-        if( MSUtil.Has(samissionDaily.status, MissionStatus.ePaid) || 1 < todayData.grade )
+        if( MSUtil.Has(attendanceMission.status, MissionStatus.ePaid) || 1 < todayData.grade )
         {
             var itemData = Singleton<GameMgr>.Instance.dataMgr.GetItemDataByID<ItemData>(todayData.rewardID);
             spriteTodayIcon.spriteName = itemData.img;
@@ -154,13 +154,13 @@ public class UIDailyReward : MonoBehaviour
         }
         #endregion
 
-        if (MSUtil.Has(samissionDaily.status, MissionStatus.ePaid))
+        if (MSUtil.Has(attendanceMission.status, MissionStatus.ePaid))
         {
             labelTodayProgress.gameObject.SetActive(false);
             goTodayGotBtn.SetActive(false);
             goTodayCheckBox.SetActive(true);
         }
-        else if (MSUtil.Has(samissionDaily.status, MissionStatus.eComplete))
+        else if (MSUtil.Has(attendanceMission.status, MissionStatus.eComplete))
         {
             labelTodayProgress.gameObject.SetActive(false);
             goTodayGotBtn.SetActive(true);
@@ -195,8 +195,8 @@ public class UIDailyReward : MonoBehaviour
 
         
         uiRewardFrame.labelDay.color = colorTint;
-        var uiSpitCompo = uiRewardFrame.goRoot.GetComponent<UISprite>();
-        uiSpitCompo.color = colorTint;
+        var frameSprite = uiRewardFrame.goRoot.GetComponent<UISprite>();
+        frameSprite.color = colorTint;
     }
     
     public void OnClickTodayReward()

@@ -10,7 +10,7 @@ public class UIBoostScrollViewInPlay : MonoBehaviour {
 	
 	public void Ready(HeroPropertyCache hpc) {
 		hpc.heroBuff.ForEach((Buff buff)=>{
-			OnAddedBuff0(buff);
+			TryAddBuffItem(buff);
 		});
 		
 		hpc.heroBuff.onAdded += OnAddedBuff;
@@ -19,13 +19,13 @@ public class UIBoostScrollViewInPlay : MonoBehaviour {
 	}
 	
 	public void OnAddedBuff(Buff buff) {
-		if(OnAddedBuff0(buff)) {
+		if(TryAddBuffItem(buff)) {
 			this.grid.Reposition();
 			this.GetComponent<UIScrollView>().ResetPosition();
 		}
 	}
 	
-	bool OnAddedBuff0(Buff buff) {
+	bool TryAddBuffItem(Buff buff) {
 		UIBoostItemInPlay target = null;
 		if(buffDic.TryGetValue(buff.e, out target)) {
 			// 교체.

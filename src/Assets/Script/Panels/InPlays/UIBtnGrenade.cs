@@ -6,7 +6,7 @@ public class UIBtnGrenade : MonoBehaviour {
 	public UIEventTrigger trigger;
 	public UILabel labelQty;
 	
-	Sequence scaleSequnce = null;
+	Sequence scaleSequence = null;
 	
 	public void Ready(HeroPropertyCache hpc) {
 		SkillThrowGrenade skillTG = hpc.skillCommander.GetSkillCommand<SkillThrowGrenade>("ThrowGrenade");
@@ -45,16 +45,16 @@ public class UIBtnGrenade : MonoBehaviour {
 	}
 	
 	void ThrowNumberAction(SkillThrowGrenade throwSkill) {
-		if(scaleSequnce != null && scaleSequnce.IsComplete() == false) {
-			scaleSequnce.Kill();
+		if(scaleSequence != null && scaleSequence.IsComplete() == false) {
+			scaleSequence.Kill();
 		}
 		
-		scaleSequnce = DOTween.Sequence();
-		scaleSequnce.Append(labelQty.transform.DOScale(3.0f, 0.3f).SetEase(Ease.InCirc));
-		scaleSequnce.Append(labelQty.transform.DOScale(1.0f, 0.3f).SetEase(Ease.OutBounce));
+		scaleSequence = DOTween.Sequence();
+		scaleSequence.Append(labelQty.transform.DOScale(3.0f, 0.3f).SetEase(Ease.InCirc));
+		scaleSequence.Append(labelQty.transform.DOScale(1.0f, 0.3f).SetEase(Ease.OutBounce));
 		
 		if(0 >= throwSkill.throwCount) {
-			scaleSequnce.OnComplete(() => {
+			scaleSequence.OnComplete(() => {
 				gameObject.SetActive(false);
 			});
 		}

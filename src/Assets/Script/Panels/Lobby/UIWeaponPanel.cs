@@ -228,8 +228,8 @@ public class UIWeaponPanel : MonoBehaviour {
 		}
 		
 		// 최대 레벨 체크.
-		int maxStageNumber = Singleton<GameMgr>.Instance.dataMgr.GetWeaponMaxLv(inv.itemID);
-		if(inv.level >= maxStageNumber) {
+		int maxLv = Singleton<GameMgr>.Instance.dataMgr.GetWeaponMaxLv(inv.itemID);
+		if(inv.level >= maxLv) {
 			return;
 		}
 		
@@ -265,8 +265,8 @@ public class UIWeaponPanel : MonoBehaviour {
 			WeaponRangeData product = Singleton<GameMgr>.Instance.dataMgr.GetItemDataByID<WeaponRangeData>(inv.itemID);
 			WeaponLv currentLv = Singleton<GameMgr>.Instance.dataMgr.GetWeaponLv(inv.itemID, inv.level);
 			int prevDamagePerFire = lv.atk * GHelper.CountATKPerFire(product);
-			int CurDamagePerFire = currentLv.atk * GHelper.CountATKPerFire(product);
-			this.weaponStatusForUI.labelDamageTween.text = GHelper.TryStringFormat("+{0}", Math.Abs(CurDamagePerFire - prevDamagePerFire));
+			int curDamagePerFire = currentLv.atk * GHelper.CountATKPerFire(product);
+			this.weaponStatusForUI.labelDamageTween.text = GHelper.TryStringFormat("+{0}", Math.Abs(curDamagePerFire - prevDamagePerFire));
 			this.weaponStatusForUI.labelDamageTween.gameObject.SetActive(true);
 			GHelper.BeginUITweener(this.weaponStatusForUI.labelDamageTween.gameObject);
 

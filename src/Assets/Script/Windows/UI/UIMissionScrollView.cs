@@ -23,9 +23,9 @@ public class UIMissionScrollView : MonoBehaviour {
 			grid.Reposition();
 		}
 		if (0 < grid.transform.childCount) {
-			foreach (Transform invenSlotTr in grid.transform) {
-				UIMissionItem1 invenSlot = invenSlotTr.GetComponent<UIMissionItem1> ();
-				UIReadyPanel1.SetMissionField (invenSlot.missionField, invenSlot.missionData);
+			foreach (Transform itemTr in grid.transform) {
+				UIMissionItem1 missionItem = itemTr.GetComponent<UIMissionItem1> ();
+				UIReadyPanel1.SetMissionField (missionItem.missionField, missionItem.missionData);
 			}		
 		}
 	}

@@ -28,18 +28,18 @@ public class UIHeroSummary : MonoBehaviour
                 mouseSpinner.target = goSummaryHero.transform;
             }
 
-            HeroPropertyCache fac = goSummaryHero.GetComponent<HeroPropertyCache>();
-            fac.motor.enabled = false;
-            fac.keyCommander.enabled = false;
-            fac.colliderLanding.gameObject.SetActive(false);
-            fac.colliderDamage.gameObject.SetActive(false);
-            fac.skillCommander.gameObject.SetActive(false);
-            fac.meleeWpn.gameObject.SetActive(false);
-            fac.holster.gameObject.SetActive(false);
-            fac.efx.gameObject.SetActive(false);
+            HeroPropertyCache hpc = goSummaryHero.GetComponent<HeroPropertyCache>();
+            hpc.motor.enabled = false;
+            hpc.keyCommander.enabled = false;
+            hpc.colliderLanding.gameObject.SetActive(false);
+            hpc.colliderDamage.gameObject.SetActive(false);
+            hpc.skillCommander.gameObject.SetActive(false);
+            hpc.meleeWpn.gameObject.SetActive(false);
+            hpc.holster.gameObject.SetActive(false);
+            hpc.efx.gameObject.SetActive(false);
             
             HeroSummary summaryHero = goSummaryHero.AddComponent<HeroSummary>();
-            summaryHero.Ready(fac);
+            summaryHero.Ready(hpc);
         }
     }
 }

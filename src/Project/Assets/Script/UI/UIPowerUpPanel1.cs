@@ -163,13 +163,13 @@ public class UIPowerUpPanel1 : MonoBehaviour
             }
             break;
         case GameEnums.eAbilUseItemDamageUp: {
-            ItemLvDamageUp curLvHealth = curLv as ItemLvDamageUp;
-            ItemLvDamageUp nextLvHealth = nextLv as ItemLvDamageUp;
+            ItemLvDamageUp curLvDamageUp = curLv as ItemLvDamageUp;
+            ItemLvDamageUp nextLvDamageUp = nextLv as ItemLvDamageUp;
             itemInfo = GHelper.TryStringFormat(itemInfo,
-                                               curLvHealth.atkRate * 100.0f,
-                                               nextLvHealth.atkRate * 100.0f,
-                                               curLvHealth.duration,
-                                               nextLvHealth.duration
+                                               curLvDamageUp.atkRate * 100.0f,
+                                               nextLvDamageUp.atkRate * 100.0f,
+                                               curLvDamageUp.duration,
+                                               nextLvDamageUp.duration
                                                );
             }
             break;
@@ -180,20 +180,20 @@ public class UIPowerUpPanel1 : MonoBehaviour
             }
             break;
         case GameEnums.eAbilUseItemExHealth: {
-            ItemLvExHP curLvHealth = curLv as ItemLvExHP;
-            ItemLvExHP nextLvHealth = nextLv as ItemLvExHP;
-            itemInfo = GHelper.TryStringFormat(itemInfo, curLvHealth.health, nextLvHealth.health );
+            ItemLvExHP curLvExHP = curLv as ItemLvExHP;
+            ItemLvExHP nextLvExHP = nextLv as ItemLvExHP;
+            itemInfo = GHelper.TryStringFormat(itemInfo, curLvExHP.health, nextLvExHP.health );
             }
             break;
         case GameEnums.eAbilUseItemExMagzine: {
-            ItemLvExMagazine magzine = curLv as ItemLvExMagazine;
-            itemInfo = GHelper.TryStringFormat(itemInfo, magzine.rate * 100.0f);
+            ItemLvExMagazine magazine = curLv as ItemLvExMagazine;
+            itemInfo = GHelper.TryStringFormat(itemInfo, magazine.rate * 100.0f);
             }
             break;
         case GameEnums.eAbilUseItemExGrear: {
-            ItemLvGear grear = curLv as ItemLvGear;
-            ItemLvGear nextGrear = nextLv as ItemLvGear;
-            itemInfo = GHelper.TryStringFormat(itemInfo, grear.rate * 100.0f, nextGrear.rate * 100.0f);
+            ItemLvGear gear = curLv as ItemLvGear;
+            ItemLvGear nextGear = nextLv as ItemLvGear;
+            itemInfo = GHelper.TryStringFormat(itemInfo, gear.rate * 100.0f, nextGear.rate * 100.0f);
             }
             break;
         }

@@ -42,9 +42,9 @@ public class UIPowerUpScrollView : MonoBehaviour
             yield break;
         }
         int childIndex = Mathf.FloorToInt(grid.transform.childCount * 0.5f);
-        Transform firstChild = grid.transform.GetChild(childIndex);
-        if ( null != firstChild ) {
-            firstChild.gameObject.SendMessage("OnClick");
+        Transform middleChild = grid.transform.GetChild(childIndex);
+        if ( null != middleChild ) {
+            middleChild.gameObject.SendMessage("OnClick");
         }
     }
 }
