@@ -183,7 +183,7 @@ public class UIRootMain4 : MonoBehaviour
 				delegate(float d) {
 					emptyPanel.spriteBlack.alpha = d;
 				}, 
-				0.0f, 0.7058824f, 
+				0.0f, UIEmptyPanel.baseAlpha, 
 				1.5f
 			).SetEase(Ease.OutQuart);
 		}

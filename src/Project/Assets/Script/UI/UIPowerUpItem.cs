@@ -29,7 +29,7 @@ public class UIPowerUpItem : MonoBehaviour
 
         this.OnChangedLang();
         this.labelCurLevel.text = GHelper.TryStringFormat("{0}", lvAtAbilUseItem);
-        this.labelMaxLevel.text = GHelper.TryStringFormat("{0}", 10);
+        this.labelMaxLevel.text = GHelper.TryStringFormat("{0}", DataMgr.maxItemLv);
 
         if ( itemData.HasPropertyByRange(GameEnums.eBoostBegin, GameEnums.eBoostEnd) ) {
             this.goItemQtyFrame.SetActive(true);

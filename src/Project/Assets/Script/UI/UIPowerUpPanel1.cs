@@ -89,7 +89,7 @@ public class UIPowerUpPanel1 : MonoBehaviour
         ItemData itemData = this.selectedPowerUpItem.itemData;
         GameEnums eAbil = itemData.GetPropertyByRange(GameEnums.eAbilUseItemBegin, GameEnums.eAbilUseItemEnd);
         int lv = Singleton<GameMgr>.Instance.savedData.GetLvAtAbilUseItem(eAbil);
-        if ( 10 <= lv ) {
+        if ( DataMgr.maxItemLv <= lv ) {
             return;
         }
         GameEnums moneyType = GameEnums.eNone;
@@ -123,7 +123,7 @@ public class UIPowerUpPanel1 : MonoBehaviour
         this.labelDescription.text = UIPowerUpPanel1.FormatPowerUpItemContent(powerUpItem.itemData);
         GameEnums eAbil = powerUpItem.itemData.GetPropertyByRange(GameEnums.eAbilUseItemBegin, GameEnums.eAbilUseItemEnd);
         int lvAtAbilUseItem = Singleton<GameMgr>.Instance.savedData.GetLvAtAbilUseItem(eAbil);
-        if ( 10 <= lvAtAbilUseItem ) {
+        if ( DataMgr.maxItemLv <= lvAtAbilUseItem ) {
             this.labelPrice.text = "Max";
         }
         else {
@@ -149,7 +149,7 @@ public class UIPowerUpPanel1 : MonoBehaviour
         int lvAtAbilUseItem = Singleton<GameMgr>.Instance.savedData.GetLvAtAbilUseItem(absProp);
         
         ItemLv curLv = Singleton<GameMgr>.Instance.dataMgr.GetItemLvData<ItemLv>(absProp, lvAtAbilUseItem);
-        ItemLv nextLv = Singleton<GameMgr>.Instance.dataMgr.GetItemLvData<ItemLv>(absProp, lvAtAbilUseItem + 1 > 10 ? lvAtAbilUseItem : lvAtAbilUseItem + 1);
+        ItemLv nextLv = Singleton<GameMgr>.Instance.dataMgr.GetItemLvData<ItemLv>(absProp, lvAtAbilUseItem + 1 > DataMgr.maxItemLv ? lvAtAbilUseItem : lvAtAbilUseItem + 1);
         switch( absProp ) {
         case GameEnums.eAbilUseItemHealth: {
             ItemLvHealth curLvHealth = curLv as ItemLvHealth;

@@ -16,7 +16,7 @@ public class UIPlayerHPBar : MonoBehaviour
     public void Ready( HeroPropertyCache hpc)
     {
         HeroLv hlvData = Singleton<GameMgr>.Instance.dataMgr.GetHeroLv(Singleton<GameMgr>.Instance.dataMgr.maxHeroLv);
-        ItemLvExHP iexHPData = Singleton<GameMgr>.Instance.dataMgr.GetItemLvData<ItemLvExHP>(GameEnums.eAbilUseItemExHealth, 10);
+        ItemLvExHP iexHPData = Singleton<GameMgr>.Instance.dataMgr.GetItemLvData<ItemLvExHP>(GameEnums.eAbilUseItemExHealth, DataMgr.maxItemLv);
 
         int maxHP = hpc.prop.hp + hlvData.health + iexHPData.health;    // HeroLv + ItemLvExHP + HeroProp
         float gap = hpc.health.maxHealthAmt / (float)maxHP;
