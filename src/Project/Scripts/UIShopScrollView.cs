@@ -19,7 +19,7 @@ public class UIShopScrollView : MonoBehaviour {
             if (cate != pitem.placeType) { continue; }
             if (false == IsViewProductItem(pitem) ) { continue; }
             
-            GameObject go = Instantiate(prefabShopItem, Vector3.zero, Quaternion.identity) as GameObject;
+            GameObject go = Instantiate(prefabShopItem, Vector3.zero, Quaternion.identity);
             go.transform.SetParent(grid.transform);
             go.transform.localScale = Vector3.one;
             go.transform.localPosition = new Vector3(grid.cellWidth * shown, 0, 0);

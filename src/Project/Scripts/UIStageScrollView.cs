@@ -16,7 +16,7 @@ public class UIStageScrollView : MonoBehaviour {
 		for (int i = 0; i < stageCount; ++i) {
 			StageProperty spty = Singleton<GameMgr>.Instance.dataMgr.GetStageByIndex(epIndex, i);
 
-			GameObject go = Instantiate(prefabStageItem, Vector3.zero, Quaternion.identity) as GameObject;
+			GameObject go = Instantiate(prefabStageItem, Vector3.zero, Quaternion.identity);
 			go.name = UIStageItem1.StrStageID(spty.stageID);
 			go.transform.SetParent(grid.transform);
 			go.transform.localScale = Vector3.one;

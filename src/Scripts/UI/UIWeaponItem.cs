@@ -65,8 +65,7 @@ public class UIWeaponItem : MonoBehaviour
             
             var weaponRangeData = itemData as WeaponRangeData;
 
-            int starCount = 0;
-            starCount = weaponRangeData.reqStar;
+            int starCount = weaponRangeData.reqStar;
             
             if (starCount <= Singleton<GameMgr>.Instance.savedData.CountCompletionMission())
             {

@@ -24,7 +24,7 @@ public class UICommonPopupPanel : MonoBehaviour
 
     public bool Open(string popupID)
     {
-        return Open(popupID, (Func<bool>)null);
+        return Open(popupID, null);
     }
 
     public bool Open(string popupID, Func<bool> onReward)

@@ -104,10 +104,8 @@ public class UIRootMain4 : MonoBehaviour
 	#endregion
 
 	#region Functions
-	public Action BtnClickAction(GameObject thatGoBtn)
+	public Action BtnClickAction(GameObject goBtn)
 	{
-		GameObject goBtn = thatGoBtn;
-
 		return delegate() {
 			if(null != goBtn)
 			{
@@ -211,10 +209,8 @@ public class UIRootMain4 : MonoBehaviour
 		}
 	}
 
-	public void QuitAction(Action thatComeAction)
+	public void QuitAction(Action comeAction)
 	{
-		Action comeAction = thatComeAction;
-
 		quitPopup.Open ();
 
 		quitPopup.onClose += delegate() {

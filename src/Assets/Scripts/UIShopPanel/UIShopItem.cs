@@ -132,9 +132,7 @@ public class UIShopItem : MonoBehaviour
 
 			// leftTime
 			long leftExposureTime = Singleton<GameMgr>.Instance.promotionMgr.cachedSpd.exposureTime - GHelper.GetUnixTimestampWithUtc ();
-			string leftTimeString = ""; 
-
-			leftTimeString = UIBuffItem.LeftTimeString(leftExposureTime);
+			string leftTimeString = UIBuffItem.LeftTimeString(leftExposureTime);
 
 			if(string.IsNullOrEmpty(leftTimeString))
 			{

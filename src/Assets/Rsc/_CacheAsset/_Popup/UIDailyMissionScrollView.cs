@@ -30,7 +30,7 @@ public class UIDailyMissionScrollView : MonoBehaviour
                 continue;
             }
 
-            var instGO = Instantiate(prefabUIMissionDailyItem, Vector3.zero, Quaternion.identity) as GameObject;
+            var instGO = Instantiate(prefabUIMissionDailyItem, Vector3.zero, Quaternion.identity);
             instGO.transform.SetParent(grid.transform);
             instGO.transform.localScale = Vector3.one;
             instGO.transform.localPosition = new Vector3(0, itemCount * -grid.cellHeight, 0);

@@ -39,7 +39,7 @@ public class UIBoostScrollViewInPlay : MonoBehaviour {
 		   buff.e == HeroBuffTypes.ePowerSkull) {
 			int orderView = this.grid.transform.childCount;
 			
-			GameObject go = Instantiate(this.boostItem, Vector3.zero, Quaternion.identity) as GameObject;
+			GameObject go = Instantiate(this.boostItem, Vector3.zero, Quaternion.identity);
 			go.transform.SetParent(this.grid.transform);
 			go.transform.localPosition = new Vector3(orderView * this.grid.cellWidth, 0.0f, 0.0f);
 			go.transform.localScale = Vector3.one;

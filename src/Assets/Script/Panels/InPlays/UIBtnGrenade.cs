@@ -41,7 +41,7 @@ public class UIBtnGrenade : MonoBehaviour {
 		// UI갱신.
 		SkillThrowGrenade skillTG = sc as SkillThrowGrenade;
 		this.labelQty.text = GHelper.TryStringFormat("{0}", skillTG.throwCount);
-		ThrowNumberAction(sc as SkillThrowGrenade);
+		ThrowNumberAction(skillTG);
 	}
 	
 	void ThrowNumberAction(SkillThrowGrenade throwSkill) {

@@ -54,7 +54,6 @@ public class UIWeaponPanel : MonoBehaviour {
 	}
 	
 	public void OnSelectedWeaponItem(UIWeaponItem weaponItem, bool isBeginTween) {
-		bool booleanFlagForSwith = true;
 		this._selectedItem = weaponItem;
 		
 		IReadOnlyInvItem inv = Singleton<GameMgr>.Instance.savedData.FindInvItemByID(this._selectedItem.productItem.itemID);
@@ -88,7 +87,7 @@ public class UIWeaponPanel : MonoBehaviour {
 			// 장착 여부.
 			bool isEquiped = Singleton<GameMgr>.Instance.savedData.IsEquiped(inv.serialKey);
 			this.uiUpgradeFrame.labelEquip.enabled = !isEquiped;
-			this.uiUpgradeFrame.labelEquiped.enabled = (booleanFlagForSwith == isEquiped);
+			this.uiUpgradeFrame.labelEquiped.enabled = isEquiped;
 		}
 		
 		if(true == isBeginTween) {
@@ -353,12 +352,12 @@ public class UIWeaponPanel : MonoBehaviour {
 		WeaponLv currentLv = Singleton<GameMgr>.Instance.dataMgr.GetWeaponLv(itemID, itemLv);
 
 		this.weaponStatusForUI.labelDamage.text = GHelper.TryStringFormat("{0}", currentLv.atk * GHelper.CountATKPerFire(product));
-		this.weaponStatusForUI.barROF.value 			= GHelper.GetMinMaxOfRangeWeapon<float>("repeat", false) / (float)product.repeat;
+		this.weaponStatusForUI.barROF.value 			= GHelper.GetMinMaxOfRangeWeapon<float>("repeat", false) / product.repeat;
 		this.weaponStatusForUI.barCTR.value 			= (float)(product.crtRate + heroPropLv.critical) / (float)(GHelper.GetMinMaxOfRangeWeapon<int>("crtRate", true) + heroPropLvMax.critical);
 		this.weaponStatusForUI.barMagazineSize.value 	= (float)product.magAmmo / (float)GHelper.GetMinMaxOfRangeWeapon<int>("magAmmo", true);
 		this.weaponStatusForUI.barPenetrationRate.value = (float)product.penRate / (float)GHelper.GetMinMaxOfRangeWeapon<int>("penRate", true);
-		this.weaponStatusForUI.barKnockBack.value 		= (float)product.knockBack / (float)GHelper.GetMinMaxOfRangeWeapon<float>("knockBack", true);
-		this.weaponStatusForUI.barRange.value 			= (float)product.range / (float)GHelper.GetMinMaxOfRangeWeapon<float>("range", true);
+		this.weaponStatusForUI.barKnockBack.value 		= product.knockBack / GHelper.GetMinMaxOfRangeWeapon<float>("knockBack", true);
+		this.weaponStatusForUI.barRange.value 			= product.range / GHelper.GetMinMaxOfRangeWeapon<float>("range", true);
 	}
 
 

@@ -31,7 +31,7 @@ public class UIWeaponScrollView : MonoBehaviour {
 			}
 			
 			// 아이템을 생성 뿌림.
-			GameObject go = Instantiate(prefabUIWeaponItem, Vector3.zero, Quaternion.identity) as GameObject;
+			GameObject go = Instantiate(prefabUIWeaponItem, Vector3.zero, Quaternion.identity);
 			go.transform.SetParent(grid.transform);
 			go.transform.localScale = Vector3.one;
 			

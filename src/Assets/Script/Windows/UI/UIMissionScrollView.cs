@@ -13,7 +13,7 @@ public class UIMissionScrollView : MonoBehaviour {
 		if (0 == grid.transform.childCount) {
 			for (int i = 0; i < GameMgr.Instance.missionMgr.playMissions.Count; ++i) {
 				StageMission stageMission = GameMgr.Instance.missionMgr.playMissions [i];
-				GameObject goItem = GameObject.Instantiate (missionItem, Vector3.zero, Quaternion.identity) as GameObject;
+				GameObject goItem = GameObject.Instantiate (missionItem, Vector3.zero, Quaternion.identity);
 				goItem.transform.SetParent (grid.transform);
 				goItem.transform.localScale = Vector3.one;
 				goItem.transform.localPosition = new Vector3 (0, grid.cellHeight * -1 * i, 0);

@@ -14,7 +14,7 @@ public class UIHeroSummary : MonoBehaviour
         }
         
         if ( null == goSummaryHero ) {
-            goSummaryHero = Instantiate(prefabSummaryHero) as GameObject;
+            goSummaryHero = Instantiate(prefabSummaryHero);
             goSummaryHero.transform.SetParent(transform);
             goSummaryHero.transform.position = trSpawnPoint.position;
             goSummaryHero.transform.localRotation = trSpawnPoint.localRotation;

@@ -23,7 +23,7 @@ public class UIPowerUpScrollView : MonoBehaviour
             if ( false == itemData.HasPropertyByRange(cateBegin, cateEnd) ) {
                 return;
             }
-            GameObject goPowerUpItem = Instantiate(prefabPowerUpItem, Vector3.zero, Quaternion.identity) as GameObject;
+            GameObject goPowerUpItem = Instantiate(prefabPowerUpItem, Vector3.zero, Quaternion.identity);
             goPowerUpItem.transform.SetParent(grid.transform);
             goPowerUpItem.transform.localScale = Vector3.one;
             UIPowerUpItem itemClass = goPowerUpItem.GetComponent<UIPowerUpItem>();

@@ -50,8 +50,7 @@ public class UIZombieHPBar : MonoBehaviour {
             return;
         }
 
-        Vector3 vWorldPoint = GHelper.ConvertWorldPointToUIWorldPoint(trPivot.position);
-        transform.position = vWorldPoint;
+        transform.position = GHelper.ConvertWorldPointToUIWorldPoint(trPivot.position);
     }
 
     public void OnDied(ZombiePropertyCache zpc)
