@@ -185,7 +185,7 @@ public class UIShopPanel : MonoBehaviour {
 		if (pitem.payType != GameEnums.eRealCurrency) { yield break; }
 		if (pitem.skuData == null) yield break;
 		
-		string[] continueCode = { ".", "..", "...", "....", ".....", "......" };
+		string[] waitingDots = { ".", "..", "...", "....", ".....", "......" };
 		while (null == Singleton<GameMgr>.Instance.biller) { yield return null; }
 			
 		long i = 0;
@@ -198,7 +198,7 @@ public class UIShopPanel : MonoBehaviour {
 			}
 
 			++i;
-			labelPrice.text = continueCode[i % continueCode.Length];
+			labelPrice.text = waitingDots[i % waitingDots.Length];
 			yield return new WaitForSeconds( 0.2f + MT19937.Range(0.125f, 0.33f));
 		}
 		labelPrice.text = price;

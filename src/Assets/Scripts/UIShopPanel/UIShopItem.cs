@@ -165,9 +165,9 @@ public class UIShopItem : MonoBehaviour
 					return; 
 				}
 
-				int trueIndex = gridIndex == 0 ? gridIndex+1 : gridIndex-1;
+				int neighborIndex = gridIndex == 0 ? gridIndex+1 : gridIndex-1;
 
-				p.StartCoroutine(p.shopScrollView.SelectScrollViewItem(trueIndex));
+				p.StartCoroutine(p.shopScrollView.SelectScrollViewItem(neighborIndex));
 			}
 		);
 	}

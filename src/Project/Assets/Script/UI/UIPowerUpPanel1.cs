@@ -95,14 +95,14 @@ public class UIPowerUpPanel1 : MonoBehaviour
         GameEnums moneyType = GameEnums.eNone;
         if ( Singleton<GameMgr>.Instance.savedData.LevelUpAtAbilUseItem(itemData.id, out moneyType) ) {
             string evCategory = "ItemUpgrade";
-            GameEnums dropEnums = itemData.GetPropertyByRange(GameEnums.eDropBegin, GameEnums.eDropEnd);
+            GameEnums itemCategory = itemData.GetPropertyByRange(GameEnums.eDropBegin, GameEnums.eDropEnd);
             if ( itemData.HasPropertyByRange(GameEnums.eBoostBegin, GameEnums.eBoostEnd) ) {
                 evCategory = "BoostUpgrade";
-                dropEnums = itemData.GetPropertyByRange(GameEnums.eBoostBegin, GameEnums.eBoostEnd);
+                itemCategory = itemData.GetPropertyByRange(GameEnums.eBoostBegin, GameEnums.eBoostEnd);
             }
             Singleton<GameMgr>.Instance.gaMgr.LogEvent("EconomyStats", evCategory, itemData.id.ToString(), GHelper.GetLvUpPriceByAbilUseItem(itemData.id));
             // 아이템 업그레이드 횟수를 기록하도록 함.
-            Singleton<GameMgr>.Instance.missionMgr.WriteAboutUpgrade(dropEnums);
+            Singleton<GameMgr>.Instance.missionMgr.WriteAboutUpgrade(itemCategory);
             this.selectedPowerUpItem.Ready(itemData);
             this.OnClickPowerUpItem(this.selectedPowerUpItem, true);
         }
