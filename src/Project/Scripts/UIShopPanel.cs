@@ -4,7 +4,7 @@ using System.Collections;
 public class UIShopPanel : MonoBehaviour {
 	public UIShopScrollView     shopScrollView;
 	public UIShopCategory[]     arShopCategory;
-	public GameObject           goRecommandAlarm;
+	public GameObject           goRecommendAlarm;
 	public UILabel              labelDescription;
 
 	public UISprite             spriteHardCurrency;
@@ -37,8 +37,8 @@ public class UIShopPanel : MonoBehaviour {
 
         Singleton<GameMgr>.Instance.biller.onComsumeResultEvent += BillingEventConsume;
 
-        if (null != goRecommandAlarm) {
-            goRecommandAlarm.SetActive(Singleton<GameMgr>.Instance.savedData.HasTempStatus( TempStatus.eTempHasAlarmPromotionPack));
+        if (null != goRecommendAlarm) {
+            goRecommendAlarm.SetActive(Singleton<GameMgr>.Instance.savedData.HasTempStatus( TempStatus.eTempHasAlarmPromotionPack));
         }
 
 		StartCoroutine(SelectCateCoroutine ());
@@ -132,9 +132,9 @@ public class UIShopPanel : MonoBehaviour {
         if (openedShopType == GameEnums.eShopRecommend) {
             Singleton<GameMgr>.Instance.promotionMgr.UpdatePromotionPack(Singleton<GameMgr>.Instance.savedData.cachedHighStageID);
 
-            if (null != goRecommandAlarm) {
+            if (null != goRecommendAlarm) {
                 Singleton<GameMgr>.Instance.savedData.RemTempStatus(TempStatus.eTempHasAlarmPromotionPack);
-                goRecommandAlarm.SetActive(false);
+                goRecommendAlarm.SetActive(false);
             }
         }
 
@@ -185,7 +185,7 @@ public class UIShopPanel : MonoBehaviour {
 		if (pitem.payType != GameEnums.eRealCurrency) { yield break; }
 		if (pitem.skuData == null) yield break;
 		
-		string[] continueCode = { ".", "..", "...", "....", ".....", "......" };
+		string[] waitingDots = { ".", "..", "...", "....", ".....", "......" };
 		while (null == Singleton<GameMgr>.Instance.biller) { yield return null; }
 			
 		long i = 0;
@@ -198,7 +198,7 @@ public class UIShopPanel : MonoBehaviour {
 			}
 
 			++i;
-			labelPrice.text = continueCode[i % continueCode.Length];
+			labelPrice.text = waitingDots[i % waitingDots.Length];
 			yield return new WaitForSeconds( 0.2f + MT19937.Range(0.125f, 0.33f));
 		}
 		labelPrice.text = price;

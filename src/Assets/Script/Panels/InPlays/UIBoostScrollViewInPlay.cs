@@ -10,7 +10,7 @@ public class UIBoostScrollViewInPlay : MonoBehaviour {
 	
 	public void Ready(HeroPropertyCache hpc) {
 		hpc.heroBuff.ForEach((Buff buff)=>{
-			OnAddedBuff0(buff);
+			TryAddBuffItem(buff);
 		});
 		
 		hpc.heroBuff.onAdded += OnAddedBuff;
@@ -19,13 +19,13 @@ public class UIBoostScrollViewInPlay : MonoBehaviour {
 	}
 	
 	public void OnAddedBuff(Buff buff) {
-		if(OnAddedBuff0(buff)) {
+		if(TryAddBuffItem(buff)) {
 			this.grid.Reposition();
 			this.GetComponent<UIScrollView>().ResetPosition();
 		}
 	}
 	
-	bool OnAddedBuff0(Buff buff) {
+	bool TryAddBuffItem(Buff buff) {
 		UIBoostItemInPlay target = null;
 		if(buffDic.TryGetValue(buff.e, out target)) {
 			// 교체.
@@ -39,7 +39,7 @@ public class UIBoostScrollViewInPlay : MonoBehaviour {
 		   buff.e == HeroBuffTypes.ePowerSkull) {
 			int orderView = this.grid.transform.childCount;
 			
-			GameObject go = Instantiate(this.boostItem, Vector3.zero, Quaternion.identity) as GameObject;
+			GameObject go = Instantiate(this.boostItem, Vector3.zero, Quaternion.identity);
 			go.transform.SetParent(this.grid.transform);
 			go.transform.localPosition = new Vector3(orderView * this.grid.cellWidth, 0.0f, 0.0f);
 			go.transform.localScale = Vector3.one;

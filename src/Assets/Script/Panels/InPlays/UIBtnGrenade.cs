@@ -6,7 +6,7 @@ public class UIBtnGrenade : MonoBehaviour {
 	public UIEventTrigger trigger;
 	public UILabel labelQty;
 	
-	Sequence scaleSequnce = null;
+	Sequence scaleSequence = null;
 	
 	public void Ready(HeroPropertyCache hpc) {
 		SkillThrowGrenade skillTG = hpc.skillCommander.GetSkillCommand<SkillThrowGrenade>("ThrowGrenade");
@@ -41,20 +41,20 @@ public class UIBtnGrenade : MonoBehaviour {
 		// UI갱신.
 		SkillThrowGrenade skillTG = sc as SkillThrowGrenade;
 		this.labelQty.text = GHelper.TryStringFormat("{0}", skillTG.throwCount);
-		ThrowNumberAction(sc as SkillThrowGrenade);
+		ThrowNumberAction(skillTG);
 	}
 	
 	void ThrowNumberAction(SkillThrowGrenade throwSkill) {
-		if(scaleSequnce != null && scaleSequnce.IsComplete() == false) {
-			scaleSequnce.Kill();
+		if(scaleSequence != null && scaleSequence.IsComplete() == false) {
+			scaleSequence.Kill();
 		}
 		
-		scaleSequnce = DOTween.Sequence();
-		scaleSequnce.Append(labelQty.transform.DOScale(3.0f, 0.3f).SetEase(Ease.InCirc));
-		scaleSequnce.Append(labelQty.transform.DOScale(1.0f, 0.3f).SetEase(Ease.OutBounce));
+		scaleSequence = DOTween.Sequence();
+		scaleSequence.Append(labelQty.transform.DOScale(3.0f, 0.3f).SetEase(Ease.InCirc));
+		scaleSequence.Append(labelQty.transform.DOScale(1.0f, 0.3f).SetEase(Ease.OutBounce));
 		
 		if(0 >= throwSkill.throwCount) {
-			scaleSequnce.OnComplete(() => {
+			scaleSequence.OnComplete(() => {
 				gameObject.SetActive(false);
 			});
 		}

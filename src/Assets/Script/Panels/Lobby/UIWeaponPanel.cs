@@ -8,7 +8,7 @@ public class UIWeaponPanel : MonoBehaviour {
 	public UIButton[] btnWeaponCate;
 	public UIWeaponUpgradeFrame uiUpgradeFrame;
 	public UIWeaponBuyFrame uiBuyFrame;
-	public UILabel labelStartQty;
+	public UILabel labelStarQty;
 	public WeaponStatusForUI weaponStatusForUI;
 	
 	private UIWeaponItem _selectedItem = null;
@@ -29,7 +29,7 @@ public class UIWeaponPanel : MonoBehaviour {
 		});
 		
 		if(null != Singleton<GameMgr>.Instance.savedData) {
-			this.labelStartQty.text = GHelper.TryStringFormat("{0}", Singleton<GameMgr>.Instance.savedData.CountCompletionMission());
+			this.labelStarQty.text = GHelper.TryStringFormat("{0}", Singleton<GameMgr>.Instance.savedData.CountCompletionMission());
 		}
 		
 		UITweener[] tweens = weaponStatusForUI.labelDamageTween.gameObject.GetComponents<UITweener>();
@@ -54,7 +54,6 @@ public class UIWeaponPanel : MonoBehaviour {
 	}
 	
 	public void OnSelectedWeaponItem(UIWeaponItem weaponItem, bool isBeginTween) {
-		bool booleanFlagForSwith = true;
 		this._selectedItem = weaponItem;
 		
 		IReadOnlyInvItem inv = Singleton<GameMgr>.Instance.savedData.FindInvItemByID(this._selectedItem.productItem.itemID);
@@ -88,7 +87,7 @@ public class UIWeaponPanel : MonoBehaviour {
 			// 장착 여부.
 			bool isEquiped = Singleton<GameMgr>.Instance.savedData.IsEquiped(inv.serialKey);
 			this.uiUpgradeFrame.labelEquip.enabled = !isEquiped;
-			this.uiUpgradeFrame.labelEquiped.enabled = (booleanFlagForSwith == isEquiped);
+			this.uiUpgradeFrame.labelEquiped.enabled = isEquiped;
 		}
 		
 		if(true == isBeginTween) {
@@ -228,8 +227,8 @@ public class UIWeaponPanel : MonoBehaviour {
 		}
 		
 		// 최대 레벨 체크.
-		int maxStageNumber = Singleton<GameMgr>.Instance.dataMgr.GetWeaponMaxLv(inv.itemID);
-		if(inv.level >= maxStageNumber) {
+		int maxLv = Singleton<GameMgr>.Instance.dataMgr.GetWeaponMaxLv(inv.itemID);
+		if(inv.level >= maxLv) {
 			return;
 		}
 		
@@ -265,8 +264,8 @@ public class UIWeaponPanel : MonoBehaviour {
 			WeaponRangeData product = Singleton<GameMgr>.Instance.dataMgr.GetItemDataByID<WeaponRangeData>(inv.itemID);
 			WeaponLv currentLv = Singleton<GameMgr>.Instance.dataMgr.GetWeaponLv(inv.itemID, inv.level);
 			int prevDamagePerFire = lv.atk * GHelper.CountATKPerFire(product);
-			int CurDamagePerFire = currentLv.atk * GHelper.CountATKPerFire(product);
-			this.weaponStatusForUI.labelDamageTween.text = GHelper.TryStringFormat("+{0}", Math.Abs(CurDamagePerFire - prevDamagePerFire));
+			int curDamagePerFire = currentLv.atk * GHelper.CountATKPerFire(product);
+			this.weaponStatusForUI.labelDamageTween.text = GHelper.TryStringFormat("+{0}", Math.Abs(curDamagePerFire - prevDamagePerFire));
 			this.weaponStatusForUI.labelDamageTween.gameObject.SetActive(true);
 			GHelper.BeginUITweener(this.weaponStatusForUI.labelDamageTween.gameObject);
 
@@ -353,12 +352,12 @@ public class UIWeaponPanel : MonoBehaviour {
 		WeaponLv currentLv = Singleton<GameMgr>.Instance.dataMgr.GetWeaponLv(itemID, itemLv);
 
 		this.weaponStatusForUI.labelDamage.text = GHelper.TryStringFormat("{0}", currentLv.atk * GHelper.CountATKPerFire(product));
-		this.weaponStatusForUI.barROF.value 			= GHelper.GetMinMaxOfRangeWeapon<float>("repeat", false) / (float)product.repeat;
+		this.weaponStatusForUI.barROF.value 			= GHelper.GetMinMaxOfRangeWeapon<float>("repeat", false) / product.repeat;
 		this.weaponStatusForUI.barCTR.value 			= (float)(product.crtRate + heroPropLv.critical) / (float)(GHelper.GetMinMaxOfRangeWeapon<int>("crtRate", true) + heroPropLvMax.critical);
 		this.weaponStatusForUI.barMagazineSize.value 	= (float)product.magAmmo / (float)GHelper.GetMinMaxOfRangeWeapon<int>("magAmmo", true);
 		this.weaponStatusForUI.barPenetrationRate.value = (float)product.penRate / (float)GHelper.GetMinMaxOfRangeWeapon<int>("penRate", true);
-		this.weaponStatusForUI.barKnockBack.value 		= (float)product.knockBack / (float)GHelper.GetMinMaxOfRangeWeapon<float>("knockBack", true);
-		this.weaponStatusForUI.barRange.value 			= (float)product.range / (float)GHelper.GetMinMaxOfRangeWeapon<float>("range", true);
+		this.weaponStatusForUI.barKnockBack.value 		= product.knockBack / GHelper.GetMinMaxOfRangeWeapon<float>("knockBack", true);
+		this.weaponStatusForUI.barRange.value 			= product.range / GHelper.GetMinMaxOfRangeWeapon<float>("range", true);
 	}
 
 
@@ -420,7 +419,7 @@ public class UIWeaponPanel : MonoBehaviour {
 		main4.goBtnWeapon.SendMessage("OnClick");
 	}
 
-	public void OnClickRecommandWeapon() {
+	public void OnClickRecommendWeapon() {
 		StageProperty sp = Singleton<GameMgr>.Instance.dataMgr.GetStagePropertyByID(Singleton<GameMgr>.Instance.savedData.currentStageID);
 		if(null == sp) {
 			return;

@@ -89,20 +89,20 @@ public class UIPowerUpPanel1 : MonoBehaviour
         ItemData itemData = this.selectedPowerUpItem.itemData;
         GameEnums eAbil = itemData.GetPropertyByRange(GameEnums.eAbilUseItemBegin, GameEnums.eAbilUseItemEnd);
         int lv = Singleton<GameMgr>.Instance.savedData.GetLvAtAbilUseItem(eAbil);
-        if ( 10 <= lv ) {
+        if ( DataMgr.maxItemLv <= lv ) {
             return;
         }
         GameEnums moneyType = GameEnums.eNone;
         if ( Singleton<GameMgr>.Instance.savedData.LevelUpAtAbilUseItem(itemData.id, out moneyType) ) {
             string evCategory = "ItemUpgrade";
-            GameEnums dropEnums = itemData.GetPropertyByRange(GameEnums.eDropBegin, GameEnums.eDropEnd);
+            GameEnums itemCategory = itemData.GetPropertyByRange(GameEnums.eDropBegin, GameEnums.eDropEnd);
             if ( itemData.HasPropertyByRange(GameEnums.eBoostBegin, GameEnums.eBoostEnd) ) {
                 evCategory = "BoostUpgrade";
-                dropEnums = itemData.GetPropertyByRange(GameEnums.eBoostBegin, GameEnums.eBoostEnd);
+                itemCategory = itemData.GetPropertyByRange(GameEnums.eBoostBegin, GameEnums.eBoostEnd);
             }
             Singleton<GameMgr>.Instance.gaMgr.LogEvent("EconomyStats", evCategory, itemData.id.ToString(), GHelper.GetLvUpPriceByAbilUseItem(itemData.id));
             // 아이템 업그레이드 횟수를 기록하도록 함.
-            Singleton<GameMgr>.Instance.missionMgr.WriteAboutUpgrade(dropEnums);
+            Singleton<GameMgr>.Instance.missionMgr.WriteAboutUpgrade(itemCategory);
             this.selectedPowerUpItem.Ready(itemData);
             this.OnClickPowerUpItem(this.selectedPowerUpItem, true);
         }
@@ -123,7 +123,7 @@ public class UIPowerUpPanel1 : MonoBehaviour
         this.labelDescription.text = UIPowerUpPanel1.FormatPowerUpItemContent(powerUpItem.itemData);
         GameEnums eAbil = powerUpItem.itemData.GetPropertyByRange(GameEnums.eAbilUseItemBegin, GameEnums.eAbilUseItemEnd);
         int lvAtAbilUseItem = Singleton<GameMgr>.Instance.savedData.GetLvAtAbilUseItem(eAbil);
-        if ( 10 <= lvAtAbilUseItem ) {
+        if ( DataMgr.maxItemLv <= lvAtAbilUseItem ) {
             this.labelPrice.text = "Max";
         }
         else {
@@ -149,7 +149,7 @@ public class UIPowerUpPanel1 : MonoBehaviour
         int lvAtAbilUseItem = Singleton<GameMgr>.Instance.savedData.GetLvAtAbilUseItem(absProp);
         
         ItemLv curLv = Singleton<GameMgr>.Instance.dataMgr.GetItemLvData<ItemLv>(absProp, lvAtAbilUseItem);
-        ItemLv nextLv = Singleton<GameMgr>.Instance.dataMgr.GetItemLvData<ItemLv>(absProp, lvAtAbilUseItem + 1 > 10 ? lvAtAbilUseItem : lvAtAbilUseItem + 1);
+        ItemLv nextLv = Singleton<GameMgr>.Instance.dataMgr.GetItemLvData<ItemLv>(absProp, lvAtAbilUseItem + 1 > DataMgr.maxItemLv ? lvAtAbilUseItem : lvAtAbilUseItem + 1);
         switch( absProp ) {
         case GameEnums.eAbilUseItemHealth: {
             ItemLvHealth curLvHealth = curLv as ItemLvHealth;
@@ -163,13 +163,13 @@ public class UIPowerUpPanel1 : MonoBehaviour
             }
             break;
         case GameEnums.eAbilUseItemDamageUp: {
-            ItemLvDamageUp curLvHealth = curLv as ItemLvDamageUp;
-            ItemLvDamageUp nextLvHealth = nextLv as ItemLvDamageUp;
+            ItemLvDamageUp curLvDamageUp = curLv as ItemLvDamageUp;
+            ItemLvDamageUp nextLvDamageUp = nextLv as ItemLvDamageUp;
             itemInfo = GHelper.TryStringFormat(itemInfo,
-                                               curLvHealth.atkRate * 100.0f,
-                                               nextLvHealth.atkRate * 100.0f,
-                                               curLvHealth.duration,
-                                               nextLvHealth.duration
+                                               curLvDamageUp.atkRate * 100.0f,
+                                               nextLvDamageUp.atkRate * 100.0f,
+                                               curLvDamageUp.duration,
+                                               nextLvDamageUp.duration
                                                );
             }
             break;
@@ -180,20 +180,20 @@ public class UIPowerUpPanel1 : MonoBehaviour
             }
             break;
         case GameEnums.eAbilUseItemExHealth: {
-            ItemLvExHP curLvHealth = curLv as ItemLvExHP;
-            ItemLvExHP nextLvHealth = nextLv as ItemLvExHP;
-            itemInfo = GHelper.TryStringFormat(itemInfo, curLvHealth.health, nextLvHealth.health );
+            ItemLvExHP curLvExHP = curLv as ItemLvExHP;
+            ItemLvExHP nextLvExHP = nextLv as ItemLvExHP;
+            itemInfo = GHelper.TryStringFormat(itemInfo, curLvExHP.health, nextLvExHP.health );
             }
             break;
         case GameEnums.eAbilUseItemExMagzine: {
-            ItemLvExMagazine magzine = curLv as ItemLvExMagazine;
-            itemInfo = GHelper.TryStringFormat(itemInfo, magzine.rate * 100.0f);
+            ItemLvExMagazine magazine = curLv as ItemLvExMagazine;
+            itemInfo = GHelper.TryStringFormat(itemInfo, magazine.rate * 100.0f);
             }
             break;
         case GameEnums.eAbilUseItemExGrear: {
-            ItemLvGear grear = curLv as ItemLvGear;
-            ItemLvGear nextGrear = nextLv as ItemLvGear;
-            itemInfo = GHelper.TryStringFormat(itemInfo, grear.rate * 100.0f, nextGrear.rate * 100.0f);
+            ItemLvGear gear = curLv as ItemLvGear;
+            ItemLvGear nextGear = nextLv as ItemLvGear;
+            itemInfo = GHelper.TryStringFormat(itemInfo, gear.rate * 100.0f, nextGear.rate * 100.0f);
             }
             break;
         }

@@ -23,7 +23,7 @@ public class UIPowerUpScrollView : MonoBehaviour
             if ( false == itemData.HasPropertyByRange(cateBegin, cateEnd) ) {
                 return;
             }
-            GameObject goPowerUpItem = Instantiate(prefabPowerUpItem, Vector3.zero, Quaternion.identity) as GameObject;
+            GameObject goPowerUpItem = Instantiate(prefabPowerUpItem, Vector3.zero, Quaternion.identity);
             goPowerUpItem.transform.SetParent(grid.transform);
             goPowerUpItem.transform.localScale = Vector3.one;
             UIPowerUpItem itemClass = goPowerUpItem.GetComponent<UIPowerUpItem>();
@@ -42,9 +42,9 @@ public class UIPowerUpScrollView : MonoBehaviour
             yield break;
         }
         int childIndex = Mathf.FloorToInt(grid.transform.childCount * 0.5f);
-        Transform firstChild = grid.transform.GetChild(childIndex);
-        if ( null != firstChild ) {
-            firstChild.gameObject.SendMessage("OnClick");
+        Transform middleChild = grid.transform.GetChild(childIndex);
+        if ( null != middleChild ) {
+            middleChild.gameObject.SendMessage("OnClick");
         }
     }
 }

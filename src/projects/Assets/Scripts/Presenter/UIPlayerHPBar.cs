@@ -7,7 +7,7 @@ public class UIPlayerHPBar : MonoBehaviour
 
     public UIProgressBar barHP;
     public UIProgressBar barIngHP;
-    public UISprite spriteBarFame;
+    public UISprite spriteBarFrame;
     public UISprite spriteBarBG;
     public UISprite spriteBarIngHP;
     public UISprite spriteBarHP;
@@ -16,15 +16,15 @@ public class UIPlayerHPBar : MonoBehaviour
     public void Ready( HeroPropertyCache hpc)
     {
         HeroLv hlvData = Singleton<GameMgr>.Instance.dataMgr.GetHeroLv(Singleton<GameMgr>.Instance.dataMgr.maxHeroLv);
-        ItemLvExHP iexHPData = Singleton<GameMgr>.Instance.dataMgr.GetItemLvData<ItemLvExHP>(GameEnums.eAbilUseItemExHealth, 10);
+        ItemLvExHP iexHPData = Singleton<GameMgr>.Instance.dataMgr.GetItemLvData<ItemLvExHP>(GameEnums.eAbilUseItemExHealth, DataMgr.maxItemLv);
 
         int maxHP = hpc.prop.hp + hlvData.health + iexHPData.health;    // HeroLv + ItemLvExHP + HeroProp
         float gap = hpc.health.maxHealthAmt / (float)maxHP;
 
-        spriteBarFame.width = Mathf.CeilToInt(spriteBarFame.width * gap);
-        spriteBarBG.width = spriteBarFame.width - 10;
-        spriteBarIngHP.width = spriteBarFame.width - 10;
-        spriteBarHP.width = spriteBarFame.width - 10;
+        spriteBarFrame.width = Mathf.CeilToInt(spriteBarFrame.width * gap);
+        spriteBarBG.width = spriteBarFrame.width - 10;
+        spriteBarIngHP.width = spriteBarFrame.width - 10;
+        spriteBarHP.width = spriteBarFrame.width - 10;
         Sequence seq = DOTween.Sequence();
 
         barIngHP.value = 0;

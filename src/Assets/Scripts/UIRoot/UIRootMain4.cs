@@ -49,7 +49,7 @@ public class UIRootMain4 : MonoBehaviour
 		}
 
 		// sequence 
-		logoPanel.onComplte += TitleMode;
+		logoPanel.onComplete += TitleMode;
 		titlePanel.onTouchToStart += MainMode;
 
 		goBtnCheat.SetActive (false);
@@ -90,7 +90,7 @@ public class UIRootMain4 : MonoBehaviour
 	{
 		if (null != Singleton<GameMgr>.Instance.gameSigner)
 		{
-			Singleton<GameMgr>.Instance.gameSigner.onSyncResult += ConflicCallback;
+			Singleton<GameMgr>.Instance.gameSigner.onSyncResult += ConflictCallback;
 		}
 	}
 
@@ -99,15 +99,13 @@ public class UIRootMain4 : MonoBehaviour
 		if (Singleton<GameMgr>.isQuitting) return;
 		if (null == Singleton<GameMgr>.Instance.gameSigner) return;
 
-		Singleton<GameMgr>.Instance.gameSigner.onSyncResult -= ConflicCallback;
+		Singleton<GameMgr>.Instance.gameSigner.onSyncResult -= ConflictCallback;
 	}
 	#endregion
 
 	#region Functions
-	public Action BtnClickAction(GameObject thatGoBtn)
+	public Action BtnClickAction(GameObject goBtn)
 	{
-		GameObject goBtn = thatGoBtn;
-
 		return delegate() {
 			if(null != goBtn)
 			{
@@ -183,7 +181,7 @@ public class UIRootMain4 : MonoBehaviour
 				delegate(float d) {
 					emptyPanel.spriteBlack.alpha = d;
 				}, 
-				0.0f, 0.7058824f, 
+				0.0f, UIEmptyPanel.baseAlpha, 
 				1.5f
 			).SetEase(Ease.OutQuart);
 		}
@@ -211,10 +209,8 @@ public class UIRootMain4 : MonoBehaviour
 		}
 	}
 
-	public void QuitAction(Action thatComeAction)
+	public void QuitAction(Action comeAction)
 	{
-		Action comeAction = thatComeAction;
-
 		quitPopup.Open ();
 
 		quitPopup.onClose += delegate() {
@@ -231,8 +227,8 @@ public class UIRootMain4 : MonoBehaviour
 	}
 	#endregion
 
-	#region Cloud Sync Conflic
-	public void ConflicCallback(GameDataResponseBody resBody)
+	#region Cloud Sync Conflict
+	public void ConflictCallback(GameDataResponseBody resBody)
 	{
 		if(GameDataResponseStatus.ConflictSession == resBody.status)
 		{
@@ -244,12 +240,12 @@ public class UIRootMain4 : MonoBehaviour
 			Dictionary<string, object> jsonToken = fastJSON.JSON.ToObject<Dictionary<string, object>>(decode);
 			long utcTime = 0L;
 			GHelper.DicToObject<long>(jsonToken, "LastSyncTime", 0L, out utcTime);
-			DateTime utcDatatime = GHelper.ToDateTimeUtcByUnixTime(utcTime);
+			DateTime utcDateTime = GHelper.ToDateTimeUtcByUnixTime(utcTime);
 
 			PopupTableData ptd = Singleton<GameMgr>.Instance.dataMgr.GetPopupTableData("POPUP_CONFLICT_PLAY_DATA");
 			string popupTitle = Singleton<GameMgr>.Instance.dataMgr.GetLang(ptd.titleKey);
 			string popupContent = Singleton<GameMgr>.Instance.dataMgr.GetLang(ptd.contentKey);
-			popupContent = GHelper.TryStringFormat(popupContent, utcDatatime.ToLocalTime());
+			popupContent = GHelper.TryStringFormat(popupContent, utcDateTime.ToLocalTime());
 
 			bool bOpened = commonPopup.Open("POPUP_CONFLICT_PLAY_DATA", popupTitle, popupContent);
 			if(false == bOpened)
@@ -263,11 +259,11 @@ public class UIRootMain4 : MonoBehaviour
 			commonPopup.onClose += delegate() {
 				Singleton<GameMgr>.Instance.gameSigner.SaveLocalToCloudWithNewSession
 				(
-					delegate(GameDataResponseBody dea2) {
+					delegate(GameDataResponseBody saveResBody) {
 						navi.UnlockHWKey();
 						wallPanel.UnlockWithAnim();
 
-						if(dea2.status != GameDataResponseStatus.SuccessLoadSave)
+						if(saveResBody.status != GameDataResponseStatus.SuccessLoadSave)
 						{
 							commonPopup.Open("POPUP_PLAY_DATA_SYNC_FAILUE");
 						}
@@ -278,11 +274,11 @@ public class UIRootMain4 : MonoBehaviour
 			commonPopup.onConfirm += delegate() {
 				Singleton<GameMgr>.Instance.gameSigner.SaveCloudToLocalWithNewSession
 				(
-					delegate(GameDataResponseBody dea2) {
+					delegate(GameDataResponseBody saveResBody) {
 						navi.UnlockHWKey();
 						wallPanel.UnlockWithAnim();
 
-						if(dea2.status != GameDataResponseStatus.SuccessLoadSave)
+						if(saveResBody.status != GameDataResponseStatus.SuccessLoadSave)
 						{
 							commonPopup.Open("POPUP_PLAY_DATA_SYNC_FAILUE");
 							commonPopup.onFinish += delegate() {

@@ -132,9 +132,7 @@ public class UIShopItem : MonoBehaviour
 
 			// leftTime
 			long leftExposureTime = Singleton<GameMgr>.Instance.promotionMgr.cachedSpd.exposureTime - GHelper.GetUnixTimestampWithUtc ();
-			string leftTimeString = ""; 
-
-			leftTimeString = UIBuffItem.LeftTimeString(leftExposureTime);
+			string leftTimeString = UIBuffItem.LeftTimeString(leftExposureTime);
 
 			if(string.IsNullOrEmpty(leftTimeString))
 			{
@@ -167,9 +165,9 @@ public class UIShopItem : MonoBehaviour
 					return; 
 				}
 
-				int trueIndex = gridIndex == 0 ? gridIndex+1 : gridIndex-1;
+				int neighborIndex = gridIndex == 0 ? gridIndex+1 : gridIndex-1;
 
-				p.StartCoroutine(p.shopScrollView.SelectScrollViewItem(trueIndex));
+				p.StartCoroutine(p.shopScrollView.SelectScrollViewItem(neighborIndex));
 			}
 		);
 	}
