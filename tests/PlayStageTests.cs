@@ -90,7 +90,7 @@ namespace Tests
             long bills = gameMgr.savedData.softCurrency;
 
             Player.Execute("press " + Play + "TriggerRight");
-            Assert.True(Engine.RunUntil(() => gameMgr.stageMgr.strategy.state == StageState.eSucess, 30f));
+            Assert.True(Engine.RunUntil(() => gameMgr.stageMgr.strategy.state == StageState.eSuccess, 30f));
             Assert.True(Engine.RunUntil(() => GameObject.Find("UIRootMain4/ResultPanel") != null, 20f));
 
             Assert.True(gameMgr.resultMgr.HasFlag(ResultFlags.eResultFlagHas | ResultFlags.eResultFlagSuccess));

@@ -198,7 +198,7 @@ namespace Tests
         public void HuntStageClearsOnItsKillCountAndFailsWhenItsTimeRunsOut()
         {
             string clear = Outcome(PlayStage(1020, false), 120f, true);
-            Assert.StartsWith("eSucess", clear);
+            Assert.StartsWith("eSuccess", clear);
             Assert.Contains("LabelStageResult: Stage Clear!", clear);
 
             ResetEngine();
@@ -214,7 +214,7 @@ namespace Tests
         public void DefenceStageClearsOnItsKillCount()
         {
             string clear = Outcome(PlayStage(1030, false), 200f, true);
-            Assert.StartsWith("eSucess", clear);
+            Assert.StartsWith("eSuccess", clear);
         }
 
         [Fact]
@@ -228,7 +228,7 @@ namespace Tests
             WalkTo(X(area));
 
             string clear = Outcome(sm, 20f);
-            Assert.StartsWith("eSucess", clear);
+            Assert.StartsWith("eSuccess", clear);
             Assert.Contains("LabelCondition: Run to the escape point!", clear);
         }
 
@@ -239,7 +239,7 @@ namespace Tests
             WalkTo(50f);
 
             string clear = Outcome(sm, 30f);
-            Assert.StartsWith("eSucess", clear);
+            Assert.StartsWith("eSuccess", clear);
         }
 
         [Fact]
@@ -257,7 +257,7 @@ namespace Tests
             Assert.Equal(GameEnums.eZombieEscaper, escaper.pty.zombieType);
             Kill(escaper);
             string clear = Outcome(sm, 5f);
-            Assert.StartsWith("eSucess", clear);
+            Assert.StartsWith("eSuccess", clear);
         }
 
         [Fact]

@@ -8,7 +8,7 @@ public class StageClearHunt : StageClear
 {
     public int            reqKillCount   { get; private set; }
     public int            killedCount    { get; private set; }
-    public float          beginLimitlTime{ get; private set; }
+    public float          beginLimitTime{ get; private set; }
     public float          reqLimitTime   { get; private set; }
     public int            remainingTime  { get; private set; }
 
@@ -45,7 +45,7 @@ public class StageClearHunt : StageClear
     {
         yield return stageMgr.StartCoroutine(Singleton<GameMgr>.Instance.WaitForHeroToFind());
         _hpc = Singleton<GameMgr>.Instance.heroPropertyCache;
-        beginLimitlTime = _hpc.beh.survivalTime;
+        beginLimitTime = _hpc.beh.survivalTime;
         remainingTime = 0;
         
         do
@@ -53,24 +53,24 @@ public class StageClearHunt : StageClear
             yield return null; 
             
             if(reqKillCount <= killedCount){
-                state = StageState.eSucess;
+                state = StageState.eSuccess;
                 break;
             }
             
-            int currentRemainingTime = Mathf.CeilToInt(reqLimitTime - (_hpc.beh.survivalTime - beginLimitlTime));
+            int currentRemainingTime = Mathf.CeilToInt(reqLimitTime - (_hpc.beh.survivalTime - beginLimitTime));
             
             if(remainingTime != currentRemainingTime){
                 remainingTime = currentRemainingTime;
                 stageMgr.OnChangedClearProgress();
             }
         }
-        while (reqLimitTime > (_hpc.beh.survivalTime - beginLimitlTime));
+        while (reqLimitTime > (_hpc.beh.survivalTime - beginLimitTime));
         
         stageMgr.OnChangedClearProgress();
         
-        if(state != StageState.eSucess){
+        if(state != StageState.eSuccess){
             if(reqKillCount <= killedCount){
-                state = StageState.eSucess;                
+                state = StageState.eSuccess;                
             }else{
                 state = StageState.eFail;
             }
@@ -94,7 +94,7 @@ public class StageClearHunt : StageClear
 
     public override string GetStageClearProgress()
     {
-        return GHelper.TryStringFormat(_progressForamt, remainingTime, (0 <= reqKillCount-killedCount)?reqKillCount - killedCount:0);
+        return GHelper.TryStringFormat(_progressFormat, remainingTime, (0 <= reqKillCount-killedCount)?reqKillCount - killedCount:0);
     }
 
 }
@@ -139,13 +139,13 @@ public class StageClearDefence : StageClear
         
         //////////////////////////////////////////////////////////////////////////2020.04.01  마지막에 낙하시킨 폭발물이 있으면, 처치 숫자가 채워진 후 다른 틱보다 먼저, 죽인 좀비의 근처 좀비들이 모두 쓰러지는 현상.
         if(_reqKillCount <= _killedCount){
-            state = StageState.eSucess;
+            state = StageState.eSuccess;
         }
     }
     
     
     public override string GetStageClearProgress()
     {
-        return GHelper.TryStringFormat(_progressForamt, (0 <= (_reqKillCount-_killedCount))?(_reqKillCount - _killedCount):0 );
+        return GHelper.TryStringFormat(_progressFormat, (0 <= (_reqKillCount-_killedCount))?(_reqKillCount - _killedCount):0 );
     }
 }

@@ -18,7 +18,7 @@ public class StageMgr : MonoBehaviour
     public SpawnerZombiePivotTarget spawnerZombiePivotTarget { get { return _spawnerZombiePivotTarget; } }
 
     public List<ZombiePropertyCache> activeZombies = new List<ZombiePropertyCache>();
-    public List<PropItem> activePropItmes = new List<PropItem>();
+    public List<PropItem> activePropItems = new List<PropItem>();
     public event Action<ZombiePropertyCache> onWakeUpZombie = delegate { };
 
     public event Action onStageSuccess = delegate { };
@@ -181,7 +181,7 @@ public class StageMgr : MonoBehaviour
     {
         if ((onStageSuccess != null) && (onStageFailure != null))
         {
-            if (state == StageState.eSucess)
+            if (state == StageState.eSuccess)
             {
                 onStageSuccess();
                 onStageSuccess = null;
@@ -238,7 +238,7 @@ public class StageMgr : MonoBehaviour
                         itemPropCollisionActivation.Ready();
                         var rbPropitem = goPropItem.GetComponent<Rigidbody>();
                         GHelper.ActionDropPropItem(rbPropitem);
-                        activePropItmes.Add(itemPropItem);
+                        activePropItems.Add(itemPropItem);
                         itemPropItem.onInactive += OnInactivePropItem;
                     }
                 }
@@ -256,11 +256,11 @@ public class StageMgr : MonoBehaviour
 
         if (0 >= currencyQty) //화폐 개수가 0이하면 드랍할 필요 없음
             return;
-        GameObject goPreb = Singleton<GameMgr>.Instance.prefabLoader.GetPrefab("Prefabs/Props/PropItemMoney");
-        if (null == goPreb)
+        GameObject goPrefab = Singleton<GameMgr>.Instance.prefabLoader.GetPrefab("Prefabs/Props/PropItemMoney");
+        if (null == goPrefab)
             return;
 
-        GameObject goPropItemMoney = Singleton<GameMgr>.Instance.reuseMgr.Use(goPreb, deadPosition, Quaternion.identity);
+        GameObject goPropItemMoney = Singleton<GameMgr>.Instance.reuseMgr.Use(goPrefab, deadPosition, Quaternion.identity);
         goPropItemMoney.transform.localScale = Vector3.one * (1f + moneyVariation * 0.3f);
         PropItemMoney propItemMoney = goPropItemMoney.GetComponentInChildren<PropItemMoney>();
         propItemMoney.Ready();
@@ -269,7 +269,7 @@ public class StageMgr : MonoBehaviour
         propCollisionActivation.Ready();
         var rbMoney = goPropItemMoney.GetComponent<Rigidbody>();
         GHelper.ActionDropPropItem(rbMoney);
-        activePropItmes.Add(propItemMoney);
+        activePropItems.Add(propItemMoney);
         propItemMoney.onInactive += OnInactivePropItem;
     }
     public void GenerateZombieBy(GameEnums zombieEnum, Vector3 position, Quaternion rotation, int spawnNumberOfTime, float wakeUpDelay, float spawnTerm, Transform pivotTarget)
@@ -319,13 +319,13 @@ public class StageMgr : MonoBehaviour
     {
         thatPropItem.onInactive -= OnInactivePropItem;
 
-        int idx = activePropItmes.FindIndex((PropItem propItem) =>
+        int idx = activePropItems.FindIndex((PropItem propItem) =>
                         {
                             return thatPropItem.gameObject.GetInstanceID() == propItem.gameObject.GetInstanceID();
                         });
         if (0 > idx)
             return;
-        activePropItmes.RemoveAt(idx);
+        activePropItems.RemoveAt(idx);
     }
 }
 #region Argument
@@ -379,15 +379,15 @@ public abstract class StageClear
     public StageMgr stageMgr { get; private set; }
     protected StageProperty _stageProperty;
     protected string _contentFormat;
-    protected string _progressForamt;
+    protected string _progressFormat;
     #endregion
 
     public virtual void Strategize(StageMgr thatStageMgr) { stageMgr = thatStageMgr; }
-    public void SetContentFormat(string contentFormat, string progressFormat) { _contentFormat = contentFormat; _progressForamt = progressFormat; }
+    public void SetContentFormat(string contentFormat, string progressFormat) { _contentFormat = contentFormat; _progressFormat = progressFormat; }
     public virtual void Count(StageClearArg thatArgs) { }
 
     public virtual string GetStageClearCondition() { return _contentFormat; }
-    public virtual string GetStageClearProgress() { return _progressForamt; }
+    public virtual string GetStageClearProgress() { return _progressFormat; }
 
     public static StageClear CreateStrategy(GameEnums e)
     {         
@@ -441,8 +441,8 @@ public class StageClearBreak : StageClear
         {
             if (null == Singleton<GameMgr>.Instance.heroPropertyCache)
                 break;
-            float betweenDiftFloat = Singleton<GameMgr>.Instance.heroPropertyCache.transform.position.x - propEscapeArea.transform.position.x; //can be negative
-            betweenDist = Mathf.Abs(Mathf.CeilToInt(Mathf.Abs(betweenDiftFloat) - halfLen));
+            float betweenDistFloat = Singleton<GameMgr>.Instance.heroPropertyCache.transform.position.x - propEscapeArea.transform.position.x; //can be negative
+            betweenDist = Mathf.Abs(Mathf.CeilToInt(Mathf.Abs(betweenDistFloat) - halfLen));
             stageMgr.OnChangedClearProgress();
             yield return new WaitForSeconds(0.5f);
         } while (StageState.ePlay == state);
@@ -456,13 +456,13 @@ public class StageClearBreak : StageClear
         switch (thatArgs.e)
         {            
             case StageClearArg.EventEnums.eHeroEnterEscapeArea:
-                state = StageState.eSucess;
+                state = StageState.eSuccess;
                 break;            
             default:
                 break; //거릿길에 좀비와의 조우, 목표물과의 충돌 등이 있으나 스테이지의 클리어 조건에는 해당되지 않음
         }
     }
-    public override string GetStageClearProgress() { return GHelper.TryStringFormat(_progressForamt, betweenDist); }
+    public override string GetStageClearProgress() { return GHelper.TryStringFormat(_progressFormat, betweenDist); }
 }
 
 
@@ -510,18 +510,18 @@ public class StageClearSurvivalTime : StageClear
         float halfLen = collider.bounds.size.x * 0.5f;
         _contentFormat = _contentFormat2;
         stageMgr.OnChangedClearCondition();
-        _progressForamt = string.Empty;
+        _progressFormat = string.Empty;
         stageMgr.OnChangedClearProgress();
 
         do
         {
             if (null == hpc || null == selectedEscapeArea)
                 break;
-            float betweenDiftFloat = selectedEscapeArea.transform.position.x - hpc.transform.position.x; //can be negative
-            if (0f <= betweenDiftFloat) betweenDiftFloat -= halfLen;
-            else betweenDiftFloat += halfLen;
+            float betweenDistFloat = selectedEscapeArea.transform.position.x - hpc.transform.position.x; //can be negative
+            if (0f <= betweenDistFloat) betweenDistFloat -= halfLen;
+            else betweenDistFloat += halfLen;
 
-            betweenDist = Mathf.CeilToInt(betweenDiftFloat);
+            betweenDist = Mathf.CeilToInt(betweenDistFloat);
         
             if (onUpdateBetweenDist != null)
                 onUpdateBetweenDist(betweenDist);
@@ -538,7 +538,7 @@ public class StageClearSurvivalTime : StageClear
         switch (thatArgs.e)
         {
             case StageClearArg.EventEnums.eHeroEnterEscapeArea:
-                state = StageState.eSucess;
+                state = StageState.eSuccess;
                 break;        
             default:
                 break;
@@ -546,9 +546,9 @@ public class StageClearSurvivalTime : StageClear
     }
     public override string GetStageClearProgress() 
     {
-        if (string.Empty == _progressForamt)
+        if (string.Empty == _progressFormat)
             return string.Empty;
-        return GHelper.TryStringFormat(_progressForamt, GHelper.TryStringFormat("{0:D2}:{1:D2}", remainTime / 60, remainTime % 60)); 
+        return GHelper.TryStringFormat(_progressFormat, GHelper.TryStringFormat("{0:D2}:{1:D2}", remainTime / 60, remainTime % 60)); 
     }
 }
 
@@ -588,7 +588,7 @@ public class StageClearAcqItem : StageClear
             _acqItemCount ++;
             stageMgr.OnChangedClearProgress();
             if (_reqItemCount <= _acqItemCount)
-                state = StageState.eSucess;
+                state = StageState.eSuccess;
         }
     }
 
@@ -601,7 +601,7 @@ public class StageClearChase : StageClear
     int _reqZombieEscaperCount;
     int _reqZombieEscaperKillCount;
     HashSet<int> _zombieEscaperInstanceIDs = new HashSet<int>();
-    int _zombieEscpaerKilledCount;
+    int _zombieEscaperKilledCount;
     int betweenDist;
 
     public override void Strategize(StageMgr thatStageMgr)
@@ -619,13 +619,13 @@ public class StageClearChase : StageClear
         ZombiePropertyCache targetZpc = null;
         do
         {                                  
-            List <ZombiePropertyCache> zombieToWakeUp = stageMgr.activeZombies;
-            for(int i = 0; i < zombieToWakeUp.Count; i++)
+            List <ZombiePropertyCache> activeZombies = stageMgr.activeZombies;
+            for(int i = 0; i < activeZombies.Count; i++)
             {
-                if (zombieToWakeUp[i].pty.id != _reqZombieEscaperID)
+                if (activeZombies[i].pty.id != _reqZombieEscaperID)
                     continue;
 
-                targetZpc = zombieToWakeUp[i];
+                targetZpc = activeZombies[i];
                 break;
             }
             yield return new WaitForSeconds(1f);
@@ -641,8 +641,8 @@ public class StageClearChase : StageClear
                 break;
             if (null == propEscapeAreaForZombie)
                 break;
-            float betweenDiftFloat = targetZpc.transform.position.x - propEscapeAreaForZombie.transform.position.x; //can be negative
-            betweenDist = Mathf.Abs(Mathf.CeilToInt(Mathf.Abs(betweenDiftFloat) - halfLen));
+            float betweenDistFloat = targetZpc.transform.position.x - propEscapeAreaForZombie.transform.position.x; //can be negative
+            betweenDist = Mathf.Abs(Mathf.CeilToInt(Mathf.Abs(betweenDistFloat) - halfLen));
             stageMgr.OnChangedClearProgress();
             yield return new WaitForSeconds(0.5f);
         } while (StageState.ePlay == state);
@@ -671,11 +671,11 @@ public class StageClearChase : StageClear
         if (_reqZombieEscaperID != args.killedZombieID)
             return;
 
-        _zombieEscpaerKilledCount += args.killedZombieCount;
+        _zombieEscaperKilledCount += args.killedZombieCount;
 
-        if (_reqZombieEscaperKillCount <= _zombieEscpaerKilledCount)
+        if (_reqZombieEscaperKillCount <= _zombieEscaperKilledCount)
             if (StageState.ePlay == state)
-                state = StageState.eSucess;
+                state = StageState.eSuccess;
     }
 
     public void CountZombieEnterEscapeArea(ArgsZombieEnterEscapeArea args)
@@ -693,6 +693,6 @@ public class StageClearChase : StageClear
         }
     }
 
-    public override string GetStageClearProgress() { return GHelper.TryStringFormat(_progressForamt, betweenDist); }
+    public override string GetStageClearProgress() { return GHelper.TryStringFormat(_progressFormat, betweenDist); }
 }
 #endregion

@@ -1,6 +1,6 @@
 public enum StageState
 {
     ePlay = 0,
-    eSucess,
+    eSuccess,
     eFail,
 }
