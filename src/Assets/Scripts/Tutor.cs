@@ -358,13 +358,12 @@ public class KickTutor : Tutor
         UI.Ready(tp.transform, (0 < dist) ? Singleton<GameMgr>.Instance.heroPropertyCache.transform : null, dist);
         UI.SetSearchKey(tp.gameObject.GetInstanceID());
 
-        ThrowerProjectile releaseTarget = tp;
-        releaseTarget.onBeHit += OnBeHitOrDisuseThrowProjectil;
-        releaseTarget.onDisuse += OnBeHitOrDisuseThrowProjectil;
+        tp.onBeHit += OnBeHitOrDisuseThrowProjectil;
+        tp.onDisuse += OnBeHitOrDisuseThrowProjectil;
         UI.onRelease += () => 
         {
-            releaseTarget.onBeHit -= OnBeHitOrDisuseThrowProjectil;
-            releaseTarget.onDisuse -= OnBeHitOrDisuseThrowProjectil;
+            tp.onBeHit -= OnBeHitOrDisuseThrowProjectil;
+            tp.onDisuse -= OnBeHitOrDisuseThrowProjectil;
         };
 
         UIs.Add(UI);

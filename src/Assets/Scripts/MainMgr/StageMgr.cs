@@ -207,22 +207,21 @@ public class StageMgr : MonoBehaviour
 
         Vector3 deadPosition = zpc.boneHeadTr.position;
 
-        ZombiePropertyCache killedZpc = zpc;
-        Singleton<GameMgr>.Instance.resultMgr.CountKilledZombie(killedZpc.pty.zombieType);
+        Singleton<GameMgr>.Instance.resultMgr.CountKilledZombie(zpc.pty.zombieType);
         ArgsByKilledZombie stageEventArgs = new ArgsByKilledZombie();
-        stageEventArgs.killedZombieType = killedZpc.pty.zombieType;
-        stageEventArgs.killedZombieID = killedZpc.pty.id;
+        stageEventArgs.killedZombieType = zpc.pty.zombieType;
+        stageEventArgs.killedZombieID = zpc.pty.id;
         stageEventArgs.killedZombieCount = 1;
         Poll(stageEventArgs);
 
-        Singleton<GameMgr>.Instance.missionMgr.WriteAboutKillZombie(killedZpc.pty.zombieType, killedZpc.health.beHitParams.dmgOwner1, killedZpc.health.beHitParams.dmgOwner2);
+        Singleton<GameMgr>.Instance.missionMgr.WriteAboutKillZombie(zpc.pty.zombieType, zpc.health.beHitParams.dmgOwner1, zpc.health.beHitParams.dmgOwner2);
 
-        if (0 < killedZpc.pty.dropID)
+        if (0 < zpc.pty.dropID)
         {
             int probabilityEvent = MT19937DropItem.Range(0, 100);//[minValue, maxValue)
-            if (killedZpc.pty.dropRate > probabilityEvent)
+            if (zpc.pty.dropRate > probabilityEvent)
             {
-                DropItem itemPerZombie = Singleton<GameMgr>.Instance.dataMgr.GetItemDataByID<DropItem>(killedZpc.pty.dropID);
+                DropItem itemPerZombie = Singleton<GameMgr>.Instance.dataMgr.GetItemDataByID<DropItem>(zpc.pty.dropID);
                 if (itemPerZombie != null)
                 {
                     GameObject prefabPropItem = Singleton<GameMgr>.Instance.prefabLoader.GetPrefab(itemPerZombie.prefabPath);
