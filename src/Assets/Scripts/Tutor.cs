@@ -294,10 +294,10 @@ public class KickTutor : Tutor
         currentCount = 0;
         dist = GHelper.DicToObject<float>(dic, "dist", -1f);
 
-        Singleton<GameMgr>.Instance.heroPropertyCache.meleeWpn.onResult += OnMeeleResult;
+        Singleton<GameMgr>.Instance.heroPropertyCache.meleeWpn.onResult += OnMeleeResult;
         onTutorFinish += () =>
         {
-            Singleton<GameMgr>.Instance.heroPropertyCache.meleeWpn.onResult -= OnMeeleResult;
+            Singleton<GameMgr>.Instance.heroPropertyCache.meleeWpn.onResult -= OnMeleeResult;
         };
         
         if(GameEnums.eZombieAny <= targetType && targetType < GameEnums.eReserved5)
@@ -358,18 +358,18 @@ public class KickTutor : Tutor
         UI.Ready(tp.transform, (0 < dist) ? Singleton<GameMgr>.Instance.heroPropertyCache.transform : null, dist);
         UI.SetSearchKey(tp.gameObject.GetInstanceID());
 
-        tp.onBeHit += OnBeHitOrDisuseThrowProjectil;
-        tp.onDisuse += OnBeHitOrDisuseThrowProjectil;
+        tp.onBeHit += OnBeHitOrDisuseThrowProjectile;
+        tp.onDisuse += OnBeHitOrDisuseThrowProjectile;
         UI.onRelease += () => 
         {
-            tp.onBeHit -= OnBeHitOrDisuseThrowProjectil;
-            tp.onDisuse -= OnBeHitOrDisuseThrowProjectil;
+            tp.onBeHit -= OnBeHitOrDisuseThrowProjectile;
+            tp.onDisuse -= OnBeHitOrDisuseThrowProjectile;
         };
 
         UIs.Add(UI);
     }
     
-    private void OnBeHitOrDisuseThrowProjectil(ThrowerProjectile tp)
+    private void OnBeHitOrDisuseThrowProjectile(ThrowerProjectile tp)
     {
         var searchKey = tp.gameObject.GetInstanceID();
         DestroyUIFollow(UIs, searchKey);
@@ -405,7 +405,7 @@ public class KickTutor : Tutor
         DestroyUIFollow(UIs, searchKey);
     }
 
-    public void OnMeeleResult(GameEnums thatTarget, GameObject goTarget)
+    public void OnMeleeResult(GameEnums thatTarget, GameObject goTarget)
     {
         if (GameEnums.eZombieAny <= targetType && targetType < GameEnums.eReserved5 )
         {
