@@ -28,7 +28,7 @@ public class ResultMgr : MonoBehaviour
     public int levelUpCount { get; private set; }
     public int levelUpRewardSoftCurrency { get; private set; }
     public int stageFailureCount { get; private set; }
-    public int opendStageID { get; private set; }
+    public int openedStageID { get; private set; }
     public int retryCount { get; private set; }
     public int remainRetryCount { get { return maxRetryCount - retryCount; } }
     public int revivalCount { get; private set; }
@@ -59,7 +59,7 @@ public class ResultMgr : MonoBehaviour
         debugInfo = string.Empty;
         levelUpCount = 0;
         levelUpRewardSoftCurrency = 0;
-        opendStageID = 0;
+        openedStageID = 0;
 
         if (Singleton<GameMgr>.Instance.dataMgr.conf.advertisingInitialStage <= stagePty.stageID)
         {
@@ -73,9 +73,9 @@ public class ResultMgr : MonoBehaviour
         rewardBuffItems.Clear();
     }
 
-    public void ResetOpendStageID()
+    public void ResetOpenedStageID()
     {
-        opendStageID = 0;
+        openedStageID = 0;
     }
 
     public void AddBuffRewardItem(ItemData buffRewardItem)
@@ -190,7 +190,7 @@ public class ResultMgr : MonoBehaviour
         Singleton<GameMgr>.Instance.achieveKeeper.KilledZombie(zombieType, 1);
     }
 
-    public void CountContorl(GameEnums controlType)
+    public void CountControl(GameEnums controlType)
     {
         if (controlType <= GameEnums.eControlBegin ||
             GameEnums.eControlEnd <= controlType)
@@ -324,13 +324,13 @@ public class ResultMgr : MonoBehaviour
             }
 
             // 다음 스테이지가 등장하지 않은 스테이지인 경우 등장
-            opendStageID = nextStg.stageID;
-            Singleton<GameMgr>.Instance.savedData.AddStageACL(opendStageID);
+            openedStageID = nextStg.stageID;
+            Singleton<GameMgr>.Instance.savedData.AddStageACL(openedStageID);
 
             // 펜타와 프리스트는 현재 스테이지 설정을 할 수 없다.
-            if (opendStageID < 3000)
+            if (openedStageID < 3000)
             {
-                Singleton<GameMgr>.Instance.savedData.SetCurrentStageID(opendStageID);
+                Singleton<GameMgr>.Instance.savedData.SetCurrentStageID(openedStageID);
             }
             break;
         }

@@ -36,10 +36,10 @@ public class UIStageItem1 : MonoBehaviour {
 		if (null == acl) {
 			button.enabled = false;
 			spriteLocked.gameObject.SetActive(true);
-		} else if (Singleton<GameMgr>.Instance.resultMgr.opendStageID == spty.stageID) {
+		} else if (Singleton<GameMgr>.Instance.resultMgr.openedStageID == spty.stageID) {
 			// 오픈된 스테이지가 있어시, 완료할려고 했으나 리트라이 항목을 선택한 경우
 			if (0 >= acl.failureCount && 0 >= acl.successCount) {
-				Singleton<GameMgr>.Instance.resultMgr.ResetOpendStageID();
+				Singleton<GameMgr>.Instance.resultMgr.ResetOpenedStageID();
 				
 				spriteLocked.gameObject.SetActive(true);
 				GHelper.BeginUITweener(spriteLocked.gameObject);

@@ -234,7 +234,7 @@ public class HeroBehaviour : MonoBehaviour
             _hpc.anim.SetTrigger(HeroStateMachine.hashIsAttackGrenade);
             TryFireRelease();
 
-            Singleton<GameMgr>.Instance.resultMgr.CountContorl(GameEnums.eControlThrow);
+            Singleton<GameMgr>.Instance.resultMgr.CountControl(GameEnums.eControlThrow);
             Singleton<GameMgr>.Instance.missionMgr.WirteAboutControl(GameEnums.eControlThrow);
             _hpc.OnThrow();
         }
@@ -322,7 +322,7 @@ public class HeroBehaviour : MonoBehaviour
 
         Singleton<GameMgr>.Instance.gaMgr.LogEvent("StageStats", "HeroRevive", Singleton<GameMgr>.Instance.savedData.currentStageID.ToString(), 0);
 
-        Singleton<GameMgr>.Instance.resultMgr.CountContorl(GameEnums.eControlRevive);
+        Singleton<GameMgr>.Instance.resultMgr.CountControl(GameEnums.eControlRevive);
         
         _hpc.OnRevive();
     }
