@@ -32,14 +32,14 @@ public class ThrowerProjectile : MonoBehaviour
         tpa = GetComponentInChildren<ThrowerProjectileAttack>();
     }
 
-    public void Ready(SkillData witchSkillData, Vector3 beginPos, int monsterHP)
+    public void Ready(SkillData whichSkillData, Vector3 beginPos, int monsterHP)
     {
         goDangerZone = null;
 
         processStep = -1;
         tpa.gameObject.SetActive(true);
 
-        sd = witchSkillData;
+        sd = whichSkillData;
 
         monsterDamage = Mathf.CeilToInt(((float)monsterHP) * inverseAtkRate);
 

@@ -95,7 +95,7 @@ public class ZombieAIEscaper : ZombieAIBase
         #region walk_to_opposite_direction
         if (_baseLayerInfo.fullPathHash == stateWalkToOppositeDirection)
         {
-            TuryTurnHeroOppositeDir();
+            TryTurnHeroOppositeDir();
             _zpc.motor.MoveForward(Time.deltaTime);
         }
         #endregion
@@ -180,7 +180,7 @@ public class ZombieAIHunter : ZombieAIBase
         #region walk_to_opposite_direction
         else if (_baseLayerInfo.fullPathHash == stateWalkToOppositeDirection)
         {
-            TuryTurnHeroOppositeDir();
+            TryTurnHeroOppositeDir();
             _zpc.motor.MoveForward(Time.deltaTime);
         }
         #endregion
@@ -288,20 +288,20 @@ public class ZombieAIRobber : ZombieAIBase
     }
 
     public void DropPropItemMoney(
-        int dropedSoftCurrency,
+        int droppedSoftCurrency,
         float scale, float power)
     {
-        _droppedSoftCurrencyAmt += dropedSoftCurrency;
+        _droppedSoftCurrencyAmt += droppedSoftCurrency;
 
         Transform headTr = _zpc.boneHeadTr;
-        GameObject pref = Singleton<GameMgr>.Instance.reuseMgr.Use(prefabPropItemMoney, headTr.position, Quaternion.identity);
-        pref.transform.localScale = Vector3.one * scale;
+        GameObject goPropItemMoney = Singleton<GameMgr>.Instance.reuseMgr.Use(prefabPropItemMoney, headTr.position, Quaternion.identity);
+        goPropItemMoney.transform.localScale = Vector3.one * scale;
 
-        PropItemMoney propItemMoney = pref.GetComponentInChildren<PropItemMoney>();
-        propItemMoney.softCurrenty = dropedSoftCurrency;
+        PropItemMoney propItemMoney = goPropItemMoney.GetComponentInChildren<PropItemMoney>();
+        propItemMoney.softCurrenty = droppedSoftCurrency;
 
-        Rigidbody rigit = pref.GetComponent<Rigidbody>();
-        GHelper.ActionDropPropItem(rigit, power);
+        Rigidbody rigid = goPropItemMoney.GetComponent<Rigidbody>();
+        GHelper.ActionDropPropItem(rigid, power);
     }
 
     public override void OnDamaged()
@@ -372,7 +372,7 @@ public class ZombieAIRobber : ZombieAIBase
         #region walk_to_opposite_direction
         else if (_baseLayerInfo.fullPathHash == stateWalkToOppositeDirection)
         {
-            TuryTurnHeroOppositeDir();
+            TryTurnHeroOppositeDir();
             _zpc.motor.MoveForward(Time.deltaTime);
         }
         #endregion
@@ -545,20 +545,20 @@ public class ZombieAIThrower : ZombieAIBase
     {
         if (null != Singleton<GameMgr>.Instance.heroPropertyCache)
         {
-            GameObject pref = Singleton<GameMgr>.Instance.reuseMgr.Use(prefabThrowerProjectile, transform.position, Quaternion.identity);
-            Vector3 bomePos = _zpc.boneRightHandTr.position;
+            GameObject goProjectile = Singleton<GameMgr>.Instance.reuseMgr.Use(prefabThrowerProjectile, transform.position, Quaternion.identity);
+            Vector3 beginPos = _zpc.boneRightHandTr.position;
             // z축 좌표 수정.
-            bomePos.z = _zpc.transform.position.z;
-            ThrowerProjectile boomer = pref.GetComponent<ThrowerProjectile>();
-            Singleton<GameMgr>.Instance.parentMgr.OnCreateThrowProjectile(boomer);
-            boomer.Ready(sc.skillData, bomePos, _zpc.health.maxHealthAmt);
+            beginPos.z = _zpc.transform.position.z;
+            ThrowerProjectile projectile = goProjectile.GetComponent<ThrowerProjectile>();
+            Singleton<GameMgr>.Instance.parentMgr.OnCreateThrowProjectile(projectile);
+            projectile.Ready(sc.skillData, beginPos, _zpc.health.maxHealthAmt);
 
             Vector3 targetPos = Singleton<GameMgr>.Instance.heroPropertyCache.transform.position;
             // 조금 높여준다.
 
             targetPos.y += ty;
 
-            boomer.TryThrowToTarget(targetPos, vx);
+            projectile.TryThrowToTarget(targetPos, vx);
         }
     }
 

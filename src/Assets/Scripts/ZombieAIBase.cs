@@ -169,7 +169,7 @@ public class ZombieAIBase : MonoBehaviour
         return false;
     }
 
-    public bool TuryTurnHeroOppositeDir()
+    public bool TryTurnHeroOppositeDir()
     {
         if(_isFaceToHero)
         {

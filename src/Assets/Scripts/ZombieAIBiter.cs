@@ -16,13 +16,13 @@ public class ZombieAIBiter : ZombieAIBase
 
     public override void OnDamaged()
     {
-        BeHitParams beh = _zpc.health.beHitParams;
+        BeHitParams behit = _zpc.health.beHitParams;
 
-        if(beh.dmgOwner1 == GameEnums.eDamageOwnerKick)
+        if(behit.dmgOwner1 == GameEnums.eDamageOwnerKick)
         {
             _zpc.anim.SetTrigger(hashIsBeHitMelee);
         }
-        else if(beh.dmgOwner1 != GameEnums.eDamageOwnerKick)
+        else if(behit.dmgOwner1 != GameEnums.eDamageOwnerKick)
         {
             if(_baseLayerInfo.fullPathHash == stateIdle ||
                 _baseLayerInfo.fullPathHash == stateWalk)

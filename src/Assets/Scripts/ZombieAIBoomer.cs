@@ -7,13 +7,13 @@ public class ZombieAIBoomer : ZombieAIBase
 
     public override void OnDamaged()
     {
-        BeHitParams beh = _zpc.health.beHitParams;
+        BeHitParams behit = _zpc.health.beHitParams;
 
-        if(beh.dmgOwner1 == GameEnums.eDamageOwnerKick)
+        if(behit.dmgOwner1 == GameEnums.eDamageOwnerKick)
         {
             _zpc.anim.SetTrigger(hashIsBeHitMelee);
         }
-        else if (beh.dmgOwner1 != GameEnums.eDamageOwnerKick)
+        else if (behit.dmgOwner1 != GameEnums.eDamageOwnerKick)
         {
             if (_baseLayerInfo.fullPathHash == stateIdle ||
                 _baseLayerInfo.fullPathHash == stateWalk)

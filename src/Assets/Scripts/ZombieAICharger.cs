@@ -26,9 +26,9 @@ public class ZombieAICharger : ZombieAIBase
 
     public override void OnDamaged()
     {
-        BeHitParams beh = _zpc.health.beHitParams;
+        BeHitParams behit = _zpc.health.beHitParams;
 
-        if(beh.dmgOwner1 == GameEnums.eDamageOwnerKick && _baseLayerInfo.fullPathHash == stateAttack)
+        if(behit.dmgOwner1 == GameEnums.eDamageOwnerKick && _baseLayerInfo.fullPathHash == stateAttack)
         {
             _zpc.anim.SetTrigger(hashIsBeHitMelee);
         }

@@ -4,20 +4,20 @@ using UnityEngine;
 [Serializable]
 public class ZombieAICrawler : ZombieAIBase
 {
-    public CapsuleCollider capsulCollider;
+    public CapsuleCollider capsuleCollider;
 
     public float _standHeight = 2f;
     public float _normalHeight = 0.1f;
 
     public override void OnDamaged()
     {
-        BeHitParams beh = _zpc.health.beHitParams;
+        BeHitParams behit = _zpc.health.beHitParams;
 
-        if(beh.dmgOwner1 == GameEnums.eDamageOwnerKick)
+        if(behit.dmgOwner1 == GameEnums.eDamageOwnerKick)
         {
             _zpc.anim.SetTrigger(hashIsBeHitMelee);
         }
-        else if(beh.dmgOwner1 == GameEnums.eDamageOwnerBullet)
+        else if(behit.dmgOwner1 == GameEnums.eDamageOwnerBullet)
         {
             if(_baseLayerInfo.fullPathHash == stateIdle ||
                 _baseLayerInfo.fullPathHash == stateBeHitMelee ||
@@ -52,20 +52,20 @@ public class ZombieAICrawler : ZombieAIBase
             }
             else if(_baseLayerInfo.fullPathHash == stateBeHitMelee)
             {
-                capsulCollider.height = _standHeight;
-                Vector3 center = capsulCollider.center;
+                capsuleCollider.height = _standHeight;
+                Vector3 center = capsuleCollider.center;
                 center.y = _standHeight * 0.5f;
-                capsulCollider.center = center;
+                capsuleCollider.center = center;
 
                 _zpc.skillCommander.CancleAll();
             }
 
             if(_baseLayerInfo.fullPathHash != stateBeHitMelee)
             {
-                capsulCollider.height = _normalHeight;
-                Vector3 center = capsulCollider.center;
+                capsuleCollider.height = _normalHeight;
+                Vector3 center = capsuleCollider.center;
                 center.y = 0.5f;
-                capsulCollider.center = center;
+                capsuleCollider.center = center;
             }
         }
     }
