@@ -6,7 +6,7 @@ public class ZombieEFX : MonoBehaviour {
 
 	private ZombiePropertyCache _zpc;
 
-	public GameObject _prefabNomalDamage;
+	public GameObject _prefabNormalDamage;
 	public GameObject _prefabWeakDamage;
 	public GameObject _prefabOverkill;
 	public GameObject _prefabDie;
@@ -16,7 +16,7 @@ public class ZombieEFX : MonoBehaviour {
 	public GameObject _prefabEFCritical;
 	public GameObject _prefabEFPenetration;
 
-	public Material _beAttackCritial;
+	public Material _beAttackCritical;
 	public Material _beAttackNormal;
 	public float _tintTime = 0.0666f;
 	private Tween _materialTweener;
@@ -79,8 +79,8 @@ public class ZombieEFX : MonoBehaviour {
 					GHelper.PlayByParticleSystem(resultGO, this.transform);
 				}
 
-			}else if( null!=_prefabNomalDamage ){
-				GameObject resultGO = Singleton<GameMgr>.Instance.reuseMgr.Use(_prefabNomalDamage, this.transform.position, this.transform.rotation);
+			}else if( null!=_prefabNormalDamage ){
+				GameObject resultGO = Singleton<GameMgr>.Instance.reuseMgr.Use(_prefabNormalDamage, this.transform.position, this.transform.rotation);
 				GHelper.PlayByParticleSystem(resultGO, this.transform);
 			}
 		}
@@ -91,8 +91,8 @@ public class ZombieEFX : MonoBehaviour {
 				_materialTweener.Kill(false);
 			}
 
-			if( bhp.isCritical && null!=_beAttackCritial ){
-				_zpc.mr.material = _beAttackCritial;
+			if( bhp.isCritical && null!=_beAttackCritical ){
+				_zpc.mr.material = _beAttackCritical;
 
 			}else if( null!=_beAttackNormal ){
 				_zpc.mr.material = _beAttackNormal;

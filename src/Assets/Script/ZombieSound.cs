@@ -7,7 +7,7 @@ public class ZombieSound : MonoBehaviour {
 	public AudioClip[] _beDamaged;
 	private bool _isBeginning = false;
 	[Range(0, 100)]
-	public int _beginingPercent = 100;
+	public int _beginningPercent = 100;
 	public AudioClip[] _beginning;
 	public AudioClip[] _attacked;
 	public AudioClip[] _attackedVo;
@@ -58,7 +58,7 @@ public class ZombieSound : MonoBehaviour {
 		if( ! _isBeginning ){
 			_isBeginning = true;
 
-			if( _beginingPercent > MT19937.Range(0, 100)){
+			if( _beginningPercent > MT19937.Range(0, 100)){
 				SoundMarker marker1 = SoundMgr.RandomSoundMarker(_beginning);
 				SoundMgr.StopSound(marker1, this.gameObject, ref _voiceMarker);
 				SoundMgr.PlaySound(this.gameObject, marker1, true);
