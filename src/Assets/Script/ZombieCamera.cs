@@ -42,7 +42,7 @@ public class ZombieCamera : MonoBehaviour
 		if( null==prefabZombieModel || 0>= prefabZombieModel.Length )return;
 
 		// Create the characer model and manage the animator component.
-		GameObject go = (GameObject)Instantiate (prefabZombieModel [MT19937.Range(0, prefabZombieModel.Length)]);
+		GameObject go = Instantiate (prefabZombieModel [MT19937.Range(0, prefabZombieModel.Length)]);
 		go.transform.SetParent (this.transform);
 		go.transform.localPosition = Vector3.zero;
 		go.transform.localScale = Vector3.one;

@@ -46,7 +46,7 @@ public class ZombieEFX : MonoBehaviour {
 
 	public void OnDamaged(){
 		BeHitParams bhp = _zpc.health.beHitParams;
-		bool hasOverkill = _zpc.health.IsDead() && Singleton<GameMgr>.Instance.dataMgr.conf.overkillPercent < (float)bhp.dmgAmt/(float)_zpc.health.maxHealthAmt;
+		bool hasOverkill = _zpc.health.IsDead() && Singleton<GameMgr>.Instance.dataMgr.conf.overkillPercent < (float)bhp.dmgAmt/_zpc.health.maxHealthAmt;
 
 		if( bhp.isCritical || bhp.isPenertration || hasOverkill ){
 			if( null!=_prefabEFCritical && bhp.isCritical ){

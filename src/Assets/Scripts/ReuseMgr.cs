@@ -37,7 +37,7 @@ public class PrefabCache
             return popup;
         }
 
-        GameObject go = GameObject.Instantiate(_prefab) as GameObject;
+        GameObject go = GameObject.Instantiate(_prefab);
         go.name = GHelper.TryStringFormat("{0}_{1}", _prefab.name, go.GetInstanceID());
         return go;
     }

@@ -41,7 +41,7 @@ public class ThrowerProjectile : MonoBehaviour
 
         sd = whichSkillData;
 
-        monsterDamage = Mathf.CeilToInt(((float)monsterHP) * inverseAtkRate);
+        monsterDamage = Mathf.CeilToInt(monsterHP * inverseAtkRate);
 
         rigid.velocity = Vector3.zero;
         rigid.angularVelocity = Vector3.zero;

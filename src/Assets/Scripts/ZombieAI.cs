@@ -331,7 +331,7 @@ public class ZombieAIRobber : ZombieAIBase
             dmgedAmt = _zpc.health.healthAmt;
         }
 
-        int dropAmt = Mathf.FloorToInt(_hadSoftCurrencyAmt * 0.5f * ((float)dmgedAmt / (float)_zpc.health.maxHealthAmt));
+        int dropAmt = Mathf.FloorToInt(_hadSoftCurrencyAmt * 0.5f * ((float)dmgedAmt / _zpc.health.maxHealthAmt));
 
         if (0 < dropAmt &&
             _hadSoftCurrencyAmt > (_droppedSoftCurrencyAmt + dropAmt))

@@ -34,7 +34,7 @@ public class ZombieAICharger : ZombieAIBase
         }
 
         if (decHpRate < (float)(_lastDecHPMark - _zpc.health.healthAmt)
-            / (float)(_zpc.health.maxHealthAmt)
+            / _zpc.health.maxHealthAmt
             )
         {
             
@@ -54,7 +54,7 @@ public class ZombieAICharger : ZombieAIBase
         if (pumpingTime < Time.time - pumpingBeginTime)
             return;
 
-        damageForm.pumpingDamage = Mathf.CeilToInt((float)damageForm.baseDamage * pumpingRate);
+        damageForm.pumpingDamage = Mathf.CeilToInt(damageForm.baseDamage * pumpingRate);
 
     }
 

@@ -12,7 +12,7 @@ public class ZombieBehaviour : MonoBehaviour
     void Awake()
     {
         _zpc = this.GetComponent<ZombiePropertyCache>();
-        _existingLayer = (LayerMask)this.gameObject.layer;
+        _existingLayer = this.gameObject.layer;
 
         _zpc.skillCommander.Init();
         foreach (KeyValuePair<int, SkillCommand> pair in _zpc.skillCommander.skillPack)
@@ -42,9 +42,9 @@ public class ZombieBehaviour : MonoBehaviour
     // level Range 에 준거.
     public void Ready(int initState, int stageID)
     {
-        if (((int)_existingLayer) != gameObject.layer)
+        if (_existingLayer != gameObject.layer)
         {
-            gameObject.layer = (int)_existingLayer;
+            gameObject.layer = _existingLayer;
         }
         
         _overlapCount = 0;
@@ -169,9 +169,9 @@ public class ZombieBehaviour : MonoBehaviour
         _overlapCount--;
 
         if (0 == _overlapCount &&
-            ((int)_existingLayer) != this.gameObject.layer)
+            _existingLayer != this.gameObject.layer)
         {
-            this.gameObject.layer = (int)_existingLayer;
+            this.gameObject.layer = _existingLayer;
         }        
     }
 

@@ -16,7 +16,7 @@ public class StageMissionDamage : StageMission
 
 	public void OnWrite(int curHealth, int maxHealth)
     {
-        float value = 1f - ((float)curHealth / (float)maxHealth);
+        float value = 1f - ((float)curHealth / maxHealth);
 
         if ( _percentage >= value )
 		{
