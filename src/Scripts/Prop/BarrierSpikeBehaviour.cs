@@ -4,11 +4,11 @@ using System;
 
 public class BarrierSpikeBehaviour : BarrierBehaviour {
     BarrierAttack _barrierAtk;
-    Rigidbody r;
+    Rigidbody rigid;
 
     void Awake() {
         _barrierAtk = GetComponentInChildren<BarrierAttack>();
-        r = this.GetComponent<Rigidbody>();
+        rigid = this.GetComponent<Rigidbody>();
         _barrierAtk.bsb = this;
     }
 
@@ -18,8 +18,8 @@ public class BarrierSpikeBehaviour : BarrierBehaviour {
     }
 
     void SetPhysics(bool flag) {
-        r.isKinematic = !flag;
-        r.useGravity = flag;
+        rigid.isKinematic = !flag;
+        rigid.useGravity = flag;
         _barrierAtk.gameObject.SetActive(!flag);
     }
 
@@ -27,8 +27,8 @@ public class BarrierSpikeBehaviour : BarrierBehaviour {
         if (_barrierAtk.gameObject.activeSelf) {
             SetPhysics(true);
             Vector3 vec = (this.transform.position - position).normalized + Vector3.up;
-            vec = vec.normalized * r.mass * 10.0F * factor * 1.75F;
-            r.AddForceAtPosition(vec, this.transform.position + Vector3.forward * MT19937.Range(-1.5F, 1.5F), ForceMode.Impulse);
+            vec = vec.normalized * rigid.mass * 10.0F * factor * 1.75F;
+            rigid.AddForceAtPosition(vec, this.transform.position + Vector3.forward * MT19937.Range(-1.5F, 1.5F), ForceMode.Impulse);
             DOVirtual.DelayedCall(5.0F, () => {
                 this.gameObject.SendMessage("OnSignal");
             });
