@@ -103,7 +103,7 @@ public class ZombieBehaviour : MonoBehaviour
     public void OnDamage()
     {
         BeHitParams beHit = _zpc.health.beHitParams;
-        // Melv
+        // Melee
         if (beHit.dmgOwner1 == GameEnums.eDamageOwnerKick &&
             beHit.dmgOwner2 != GameEnums.eDamageOwnerGrenade)
         {
