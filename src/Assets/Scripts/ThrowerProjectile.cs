@@ -32,16 +32,16 @@ public class ThrowerProjectile : MonoBehaviour
         tpa = GetComponentInChildren<ThrowerProjectileAttack>();
     }
 
-    public void Ready(SkillData witchSkillData, Vector3 beginPos, int monsterHP)
+    public void Ready(SkillData whichSkillData, Vector3 beginPos, int monsterHP)
     {
         goDangerZone = null;
 
         processStep = -1;
         tpa.gameObject.SetActive(true);
 
-        sd = witchSkillData;
+        sd = whichSkillData;
 
-        monsterDamage = Mathf.CeilToInt(((float)monsterHP) * inverseAtkRate);
+        monsterDamage = Mathf.CeilToInt(monsterHP * inverseAtkRate);
 
         rigid.velocity = Vector3.zero;
         rigid.angularVelocity = Vector3.zero;

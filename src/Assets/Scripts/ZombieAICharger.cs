@@ -26,15 +26,15 @@ public class ZombieAICharger : ZombieAIBase
 
     public override void OnDamaged()
     {
-        BeHitParams beh = _zpc.health.beHitParams;
+        BeHitParams behit = _zpc.health.beHitParams;
 
-        if(beh.dmgOwner1 == GameEnums.eDamageOwnerKick && _baseLayerInfo.fullPathHash == stateAttack)
+        if(behit.dmgOwner1 == GameEnums.eDamageOwnerKick && _baseLayerInfo.fullPathHash == stateAttack)
         {
             _zpc.anim.SetTrigger(hashIsBeHitMelee);
         }
 
         if (decHpRate < (float)(_lastDecHPMark - _zpc.health.healthAmt)
-            / (float)(_zpc.health.maxHealthAmt)
+            / _zpc.health.maxHealthAmt
             )
         {
             
@@ -54,7 +54,7 @@ public class ZombieAICharger : ZombieAIBase
         if (pumpingTime < Time.time - pumpingBeginTime)
             return;
 
-        damageForm.pumpingDamage = Mathf.CeilToInt((float)damageForm.baseDamage * pumpingRate);
+        damageForm.pumpingDamage = Mathf.CeilToInt(damageForm.baseDamage * pumpingRate);
 
     }
 
