@@ -111,15 +111,15 @@ public class Holster : MonoBehaviour {
         if (rngWpn.weaponData.HasProperty(GameEnums.eGunSG)) {
             rngWpn.transform.SetParent(_hpc.beh.trSGWeaponPivot);
         } else {
-            rngWpn.transform.SetParent(_hpc.beh.trNomalWeaponPivot);
+            rngWpn.transform.SetParent(_hpc.beh.trNormalWeaponPivot);
         }
         curRngWpn = rngWpn;
         rngWpn.Mounted();
         GunEFX wpnEFX = rngWpn.GetComponent<GunEFX>();
 
         rngWpn.transform.localPosition = wpnEFX.trGrab.localPosition;
-        if (Quaternion.Euler(0f, 0f, 0f) != wpnEFX.grapRotation) {
-            rngWpn.transform.localRotation = wpnEFX.grapRotation;
+        if (Quaternion.Euler(0f, 0f, 0f) != wpnEFX.grabRotation) {
+            rngWpn.transform.localRotation = wpnEFX.grabRotation;
         }else {
             rngWpn.transform.localRotation = Quaternion.Euler(Vector3.up * 90f);
         }

@@ -54,7 +54,7 @@ public class RngWpn : MonoBehaviour {
 
     protected bool isBurst = false;
     protected bool isBursting = false;
-    protected int brustCount = 0;
+    protected int burstCount = 0;
 
     public void OnChangedAmmo() {
         if (null != onChangedAmmo) {
@@ -165,7 +165,7 @@ public class RngWpn : MonoBehaviour {
         mountDelay = 0f;
         _isPulling = false;
 
-        brustCount = 0;
+        burstCount = 0;
         isBursting = false;
     }
 
@@ -233,8 +233,8 @@ public class RngWpn : MonoBehaviour {
 
     public void FillToMag() {
         isBursting = false;
-        brustCount = 0;
-        RealodWithAmt(maxMagAmmo - magRemainAmmo);
+        burstCount = 0;
+        ReloadWithAmt(maxMagAmmo - magRemainAmmo);
     }
 
     protected void ReloadEnd() {
@@ -247,7 +247,7 @@ public class RngWpn : MonoBehaviour {
         // inherit
     }
 
-    public void RealodWithAmt(int amt) {
+    public void ReloadWithAmt(int amt) {
         reloadTime = 0f;
 
         if (amt <= remainAmmo) {
@@ -301,13 +301,13 @@ public class RngWpn : MonoBehaviour {
                 repeatTime = maxRepeatTime;
                 
                 if (true == isBursting) {
-                    brustCount++;
-                    if (brustCount >= weaponData.burst) { 
-                        brustCount = 0;
+                    burstCount++;
+                    if (burstCount >= weaponData.burst) { 
+                        burstCount = 0;
                         isBursting = false;
                     }
                 }else if (true == isBurst) {
-                    brustCount = 1;
+                    burstCount = 1;
                     isBursting = true;
                 }
 

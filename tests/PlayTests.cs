@@ -244,7 +244,7 @@ namespace Tests
             cmd.onActiveCmd += sc => active++;
 
             zpc.skillCommander.ActivateByName("Worker_Attack1", out GCVs.FLOAT_EMPTY);
-            zpc.skillCommander.CancleAll();
+            zpc.skillCommander.CancelAll();
             Engine.RunFor(cmd.skillData.delayTime + 0.1f);
 
             Assert.Equal(0, active);

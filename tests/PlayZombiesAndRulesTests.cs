@@ -271,9 +271,9 @@ namespace Tests
             Assert.True(X(robber) > x + 1f);
 
             robber.health.OnBeHit(new BeHitParams { dmgOwner1 = GameEnums.eDamageOwnerBullet, dmgAmt = robber.health.maxHealthAmt / 2 });
-            Assert.Equal(25, Object.FindObjectsOfType<PropItemMoney>().Sum(m => m.softCurrenty));
+            Assert.Equal(25, Object.FindObjectsOfType<PropItemMoney>().Sum(m => m.softCurrency));
             Kill(robber);
-            Assert.Equal(sm.pty.robberCurrencyQty, Object.FindObjectsOfType<PropItemMoney>().Sum(m => m.softCurrenty));
+            Assert.Equal(sm.pty.robberCurrencyQty, Object.FindObjectsOfType<PropItemMoney>().Sum(m => m.softCurrency));
         }
     }
 }

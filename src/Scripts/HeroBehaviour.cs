@@ -14,7 +14,7 @@ public class HeroBehaviour : MonoBehaviour
 
     public float survivalTime { get; private set; }
 
-    public Transform trNomalWeaponPivot;
+    public Transform trNormalWeaponPivot;
     public Transform trSGWeaponPivot;
 
     private int _cntGrappleRelease;
@@ -83,7 +83,7 @@ public class HeroBehaviour : MonoBehaviour
         var buffExHP =  _hpc.heroBuff.GetBuff<BuffExHP>(HeroBuffTypes.eExHP);
         if (null != buffExHP)
         {
-            heroHealthAmt += buffExHP.addedHeath;
+            heroHealthAmt += buffExHP.addedHealth;
         }
         _hpc.health.Ready(heroHealthAmt);
         _hpc.health.onChanged += OnChangedHP;

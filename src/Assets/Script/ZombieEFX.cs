@@ -48,12 +48,12 @@ public class ZombieEFX : MonoBehaviour {
 		BeHitParams bhp = _zpc.health.beHitParams;
 		bool hasOverkill = _zpc.health.IsDead() && Singleton<GameMgr>.Instance.dataMgr.conf.overkillPercent < (float)bhp.dmgAmt/(float)_zpc.health.maxHealthAmt;
 
-		if( bhp.isCritical || bhp.isPenertration || hasOverkill ){
+		if( bhp.isCritical || bhp.isPenetration || hasOverkill ){
 			if( null!=_prefabEFCritical && bhp.isCritical ){
 				GameObject resultGO = Singleton<GameMgr>.Instance.reuseMgr.Use(_prefabEFCritical, this.transform.position, this.transform.rotation);
 				GHelper.PlayByParticleSystem(resultGO, this.transform);
 			}
-			if( null!=_prefabEFPenetration && bhp.isPenertration ){
+			if( null!=_prefabEFPenetration && bhp.isPenetration ){
 				GameObject resultGO = Singleton<GameMgr>.Instance.reuseMgr.Use(_prefabEFPenetration, this.transform.position, this.transform.rotation);
 				GHelper.PlayByParticleSystem(resultGO, this.transform);
 			}

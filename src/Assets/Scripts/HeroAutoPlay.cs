@@ -118,7 +118,7 @@ public class HeroAutoPlay : MonoBehaviour
     {
         status = HeroAIStatus.AINone;
     }
-    public void IncStatus(HeroAIStatus thatStatus)
+    public void SetStatus(HeroAIStatus thatStatus)
     {
         status = thatStatus;
     }

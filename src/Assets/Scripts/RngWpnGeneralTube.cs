@@ -107,7 +107,7 @@ public class RngWpnGeneralTube : RngWpn
             if (0f >= reloadTime)
             {
                 if (0 < remainAmmo && magRemainAmmo < maxMagAmmo)
-                    RealodWithAmt(1);
+                    ReloadWithAmt(1);
 
                 if (0 == remainAmmo || magRemainAmmo == maxMagAmmo)
                 {

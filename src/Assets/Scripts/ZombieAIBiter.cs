@@ -39,7 +39,7 @@ public class ZombieAIBiter : ZombieAIBase
 
     public override void OnGrappleRelease()
     {
-        _zpc.skillCommander.CancleAll();
+        _zpc.skillCommander.CancelAll();
 
         if(_zpc.anim.GetBool(hashIsGrapple))
         {
@@ -77,11 +77,11 @@ public class ZombieAIBiter : ZombieAIBase
         {
             if(_baseLayerInfo.fullPathHash  == stateIdle)
             {
-                _zpc.skillCommander.CancleAll();
+                _zpc.skillCommander.CancelAll();
             }
             else if(_baseLayerInfo.fullPathHash == stateBeHitMelee)
             {
-                _zpc.skillCommander.CancleAll();
+                _zpc.skillCommander.CancelAll();
             }
             else if(_baseLayerInfo.fullPathHash == stateGrappleTry)
             {

@@ -55,7 +55,7 @@ public class ZombieAIBoomer : ZombieAIBase
             }
             else if(_baseLayerInfo.fullPathHash == stateBeHitMelee)
             {
-                _zpc.skillCommander.CancleAll();
+                _zpc.skillCommander.CancelAll();
             }
         }
     }

@@ -84,7 +84,7 @@ public class ZombieAICharger : ZombieAIBase
         {
             if (_baseLayerInfo.fullPathHash == stateIdle)
             {
-                _zpc.skillCommander.CancleAll();
+                _zpc.skillCommander.CancelAll();
             }
             else if (_baseLayerInfo.fullPathHash == stateScreamLong ||
                 _baseLayerInfo.fullPathHash == stateScreamShort)
@@ -92,7 +92,7 @@ public class ZombieAICharger : ZombieAIBase
             }
             else if(_baseLayerInfo.fullPathHash == stateBeHitMelee)
             {
-                _zpc.skillCommander.CancleAll();
+                _zpc.skillCommander.CancelAll();
                 pumpingBeginTime = Time.time;
             }
             else if (_baseLayerInfo.fullPathHash == stateAttack)

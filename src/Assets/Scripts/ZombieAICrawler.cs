@@ -44,7 +44,7 @@ public class ZombieAICrawler : ZombieAIBase
         {
             if (_baseLayerInfo.fullPathHash == stateIdle)
             {
-                _zpc.skillCommander.CancleAll();
+                _zpc.skillCommander.CancelAll();
             }
             else if (_baseLayerInfo.fullPathHash == stateAttack)
             {
@@ -57,7 +57,7 @@ public class ZombieAICrawler : ZombieAIBase
                 center.y = _standHeight * 0.5f;
                 capsulCollider.center = center;
 
-                _zpc.skillCommander.CancleAll();
+                _zpc.skillCommander.CancelAll();
             }
 
             if(_baseLayerInfo.fullPathHash != stateBeHitMelee)

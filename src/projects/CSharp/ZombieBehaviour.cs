@@ -109,7 +109,7 @@ public class ZombieBehaviour : MonoBehaviour
         {
             transform.rotation = Quaternion.Euler(0f, -90f * GHelper.CheckSing(beHit.impactDir.x), 0f);
 
-            _zpc.skillCommander.CancleAll();
+            _zpc.skillCommander.CancelAll();
         }
 
         if (null != _zpc.efx)
@@ -186,7 +186,7 @@ public class ZombieBehaviour : MonoBehaviour
         }
         _zpc.efx.OnDied();        
 
-        _zpc.skillCommander.CancleAll();
+        _zpc.skillCommander.CancelAll();
         _zpc.motor.StopWithTweener();
         _zpc.motor.enabled = false;
 

@@ -44,7 +44,7 @@ public class ZombieAIDoctor : ZombieAIBase
             #region idle
             if (_baseLayerInfo.fullPathHash == stateIdle)
             {
-                _zpc.skillCommander.CancleAll();
+                _zpc.skillCommander.CancelAll();
             }
             #endregion
             #region attack
@@ -56,7 +56,7 @@ public class ZombieAIDoctor : ZombieAIBase
             #region be hit melee
             else if (_baseLayerInfo.fullPathHash == stateBeHitMelee)
             {
-                _zpc.skillCommander.CancleAll();
+                _zpc.skillCommander.CancelAll();
             }
             #endregion
         }
@@ -105,7 +105,7 @@ public class ZombieAIEscaper : ZombieAIBase
             #region idle
             if (_baseLayerInfo.fullPathHash == stateIdle)
             {
-                _zpc.skillCommander.CancleAll();
+                _zpc.skillCommander.CancelAll();
             }
             #endregion
             #region attack
@@ -117,7 +117,7 @@ public class ZombieAIEscaper : ZombieAIBase
             #region be hit melee
             else if (_baseLayerInfo.fullPathHash == stateBeHitMelee)
             {
-                _zpc.skillCommander.CancleAll();
+                _zpc.skillCommander.CancelAll();
             }
             #endregion
         }
@@ -191,7 +191,7 @@ public class ZombieAIHunter : ZombieAIBase
             #region idle
             if (_baseLayerInfo.fullPathHash == stateIdle)
             {
-                _zpc.skillCommander.CancleAll();
+                _zpc.skillCommander.CancelAll();
             }
             #endregion
             #region attack
@@ -209,7 +209,7 @@ public class ZombieAIHunter : ZombieAIBase
             #region be hit melee
             else if (_baseLayerInfo.fullPathHash == stateBeHitMelee)
             {
-                _zpc.skillCommander.CancleAll();
+                _zpc.skillCommander.CancelAll();
             }
             #endregion
         }
@@ -262,7 +262,7 @@ public class ZombieAIOfficer : ZombieAIBase
             #region be hit melee
             else if (_baseLayerInfo.fullPathHash == stateBeHitMelee)
             {
-                _zpc.skillCommander.CancleAll();
+                _zpc.skillCommander.CancelAll();
             }
             #endregion
         }
@@ -298,7 +298,7 @@ public class ZombieAIRobber : ZombieAIBase
         pref.transform.localScale = Vector3.one * scale;
 
         PropItemMoney propItemMoney = pref.GetComponentInChildren<PropItemMoney>();
-        propItemMoney.softCurrenty = dropedSoftCurrency;
+        propItemMoney.softCurrency = dropedSoftCurrency;
 
         Rigidbody rigit = pref.GetComponent<Rigidbody>();
         GHelper.ActionDropPropItem(rigit, power);
@@ -382,7 +382,7 @@ public class ZombieAIRobber : ZombieAIBase
             #region idle
             if (_baseLayerInfo.fullPathHash == stateIdle)
             {
-                _zpc.skillCommander.CancleAll();
+                _zpc.skillCommander.CancelAll();
             }
             #endregion
             #region attack
@@ -394,7 +394,7 @@ public class ZombieAIRobber : ZombieAIBase
             #region be hit melee
             else if (_baseLayerInfo.fullPathHash == stateBeHitMelee)
             {
-                _zpc.skillCommander.CancleAll();
+                _zpc.skillCommander.CancelAll();
             }
             #endregion
         }
@@ -441,7 +441,7 @@ public class ZombieAIRunner : ZombieAIBase
             #region idle
             if (_baseLayerInfo.fullPathHash == stateIdle)
             {
-                _zpc.skillCommander.CancleAll();
+                _zpc.skillCommander.CancelAll();
             }
             #endregion
             #region attack
@@ -453,7 +453,7 @@ public class ZombieAIRunner : ZombieAIBase
                 #region be hit melee
             else if (_baseLayerInfo.fullPathHash == stateBeHitMelee)
             {
-                _zpc.skillCommander.CancleAll();
+                _zpc.skillCommander.CancelAll();
             }
                 #endregion
             }
@@ -501,7 +501,7 @@ public class ZombieAITanker : ZombieAIBase
             #region idle
             if (_baseLayerInfo.fullPathHash == stateIdle)
             {
-                _zpc.skillCommander.CancleAll();
+                _zpc.skillCommander.CancelAll();
             }
             #endregion
             #region attack
@@ -513,7 +513,7 @@ public class ZombieAITanker : ZombieAIBase
             #region eFsm_be_hit_melee
             else if (_baseLayerInfo.fullPathHash == stateBeHitMelee)
             {
-                _zpc.skillCommander.CancleAll();
+                _zpc.skillCommander.CancelAll();
             }
             #endregion
         }
@@ -612,7 +612,7 @@ public class ZombieAIThrower : ZombieAIBase
             #region idle
             if (_baseLayerInfo.fullPathHash == stateIdle)
             {
-                _zpc.skillCommander.CancleAll();
+                _zpc.skillCommander.CancelAll();
             }
             #endregion
             #region attack
@@ -630,7 +630,7 @@ public class ZombieAIThrower : ZombieAIBase
             #region be hit melee
             else if (_baseLayerInfo.fullPathHash == stateBeHitMelee)
             {
-                _zpc.skillCommander.CancleAll();
+                _zpc.skillCommander.CancelAll();
             }
             #endregion
         }
@@ -678,7 +678,7 @@ public class ZombieAIWalker : ZombieAIBase
             #region idle
             if(_baseLayerInfo.fullPathHash == stateIdle)
             {
-                _zpc.skillCommander.CancleAll();
+                _zpc.skillCommander.CancelAll();
             }
             #endregion
             #region attack
@@ -690,7 +690,7 @@ public class ZombieAIWalker : ZombieAIBase
             #region be hit melee
             else if (_baseLayerInfo.fullPathHash == stateBeHitMelee)
             {
-                _zpc.skillCommander.CancleAll();
+                _zpc.skillCommander.CancelAll();
             }
             #endregion
         }

@@ -9,5 +9,5 @@ public class BeHitParams
     public Vector3 impactPos;
     public Vector3 impactDir;
     public bool isCritical;
-    public bool isPenertration;
+    public bool isPenetration;
 }

@@ -74,14 +74,14 @@ public class BuffMagazine : Buff
 
 public class BuffExHP : Buff
 {
-	public BuffExHP( int thatAddedHeath )
+	public BuffExHP( int thatAddedHealth )
 	{
 		e		= HeroBuffTypes.eExHP;
 		enable	= true;
-		addedHeath	= thatAddedHeath;
+		addedHealth	= thatAddedHealth;
 	}
 
-	public int addedHeath{ get; private set; }
+	public int addedHealth{ get; private set; }
 }
 
 public class BuffInvincible : Buff

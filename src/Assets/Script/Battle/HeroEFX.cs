@@ -9,7 +9,7 @@ public class HeroEFX : MonoBehaviour
 	public GameObject	prefabKickDust;
 	public GameObject	prefabBeHit;
 	public GameObject	prefabRevive;
-	public AudioClip	audipRevive;
+	public AudioClip	audioRevive;
 
 	public Material	_beAttackedMaterial;
 	private Tween	_materialTweener;
@@ -25,7 +25,7 @@ public class HeroEFX : MonoBehaviour
 		var efxRevive	= Singleton<GameMgr>.Instance.reuseMgr.Use( prefabRevive, transform.position, transform.rotation );
 		GHelper.PlayByParticleSystem( efxRevive, Singleton<GameMgr>.Instance.parentMgr.etcParent );
 
-		var mark	= Singleton<GameMgr>.Instance.soundMgr.FindSource( audipRevive );
+		var mark	= Singleton<GameMgr>.Instance.soundMgr.FindSource( audioRevive );
 		SoundMgr.PlaySound( gameObject, mark, true );
 	}
 

@@ -21,7 +21,7 @@ public enum HeroSkill
     eHeroSkillJump,
     eHeroSkillKick,
     eHeroSkillShot,
-    eHeroSkillRealod,
+    eHeroSkillReload,
     eHeroSkillSwap,
     eHeroSkillGrenade,
     eHeroSkillDashLeft,

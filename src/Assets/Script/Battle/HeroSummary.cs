@@ -65,15 +65,15 @@ public class HeroSummary : MonoBehaviour
 		}
 		else
 		{
-			_goRngWeapon.transform.SetParent( hpc.beh.trNomalWeaponPivot );
+			_goRngWeapon.transform.SetParent( hpc.beh.trNormalWeaponPivot );
 		}
 
 		var gunEFX	= _goRngWeapon.GetComponent<GunEFX>();
 		_goRngWeapon.transform.localPosition	= gunEFX.trGrab.localPosition;
 
-		if( Quaternion.Euler( 0f, 0f, 0f ) != gunEFX.grapRotation )
+		if( Quaternion.Euler( 0f, 0f, 0f ) != gunEFX.grabRotation )
 		{
-			_goRngWeapon.transform.localRotation	= gunEFX.grapRotation;
+			_goRngWeapon.transform.localRotation	= gunEFX.grabRotation;
 		}
 		else
 		{

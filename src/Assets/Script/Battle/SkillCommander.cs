@@ -63,7 +63,7 @@ public class SkillCommander : MonoBehaviour
         return activated;
     }
 
-    public void CancleAll()
+    public void CancelAll()
     {
         foreach (KeyValuePair<int, SkillCommand> pair in skillPack)
         {

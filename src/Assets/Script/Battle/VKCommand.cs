@@ -27,7 +27,7 @@ public class VKCommand
 {
 	public			HeroSkill			regCommand;
 	public			float				allowTime;
-	public			HeroStatus			dellowHeroState;
+	public			HeroStatus			disallowHeroState;
 	public			List<VKCode>		vks = new List<VKCode>();
 }
 

@@ -3,11 +3,11 @@ using UnityEngine;
 
 public class PropItemMoney : PropItem
 {
-    public int          softCurrenty;
+    public int          softCurrency;
 
 	public override void ApplyPropItem()
 	{
-		ApplyPropItemMoney(softCurrenty);
+		ApplyPropItemMoney(softCurrency);
 		Singleton<GameMgr>.Instance.reuseMgr.Disuse(transform.parent.gameObject);
 	}
 }

@@ -78,7 +78,7 @@ public static partial class GHelper
         p.force = b.wrd.ragdollForce;
         p.impactPos = b.transform.position;
         p.impactDir = b.transform.forward;
-        p.isPenertration = b.TryPenetrate(goID);
+        p.isPenetration = b.TryPenetrate(goID);
 
         HitZombie(zpc, p, b.wrd.knockBack, MotorBase.knockbackRange);
     }

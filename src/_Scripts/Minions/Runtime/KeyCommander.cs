@@ -56,7 +56,7 @@ public class KeyCommander : MonoBehaviour
 		var kick = new VKCommand();
 		kick.regCommand = HeroSkill.eHeroSkillKick;
 		kick.allowTime = (0.0f);
-		kick.dellowHeroState = HeroStatus.eHeroStatusBeJump | HeroStatus.eHeroStatusJump;
+		kick.disallowHeroState = HeroStatus.eHeroStatusBeJump | HeroStatus.eHeroStatusJump;
 		kick.vks.Add(VKCode.eVKKick);
 
 		_regCommands.Add(kick.regCommand, kick);
@@ -64,15 +64,15 @@ public class KeyCommander : MonoBehaviour
 		var shot = new VKCommand();
 		shot.regCommand = HeroSkill.eHeroSkillShot;
 		shot.allowTime = (0.0f);
-		shot.dellowHeroState = HeroStatus.eHeroStatusBeJump | HeroStatus.eHeroStatusJump;
+		shot.disallowHeroState = HeroStatus.eHeroStatusBeJump | HeroStatus.eHeroStatusJump;
 		shot.vks.Add(VKCode.eVKShot);
 
 		_regCommands.Add(shot.regCommand, shot);
 
 		var reload = new VKCommand();
-		reload.regCommand = HeroSkill.eHeroSkillRealod;
+		reload.regCommand = HeroSkill.eHeroSkillReload;
 		reload.allowTime = (0.0f);
-		reload.dellowHeroState = HeroStatus.eHeroStatusBeJump | HeroStatus.eHeroStatusJump;
+		reload.disallowHeroState = HeroStatus.eHeroStatusBeJump | HeroStatus.eHeroStatusJump;
 		reload.vks.Add(VKCode.eVKReload);
 
 		_regCommands.Add(reload.regCommand, reload);
@@ -87,7 +87,7 @@ public class KeyCommander : MonoBehaviour
 		var grenade = new VKCommand();
 		grenade.regCommand = HeroSkill.eHeroSkillGrenade;
 		grenade.allowTime = (0.0f);
-		grenade.dellowHeroState = HeroStatus.eHeroStatusBeJump | HeroStatus.eHeroStatusJump;
+		grenade.disallowHeroState = HeroStatus.eHeroStatusBeJump | HeroStatus.eHeroStatusJump;
 		grenade.vks.Add(VKCode.eVKGrenade);
 
 		_regCommands.Add(grenade.regCommand, grenade);
@@ -95,7 +95,7 @@ public class KeyCommander : MonoBehaviour
 		var grappleRelease = new VKCommand();
 		grappleRelease.regCommand = HeroSkill.eHeroSkillGrappleRelease;
 		grappleRelease.allowTime = (0.0f);
-		grappleRelease.dellowHeroState = HeroStatus.eHeroStatusDash;
+		grappleRelease.disallowHeroState = HeroStatus.eHeroStatusDash;
 		grappleRelease.vks.Add(VKCode.eVKGrappleRelease);
 
 		_regCommands.Add(grappleRelease.regCommand, grappleRelease);
@@ -188,7 +188,7 @@ public class KeyCommander : MonoBehaviour
 			{
 				CountVKSign(_vkEvents[i]);
 
-				CheckRserveCommand();
+				CheckReserveCommand();
 			}
 
 			_vkEvents.Clear();
@@ -299,7 +299,7 @@ public class KeyCommander : MonoBehaviour
 
 				break;
 
-			case HeroSkill.eHeroSkillRealod:
+			case HeroSkill.eHeroSkillReload:
 				isOK = _hpc.beh.TryReload();
 				break;
 
@@ -327,7 +327,7 @@ public class KeyCommander : MonoBehaviour
 		return isOK;
 	}
 
-	void CheckRserveCommand()
+	void CheckReserveCommand()
 	{
 		// Is empty.
 		if( _rReserveIndex == _wReserveIndex )

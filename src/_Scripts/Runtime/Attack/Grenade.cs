@@ -4,7 +4,7 @@ using System.Collections;
 public class Grenade : MonoBehaviour
 {
 	public AudioClip explosion;
-	public GameObject goVisiable;
+	public GameObject goVisible;
 	public GameObject goExplosionCollider;
 	public GameObject prefabExplosionEFX;
 
@@ -21,7 +21,7 @@ public class Grenade : MonoBehaviour
 	public int atk { get; private set; }
 	public bool isExploded { get; private set; }
 	public int killCount { get; private set; }
-	public bool isSlowMotining { get; private set; }
+	public bool isSlowMotioning { get; private set; }
 
 	void Awake()
 	{
@@ -40,14 +40,14 @@ public class Grenade : MonoBehaviour
 
 		_r.isKinematic = false;
 
-		goVisiable.SetActive(true);
+		goVisible.SetActive(true);
 		goExplosionCollider.SetActive(false);
 
 		killCount = 0;
 		isExploded = false;
 		isTake = false;
 
-		isSlowMotining = false;
+		isSlowMotioning = false;
 	}
 
 	public void TryThrowToTarget(Vector3 position, float vx, float thatDelayTime, int thatAtk)
@@ -79,9 +79,9 @@ public class Grenade : MonoBehaviour
 	{
 		killCount += addedCount;
 
-		if( false == isSlowMotining && whenKillCount <= killCount )
+		if( false == isSlowMotioning && whenKillCount <= killCount )
 		{
-			isSlowMotining = true;
+			isSlowMotioning = true;
 
 			SceneLoader.TweenSlowMotion(slowBeginTime, 1.0f, slowTime);
 		}
@@ -107,7 +107,7 @@ public class Grenade : MonoBehaviour
 		var efxObject = Singleton<GameMgr>.Instance.reuseMgr.Use(prefabExplosionEFX, transform.position, Quaternion.identity);
 		GHelper.PlayByParticleSystem(efxObject, Singleton<GameMgr>.Instance.parentMgr.etcParent);
 
-		goVisiable.SetActive(false);
+		goVisible.SetActive(false);
 		goExplosionCollider.SetActive(true);
 
 		Singleton<GameMgr>.Instance.cameraMgr.DoAction(GameEnums.eThrowBaseGrenade);

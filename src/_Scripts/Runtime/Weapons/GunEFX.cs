@@ -26,7 +26,7 @@ public class GunEFX : MonoBehaviour
 	Transform _trGrab;
 
 	[HideInInspector]
-	public Quaternion grapRotation;
+	public Quaternion grabRotation;
 
 	public Transform trMuzzle
 	{
@@ -50,7 +50,7 @@ public class GunEFX : MonoBehaviour
 		_trShell = transform.Find("ShellPos");
 		_trGrab = transform.Find("GrabPos");
 
-		grapRotation = _trGrab.transform.localRotation;
+		grabRotation = _trGrab.transform.localRotation;
 
 		if (null != muzzleLight)
 		{

@@ -264,7 +264,7 @@ public class StageMgr : MonoBehaviour
         goPropItemMoney.transform.localScale = Vector3.one * (1f + moneyVariation * 0.3f);
         PropItemMoney propItemMoney = goPropItemMoney.GetComponentInChildren<PropItemMoney>();
         propItemMoney.Ready();
-        propItemMoney.softCurrenty = currencyQty;
+        propItemMoney.softCurrency = currencyQty;
         PropCollisionActivation propCollisionActivation = goPropItemMoney.GetComponentInChildren<PropCollisionActivation>();
         propCollisionActivation.Ready();
         var rbMoney = goPropItemMoney.GetComponent<Rigidbody>();

@@ -42,7 +42,7 @@ public class HeroAIAttackState : StateMachineBehaviour
 
         if (0 < near.meleeRangeCount)
         {
-            autoPlay.IncStatus(HeroAIStatus.AIKick);
+            autoPlay.SetStatus(HeroAIStatus.AIKick);
             hpc.beh.TryFireRelease();
             hpc.beh.TryKick();
             return;
@@ -50,19 +50,19 @@ public class HeroAIAttackState : StateMachineBehaviour
 
         if (autoPlay.IsReloading())
         {
-            autoPlay.IncStatus(HeroAIStatus.AIReload);
+            autoPlay.SetStatus(HeroAIStatus.AIReload);
             return;
         }
 
         if (0 >= hpc.holster.curRngWpn.magRemainAmmo && autoPlay.IsAbleToChangeWeapon())
         {
-            autoPlay.IncStatus(HeroAIStatus.AISwap);
+            autoPlay.SetStatus(HeroAIStatus.AISwap);
             hpc.beh.TryFireRelease();
             hpc.beh.TrySwap();
             return;
         }
 
-        autoPlay.IncStatus(HeroAIStatus.AIFire);
+        autoPlay.SetStatus(HeroAIStatus.AIFire);
         hpc.beh.TryFirePress();
     }
 

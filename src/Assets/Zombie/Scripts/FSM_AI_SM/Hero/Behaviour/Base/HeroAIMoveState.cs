@@ -10,7 +10,7 @@ public class HeroAIMoveState : StateMachineBehaviour
         {
             return;
         }
-        autoPlay.IncStatus(HeroAIStatus.AIMove);
+        autoPlay.SetStatus(HeroAIStatus.AIMove);
     }
 
     public override void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
