@@ -142,8 +142,8 @@ public class Holster : MonoBehaviour {
         GameEnums[] eEquipSlots = new GameEnums[2] { GameEnums.eSlotRangePrimary, GameEnums.eSlotRangeSecondary };
 
         for (int i = 0; i < eEquipSlots.Length; ++i) {
-            string equipedSerialKey = Singleton<GameMgr>.Instance.savedData.GetEquipmentSlot(eEquipSlots[i]); 
-            IReadOnlyInvItem invItem = Singleton<GameMgr>.Instance.savedData.FindInvItemBySK(equipedSerialKey);
+            string equippedSerialKey = Singleton<GameMgr>.Instance.savedData.GetEquipmentSlot(eEquipSlots[i]); 
+            IReadOnlyInvItem invItem = Singleton<GameMgr>.Instance.savedData.FindInvItemBySK(equippedSerialKey);
 
             if (null == invItem) {
                 continue;
@@ -265,11 +265,11 @@ public class Holster : MonoBehaviour {
             return;
         }
 
-        bool beforeUT = rngWpn.IsUseUp();
+        bool wasUseUp = rngWpn.IsUseUp();
         rngWpn.LoadByRate(rate);
         if (isForceFill) {
             rngWpn.FillToMag();
-        }else if (beforeUT) {
+        }else if (wasUseUp) {
             rngWpn.TryReload(false);
         }        
     }

@@ -71,9 +71,9 @@ public class HeroBehaviour : MonoBehaviour
         _heroStatus = HeroStatus.eHeroStatusStand;
 
         // 근접무기 초기화
-        var equipedSerialKey = Singleton<GameMgr>.Instance.savedData.GetEquipmentSlot(GameEnums.eSlotMeleePrimary);
-        var euqipedInvItem = Singleton<GameMgr>.Instance.savedData.FindInvItemBySK(equipedSerialKey);
-        _hpc.meleeWpn.SetPropertyByID(euqipedInvItem.itemID);
+        var equippedSerialKey = Singleton<GameMgr>.Instance.savedData.GetEquipmentSlot(GameEnums.eSlotMeleePrimary);
+        var equippedInvItem = Singleton<GameMgr>.Instance.savedData.FindInvItemBySK(equippedSerialKey);
+        _hpc.meleeWpn.SetPropertyByID(equippedInvItem.itemID);
         _hpc.meleeWpn.onBegin += OnKick;
         _hpc.meleeWpn.onEnd += OnKicked;
         _hpc.meleeWpn.onResult += OnKickResult;
@@ -392,9 +392,9 @@ public class HeroBehaviour : MonoBehaviour
             RemoveStatus(HeroStatus.eHeroStatusBeGrapple);
             _hpc.motor.SetIgnoreKnockbackCnt(_hpc.motor.ignoreKnockbackCnt - 1);
 
-            var zmgc = _grapplingZPC.ai;
+            var zombieAI = _grapplingZPC.ai;
             _grapplingZPC = null;
-            zmgc.OnGrappleRelease();
+            zombieAI.OnGrappleRelease();
         }
     }
 
@@ -470,13 +470,13 @@ public class HeroBehaviour : MonoBehaviour
 
         IncludeStatus(HeroStatus.eHeroStatusDash);
         _hpc.colliderDamage.SetIgnore(true);
-        DOVirtual.DelayedCall(_dashInvincibleTime, OnDasing);
+        DOVirtual.DelayedCall(_dashInvincibleTime, OnDashing);
         DOVirtual.DelayedCall(_dashTime - _dashTime*0.5f, OnDashed);
         DOVirtual.DelayedCall(_dashTime, OnDashFinish);
         return true;
     }
 
-    void OnDasing()
+    void OnDashing()
     {
         _hpc.colliderDamage.SetIgnore(false);
     }

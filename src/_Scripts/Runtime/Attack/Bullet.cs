@@ -18,19 +18,19 @@ public class Bullet : MonoBehaviour
 	public int ownerID { get; private set; }
 	public bool isPenetration { get; private set; }
 
-	public void Ready(WeaponRangeData thatWrd, WeaponLv thatWlv, HeroLv thatHeroLv, int thatOwerID)
+	public void Ready(WeaponRangeData thatWrd, WeaponLv thatWlv, HeroLv thatHeroLv, int thatOwnerID)
 	{
 		isEnded = false;
 
 		wrd = thatWrd;
 		wlv = thatWlv;
 		heroLv = thatHeroLv;
-		ownerID = thatOwerID;
+		ownerID = thatOwnerID;
 
 		oriPos = transform.position;
 
-		float isBullet = (1 < wrd.bullet) ? MT19937.Range(0.3f, 3.0f) : 0.0f;
-		velocity = wrd.bulletVecloty * 0.1f * (1.0f + isBullet);
+		float addedSpeedRate = (1 < wrd.bullet) ? MT19937.Range(0.3f, 3.0f) : 0.0f;
+		velocity = wrd.bulletVecloty * 0.1f * (1.0f + addedSpeedRate);
 		maxDist = wrd.range;
 
 		int probability = MT19937.Range(0, 100);

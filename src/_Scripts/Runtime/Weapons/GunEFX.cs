@@ -159,10 +159,10 @@ public class GunEFX : MonoBehaviour
 		if( null != shellObj )
 		{
 			var parent = Singleton<GameMgr>.Instance.parentMgr.etcParent;
-			var gameObject = Singleton<GameMgr>.Instance.reuseMgr.Use(shellObj, _trShell.transform.position, transform.rotation);
-			gameObject.transform.SetParent(parent);
+			var goShell = Singleton<GameMgr>.Instance.reuseMgr.Use(shellObj, _trShell.transform.position, transform.rotation);
+			goShell.transform.SetParent(parent);
 
-			var shellForce = gameObject.GetComponent<ShellForce>();
+			var shellForce = goShell.GetComponent<ShellForce>();
 			if( null != shellForce )
 				shellForce.Ready();
 		}
@@ -172,8 +172,8 @@ public class GunEFX : MonoBehaviour
 	{
 		if( null != audioTrigger && null != gameObject )
 		{
-			var markerForce = Singleton<GameMgr>.Instance.soundMgr.FindSourceCopy(audioTrigger);
-			SoundMgr.PlaySound(gameObject, markerForce, true);
+			var markerTrigger = Singleton<GameMgr>.Instance.soundMgr.FindSourceCopy(audioTrigger);
+			SoundMgr.PlaySound(gameObject, markerTrigger, true);
 		}
 	}
 
