@@ -291,7 +291,7 @@ public class Holster : MonoBehaviour {
             prefabRngWpn = Singleton<GameMgr>.Instance.prefabLoader.GetPrefab(wpnData.prefabPathModel);
         }
 
-        GameObject goRngWpn = GameObject.Instantiate(prefabRngWpn, Vector3.zero, Quaternion.identity) as GameObject;
+        GameObject goRngWpn = GameObject.Instantiate(prefabRngWpn, Vector3.zero, Quaternion.identity);
         goRngWpn.name = GHelper.TryStringFormat("{0}_lv{1}", weaponID, weaponLv);
 
         goRngWpn.transform.SetParent(transform);

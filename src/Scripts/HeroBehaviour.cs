@@ -45,7 +45,7 @@ public class HeroBehaviour : MonoBehaviour
         {
             return;
         }
-        var skInvItem = gameMgr.savedData.FindInvItemBySK(skSK) as IReadOnlyInvItem;
+        var skInvItem = gameMgr.savedData.FindInvItemBySK(skSK);
         if (null == skInvItem)
         {
             return;

@@ -53,7 +53,7 @@ public class HeroSummary : MonoBehaviour
 		yield return StartCoroutine( 
 			GameMgr.LoadResourceAync( wpnRngData.prefabPathModel, (GameObject go)=> prefabRngWpn=go ) );
 
-		var goRngWpn		= Instantiate( prefabRngWpn, Vector3.zero, Quaternion.identity ) as GameObject;
+		var goRngWpn		= Instantiate( prefabRngWpn, Vector3.zero, Quaternion.identity );
 		Destroy( _goRngWeapon );
 		_goRngWeapon		= goRngWpn;
 

@@ -136,8 +136,8 @@ public class KeyCommander : MonoBehaviour
 
 	public void Polling( VKCode vk, VKState vks )
 	{
-		if( (int)VKCode.eVKNone >= (int)vk ||
-		    (int)VKCode.eVK_Count <= (int)vk )
+		if( VKCode.eVKNone >= vk ||
+		    VKCode.eVK_Count <= vk )
 			return;
 
 		var vkEvent = new VKEvent();
@@ -159,7 +159,7 @@ public class KeyCommander : MonoBehaviour
 		_curVKInfo[(int)vkEvent.vk].vks = vkEvent.vks;
 		_curVKInfo[(int)vkEvent.vk].time = nowTime;
 
-		if( 0 != (int)(vkEvent.vks & VKState.eKeyStateDown) )
+		if( 0 != (vkEvent.vks & VKState.eKeyStateDown) )
 		{
 			var buff = _vkBuffer[_vkBufferWriteIndex];
 			buff.vk = vkEvent.vk;
@@ -209,15 +209,15 @@ public class KeyCommander : MonoBehaviour
 			    VKState.eKeyStateNone == _prevVKInfo[i].vks )
 				continue;
 
-			if( (int)VKState.eKeyStateDown ==
-			    ((int)VKState.eKeyStateDown & (int)_prevVKInfo[i].vks) &&
+			if( VKState.eKeyStateDown ==
+			    (VKState.eKeyStateDown & _prevVKInfo[i].vks) &&
 			    VKState.eKeyStateNone == _curVKInfo[i].vks )
 			{
 				_prevVKInfo[i].vks = VKState.eKeyStatePressed;
 				_prevVKInfo[i].time = nowTime;
 			}
-			else if( (int)VKState.eKeyStateUp ==
-			    ((int)VKState.eKeyStateUp & (int)_prevVKInfo[i].vks) &&
+			else if( VKState.eKeyStateUp ==
+			    (VKState.eKeyStateUp & _prevVKInfo[i].vks) &&
 			    VKState.eKeyStateNone == _curVKInfo[i].vks )
 			{
 				_prevVKInfo[i].vks = VKState.eKeyStateNone;
@@ -356,7 +356,7 @@ public class KeyCommander : MonoBehaviour
 	void CheckETCCommand()
 	{
 		// NOTE : for walking
-		if( 0 != (int)((_prevVKInfo[(int)VKCode.eVKMoveLeft].vks |
+		if( 0 != ((_prevVKInfo[(int)VKCode.eVKMoveLeft].vks |
 		    _prevVKInfo[(int)VKCode.eVKMoveRight].vks) & VKState.eKeyStatePressed) )
 		{
 			int direction = 0;
