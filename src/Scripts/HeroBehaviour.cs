@@ -678,22 +678,22 @@ public class HeroBehaviour : MonoBehaviour
 
     public void OnKeyDownLeft()
     {
-		_hpc.keyCommander.Polling( VKCode.eVKLeft, VKState.eKeyStateDown);
+		_hpc.keyCommander.Polling( VKCode.eVKMoveLeft, VKState.eKeyStateDown);
     }
 
     public void OnKeyUpLeft()
     {
-        _hpc.keyCommander.Polling(VKCode.eVKLeft, VKState.eKeyStateUp);
+        _hpc.keyCommander.Polling(VKCode.eVKMoveLeft, VKState.eKeyStateUp);
     }
 
     public void OnKeyDownRight()
     {
-		_hpc.keyCommander.Polling( VKCode.eVKRight, VKState.eKeyStateDown);
+		_hpc.keyCommander.Polling( VKCode.eVKMoveRight, VKState.eKeyStateDown);
     }
 
     public void OnKeyUpRight()
     {
-        _hpc.keyCommander.Polling(VKCode.eVKRight, VKState.eKeyStateUp);
+        _hpc.keyCommander.Polling(VKCode.eVKMoveRight, VKState.eKeyStateUp);
     }
 
     public void OnKeyDownShot()

@@ -42,8 +42,6 @@ public enum VKCode
     eVKGrenade,
     eVKGrappleRelease,
     eVK_Count,
-    eVKLeft = eVKMoveLeft,
-    eVKRight = eVKMoveRight,
 }
 
 [Flags]
