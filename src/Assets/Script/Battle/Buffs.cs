@@ -205,16 +205,16 @@ public class BuffFactory
 				break;
 
 			case HeroBuffTypes.eExMagazine	:
-				int exMazLv	= Singleton<GameMgr>.Instance.savedData.GetLvAtAbilUseItem( GameEnums.eAbilUseItemExMagzine );
-				var exMazData	= Singleton<GameMgr>.Instance.dataMgr.GetItemLvData<ItemLvExMagazine>( GameEnums.eAbilUseItemExMagzine, exMazLv );
-				if( null !=  exMazData )
+				int exMagLv	= Singleton<GameMgr>.Instance.savedData.GetLvAtAbilUseItem( GameEnums.eAbilUseItemExMagzine );
+				var exMagData	= Singleton<GameMgr>.Instance.dataMgr.GetItemLvData<ItemLvExMagazine>( GameEnums.eAbilUseItemExMagzine, exMagLv );
+				if( null !=  exMagData )
 				{
-					reVal	= new BuffMagazine( exMazData.rate );
+					reVal	= new BuffMagazine( exMagData.rate );
 
 					Singleton<GameMgr>.Instance.gaMgr.LogEvent(  "StageStats"
 																, "BoostUseAmmo"
 																, Singleton<GameMgr>.Instance.savedData.currentStageID.ToString()
-																, exMazLv
+																, exMagLv
 																);
 
 				}
