@@ -111,15 +111,15 @@ public class Holster : MonoBehaviour {
         if (rngWpn.weaponData.HasProperty(GameEnums.eGunSG)) {
             rngWpn.transform.SetParent(_hpc.beh.trSGWeaponPivot);
         } else {
-            rngWpn.transform.SetParent(_hpc.beh.trNomalWeaponPivot);
+            rngWpn.transform.SetParent(_hpc.beh.trNormalWeaponPivot);
         }
         curRngWpn = rngWpn;
         rngWpn.Mounted();
         GunEFX wpnEFX = rngWpn.GetComponent<GunEFX>();
 
         rngWpn.transform.localPosition = wpnEFX.trGrab.localPosition;
-        if (Quaternion.Euler(0f, 0f, 0f) != wpnEFX.grapRotation) {
-            rngWpn.transform.localRotation = wpnEFX.grapRotation;
+        if (Quaternion.Euler(0f, 0f, 0f) != wpnEFX.grabRotation) {
+            rngWpn.transform.localRotation = wpnEFX.grabRotation;
         }else {
             rngWpn.transform.localRotation = Quaternion.Euler(Vector3.up * 90f);
         }
@@ -142,8 +142,8 @@ public class Holster : MonoBehaviour {
         GameEnums[] eEquipSlots = new GameEnums[2] { GameEnums.eSlotRangePrimary, GameEnums.eSlotRangeSecondary };
 
         for (int i = 0; i < eEquipSlots.Length; ++i) {
-            string equipedSerialKey = Singleton<GameMgr>.Instance.savedData.GetEquipmentSlot(eEquipSlots[i]); 
-            IReadOnlyInvItem invItem = Singleton<GameMgr>.Instance.savedData.FindInvItemBySK(equipedSerialKey);
+            string equippedSerialKey = Singleton<GameMgr>.Instance.savedData.GetEquipmentSlot(eEquipSlots[i]); 
+            IReadOnlyInvItem invItem = Singleton<GameMgr>.Instance.savedData.FindInvItemBySK(equippedSerialKey);
 
             if (null == invItem) {
                 continue;
@@ -265,11 +265,11 @@ public class Holster : MonoBehaviour {
             return;
         }
 
-        bool beforeUT = rngWpn.IsUseUp();
+        bool wasUseUp = rngWpn.IsUseUp();
         rngWpn.LoadByRate(rate);
         if (isForceFill) {
             rngWpn.FillToMag();
-        }else if (beforeUT) {
+        }else if (wasUseUp) {
             rngWpn.TryReload(false);
         }        
     }
@@ -291,7 +291,7 @@ public class Holster : MonoBehaviour {
             prefabRngWpn = Singleton<GameMgr>.Instance.prefabLoader.GetPrefab(wpnData.prefabPathModel);
         }
 
-        GameObject goRngWpn = GameObject.Instantiate(prefabRngWpn, Vector3.zero, Quaternion.identity) as GameObject;
+        GameObject goRngWpn = GameObject.Instantiate(prefabRngWpn, Vector3.zero, Quaternion.identity);
         goRngWpn.name = GHelper.TryStringFormat("{0}_lv{1}", weaponID, weaponLv);
 
         goRngWpn.transform.SetParent(transform);

@@ -21,7 +21,7 @@ public enum HeroSkill
     eHeroSkillJump,
     eHeroSkillKick,
     eHeroSkillShot,
-    eHeroSkillRealod,
+    eHeroSkillReload,
     eHeroSkillSwap,
     eHeroSkillGrenade,
     eHeroSkillDashLeft,
@@ -42,8 +42,6 @@ public enum VKCode
     eVKGrenade,
     eVKGrappleRelease,
     eVK_Count,
-    eVKLeft = eVKMoveLeft,
-    eVKRight = eVKMoveRight,
 }
 
 [Flags]

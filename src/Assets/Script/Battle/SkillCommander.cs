@@ -1,38 +1,73 @@
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-[Serializable]
-public class VKEvent
+public class SkillCommander : MonoBehaviour
 {
-	public VKCode	vk;
-	public VKState	vks;
-}
+    public Dictionary<int, SkillCommand> skillPack = new Dictionary<int, SkillCommand>();
 
-[Serializable]
-public class VKInfo
-{
-	public	VKState vks;
-	public	float	time;
-}
+    public bool isHoldMove
+    {
+        get
+        {
+            foreach (KeyValuePair<int, SkillCommand> pair in skillPack)
+            {
+                if (pair.Value.isHoldMove)
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+    }
 
-[Serializable]
-public class VKBuffer
-{
-	public	VKCode	vk;
-	public	float	time;
-}
+    public void Init()
+    {
+        skillPack.Clear();
+        foreach (SkillCommand sc in GetComponentsInChildren<SkillCommand>(true))
+        {
+            int hashKey = Animator.StringToHash(sc.name);
+            sc.Init(Singleton<GameMgr>.Instance.dataMgr.GetSkillByHashKey(hashKey));
+            skillPack[hashKey] = sc;
+        }
+    }
 
-public class VKCommand
-{
-	public			HeroSkill			regCommand;
-	public			float				allowTime;
-	public			HeroStatus			dellowHeroState;
-	public			List<VKCode>		vks = new List<VKCode>();
-}
+    public void Ready()
+    {
+        foreach (KeyValuePair<int, SkillCommand> pair in skillPack)
+        {
+            pair.Value.Ready();
+        }
+    }
 
-public class ReserveCommand
-{
-	public	HeroSkill		command;
-	public	float			regTime;
+    public T GetSkillCommand<T>(string name) where T : SkillCommand
+    {
+        SkillCommand sc;
+        if (skillPack.TryGetValue(Animator.StringToHash(name), out sc))
+        {
+            return sc as T;
+        }
+        return null;
+    }
+
+    public bool ActivateByName(string name, out float coolTime)
+    {
+        coolTime = 0f;
+        SkillCommand sc = GetSkillCommand<SkillCommand>(name);
+        if (null == sc)
+        {
+            return false;
+        }
+
+        bool activated = sc.TryActivate();
+        coolTime = sc.coolTime;
+        return activated;
+    }
+
+    public void CancelAll()
+    {
+        foreach (KeyValuePair<int, SkillCommand> pair in skillPack)
+        {
+            pair.Value.Cancel();
+        }
+    }
 }

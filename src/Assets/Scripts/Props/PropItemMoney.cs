@@ -1,13 +1,12 @@
 using UnityEngine;
-using UnityEngine;
 
 public class PropItemMoney : PropItem
 {
-    public int          softCurrenty;
+    public int          softCurrency;
 
 	public override void ApplyPropItem()
 	{
-		ApplyPropItemMoney(softCurrenty);
+		ApplyPropItemMoney(softCurrency);
 		Singleton<GameMgr>.Instance.reuseMgr.Disuse(transform.parent.gameObject);
 	}
 }

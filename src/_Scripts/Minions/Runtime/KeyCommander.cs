@@ -56,7 +56,7 @@ public class KeyCommander : MonoBehaviour
 		var kick = new VKCommand();
 		kick.regCommand = HeroSkill.eHeroSkillKick;
 		kick.allowTime = (0.0f);
-		kick.dellowHeroState = HeroStatus.eHeroStatusBeJump | HeroStatus.eHeroStatusJump;
+		kick.disallowHeroState = HeroStatus.eHeroStatusBeJump | HeroStatus.eHeroStatusJump;
 		kick.vks.Add(VKCode.eVKKick);
 
 		_regCommands.Add(kick.regCommand, kick);
@@ -64,15 +64,15 @@ public class KeyCommander : MonoBehaviour
 		var shot = new VKCommand();
 		shot.regCommand = HeroSkill.eHeroSkillShot;
 		shot.allowTime = (0.0f);
-		shot.dellowHeroState = HeroStatus.eHeroStatusBeJump | HeroStatus.eHeroStatusJump;
+		shot.disallowHeroState = HeroStatus.eHeroStatusBeJump | HeroStatus.eHeroStatusJump;
 		shot.vks.Add(VKCode.eVKShot);
 
 		_regCommands.Add(shot.regCommand, shot);
 
 		var reload = new VKCommand();
-		reload.regCommand = HeroSkill.eHeroSkillRealod;
+		reload.regCommand = HeroSkill.eHeroSkillReload;
 		reload.allowTime = (0.0f);
-		reload.dellowHeroState = HeroStatus.eHeroStatusBeJump | HeroStatus.eHeroStatusJump;
+		reload.disallowHeroState = HeroStatus.eHeroStatusBeJump | HeroStatus.eHeroStatusJump;
 		reload.vks.Add(VKCode.eVKReload);
 
 		_regCommands.Add(reload.regCommand, reload);
@@ -87,7 +87,7 @@ public class KeyCommander : MonoBehaviour
 		var grenade = new VKCommand();
 		grenade.regCommand = HeroSkill.eHeroSkillGrenade;
 		grenade.allowTime = (0.0f);
-		grenade.dellowHeroState = HeroStatus.eHeroStatusBeJump | HeroStatus.eHeroStatusJump;
+		grenade.disallowHeroState = HeroStatus.eHeroStatusBeJump | HeroStatus.eHeroStatusJump;
 		grenade.vks.Add(VKCode.eVKGrenade);
 
 		_regCommands.Add(grenade.regCommand, grenade);
@@ -95,7 +95,7 @@ public class KeyCommander : MonoBehaviour
 		var grappleRelease = new VKCommand();
 		grappleRelease.regCommand = HeroSkill.eHeroSkillGrappleRelease;
 		grappleRelease.allowTime = (0.0f);
-		grappleRelease.dellowHeroState = HeroStatus.eHeroStatusDash;
+		grappleRelease.disallowHeroState = HeroStatus.eHeroStatusDash;
 		grappleRelease.vks.Add(VKCode.eVKGrappleRelease);
 
 		_regCommands.Add(grappleRelease.regCommand, grappleRelease);
@@ -136,8 +136,8 @@ public class KeyCommander : MonoBehaviour
 
 	public void Polling( VKCode vk, VKState vks )
 	{
-		if( (int)VKCode.eVKNone >= (int)vk ||
-		    (int)VKCode.eVK_Count <= (int)vk )
+		if( VKCode.eVKNone >= vk ||
+		    VKCode.eVK_Count <= vk )
 			return;
 
 		var vkEvent = new VKEvent();
@@ -159,7 +159,7 @@ public class KeyCommander : MonoBehaviour
 		_curVKInfo[(int)vkEvent.vk].vks = vkEvent.vks;
 		_curVKInfo[(int)vkEvent.vk].time = nowTime;
 
-		if( 0 != (int)(vkEvent.vks & VKState.eKeyStateDown) )
+		if( 0 != (vkEvent.vks & VKState.eKeyStateDown) )
 		{
 			var buff = _vkBuffer[_vkBufferWriteIndex];
 			buff.vk = vkEvent.vk;
@@ -188,7 +188,7 @@ public class KeyCommander : MonoBehaviour
 			{
 				CountVKSign(_vkEvents[i]);
 
-				CheckRserveCommand();
+				CheckReserveCommand();
 			}
 
 			_vkEvents.Clear();
@@ -209,15 +209,15 @@ public class KeyCommander : MonoBehaviour
 			    VKState.eKeyStateNone == _prevVKInfo[i].vks )
 				continue;
 
-			if( (int)VKState.eKeyStateDown ==
-			    ((int)VKState.eKeyStateDown & (int)_prevVKInfo[i].vks) &&
+			if( VKState.eKeyStateDown ==
+			    (VKState.eKeyStateDown & _prevVKInfo[i].vks) &&
 			    VKState.eKeyStateNone == _curVKInfo[i].vks )
 			{
 				_prevVKInfo[i].vks = VKState.eKeyStatePressed;
 				_prevVKInfo[i].time = nowTime;
 			}
-			else if( (int)VKState.eKeyStateUp ==
-			    ((int)VKState.eKeyStateUp & (int)_prevVKInfo[i].vks) &&
+			else if( VKState.eKeyStateUp ==
+			    (VKState.eKeyStateUp & _prevVKInfo[i].vks) &&
 			    VKState.eKeyStateNone == _curVKInfo[i].vks )
 			{
 				_prevVKInfo[i].vks = VKState.eKeyStateNone;
@@ -299,7 +299,7 @@ public class KeyCommander : MonoBehaviour
 
 				break;
 
-			case HeroSkill.eHeroSkillRealod:
+			case HeroSkill.eHeroSkillReload:
 				isOK = _hpc.beh.TryReload();
 				break;
 
@@ -327,7 +327,7 @@ public class KeyCommander : MonoBehaviour
 		return isOK;
 	}
 
-	void CheckRserveCommand()
+	void CheckReserveCommand()
 	{
 		// Is empty.
 		if( _rReserveIndex == _wReserveIndex )
@@ -356,7 +356,7 @@ public class KeyCommander : MonoBehaviour
 	void CheckETCCommand()
 	{
 		// NOTE : for walking
-		if( 0 != (int)((_prevVKInfo[(int)VKCode.eVKMoveLeft].vks |
+		if( 0 != ((_prevVKInfo[(int)VKCode.eVKMoveLeft].vks |
 		    _prevVKInfo[(int)VKCode.eVKMoveRight].vks) & VKState.eKeyStatePressed) )
 		{
 			int direction = 0;

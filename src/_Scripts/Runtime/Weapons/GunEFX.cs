@@ -26,7 +26,7 @@ public class GunEFX : MonoBehaviour
 	Transform _trGrab;
 
 	[HideInInspector]
-	public Quaternion grapRotation;
+	public Quaternion grabRotation;
 
 	public Transform trMuzzle
 	{
@@ -50,7 +50,7 @@ public class GunEFX : MonoBehaviour
 		_trShell = transform.Find("ShellPos");
 		_trGrab = transform.Find("GrabPos");
 
-		grapRotation = _trGrab.transform.localRotation;
+		grabRotation = _trGrab.transform.localRotation;
 
 		if (null != muzzleLight)
 		{
@@ -159,10 +159,10 @@ public class GunEFX : MonoBehaviour
 		if( null != shellObj )
 		{
 			var parent = Singleton<GameMgr>.Instance.parentMgr.etcParent;
-			var gameObject = Singleton<GameMgr>.Instance.reuseMgr.Use(shellObj, _trShell.transform.position, transform.rotation);
-			gameObject.transform.SetParent(parent);
+			var goShell = Singleton<GameMgr>.Instance.reuseMgr.Use(shellObj, _trShell.transform.position, transform.rotation);
+			goShell.transform.SetParent(parent);
 
-			var shellForce = gameObject.GetComponent<ShellForce>();
+			var shellForce = goShell.GetComponent<ShellForce>();
 			if( null != shellForce )
 				shellForce.Ready();
 		}
@@ -172,8 +172,8 @@ public class GunEFX : MonoBehaviour
 	{
 		if( null != audioTrigger && null != gameObject )
 		{
-			var markerForce = Singleton<GameMgr>.Instance.soundMgr.FindSourceCopy(audioTrigger);
-			SoundMgr.PlaySound(gameObject, markerForce, true);
+			var markerTrigger = Singleton<GameMgr>.Instance.soundMgr.FindSourceCopy(audioTrigger);
+			SoundMgr.PlaySound(gameObject, markerTrigger, true);
 		}
 	}
 

@@ -14,7 +14,7 @@ public class HeroBehaviour : MonoBehaviour
 
     public float survivalTime { get; private set; }
 
-    public Transform trNomalWeaponPivot;
+    public Transform trNormalWeaponPivot;
     public Transform trSGWeaponPivot;
 
     private int _cntGrappleRelease;
@@ -45,7 +45,7 @@ public class HeroBehaviour : MonoBehaviour
         {
             return;
         }
-        var skInvItem = gameMgr.savedData.FindInvItemBySK(skSK) as IReadOnlyInvItem;
+        var skInvItem = gameMgr.savedData.FindInvItemBySK(skSK);
         if (null == skInvItem)
         {
             return;
@@ -71,9 +71,9 @@ public class HeroBehaviour : MonoBehaviour
         _heroStatus = HeroStatus.eHeroStatusStand;
 
         // 근접무기 초기화
-        var equipedSerialKey = Singleton<GameMgr>.Instance.savedData.GetEquipmentSlot(GameEnums.eSlotMeleePrimary);
-        var euqipedInvItem = Singleton<GameMgr>.Instance.savedData.FindInvItemBySK(equipedSerialKey);
-        _hpc.meleeWpn.SetPropertyByID(euqipedInvItem.itemID);
+        var equippedSerialKey = Singleton<GameMgr>.Instance.savedData.GetEquipmentSlot(GameEnums.eSlotMeleePrimary);
+        var equippedInvItem = Singleton<GameMgr>.Instance.savedData.FindInvItemBySK(equippedSerialKey);
+        _hpc.meleeWpn.SetPropertyByID(equippedInvItem.itemID);
         _hpc.meleeWpn.onBegin += OnKick;
         _hpc.meleeWpn.onEnd += OnKicked;
         _hpc.meleeWpn.onResult += OnKickResult;
@@ -83,7 +83,7 @@ public class HeroBehaviour : MonoBehaviour
         var buffExHP =  _hpc.heroBuff.GetBuff<BuffExHP>(HeroBuffTypes.eExHP);
         if (null != buffExHP)
         {
-            heroHealthAmt += buffExHP.addedHeath;
+            heroHealthAmt += buffExHP.addedHealth;
         }
         _hpc.health.Ready(heroHealthAmt);
         _hpc.health.onChanged += OnChangedHP;
@@ -392,9 +392,9 @@ public class HeroBehaviour : MonoBehaviour
             RemoveStatus(HeroStatus.eHeroStatusBeGrapple);
             _hpc.motor.SetIgnoreKnockbackCnt(_hpc.motor.ignoreKnockbackCnt - 1);
 
-            var zmgc = _grapplingZPC.ai;
+            var zombieAI = _grapplingZPC.ai;
             _grapplingZPC = null;
-            zmgc.OnGrappleRelease();
+            zombieAI.OnGrappleRelease();
         }
     }
 
@@ -470,13 +470,13 @@ public class HeroBehaviour : MonoBehaviour
 
         IncludeStatus(HeroStatus.eHeroStatusDash);
         _hpc.colliderDamage.SetIgnore(true);
-        DOVirtual.DelayedCall(_dashInvincibleTime, OnDasing);
+        DOVirtual.DelayedCall(_dashInvincibleTime, OnDashing);
         DOVirtual.DelayedCall(_dashTime - _dashTime*0.5f, OnDashed);
         DOVirtual.DelayedCall(_dashTime, OnDashFinish);
         return true;
     }
 
-    void OnDasing()
+    void OnDashing()
     {
         _hpc.colliderDamage.SetIgnore(false);
     }
@@ -678,22 +678,22 @@ public class HeroBehaviour : MonoBehaviour
 
     public void OnKeyDownLeft()
     {
-		_hpc.keyCommander.Polling( VKCode.eVKLeft, VKState.eKeyStateDown);
+		_hpc.keyCommander.Polling( VKCode.eVKMoveLeft, VKState.eKeyStateDown);
     }
 
     public void OnKeyUpLeft()
     {
-        _hpc.keyCommander.Polling(VKCode.eVKLeft, VKState.eKeyStateUp);
+        _hpc.keyCommander.Polling(VKCode.eVKMoveLeft, VKState.eKeyStateUp);
     }
 
     public void OnKeyDownRight()
     {
-		_hpc.keyCommander.Polling( VKCode.eVKRight, VKState.eKeyStateDown);
+		_hpc.keyCommander.Polling( VKCode.eVKMoveRight, VKState.eKeyStateDown);
     }
 
     public void OnKeyUpRight()
     {
-        _hpc.keyCommander.Polling(VKCode.eVKRight, VKState.eKeyStateUp);
+        _hpc.keyCommander.Polling(VKCode.eVKMoveRight, VKState.eKeyStateUp);
     }
 
     public void OnKeyDownShot()
