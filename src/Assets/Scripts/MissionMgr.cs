@@ -443,7 +443,7 @@ public class MissionMgr : MonoBehaviour {
     }
 
     public void WriteAboutUse(GameEnums useType) {
-        WriteMissionStageTemplate<StageMissioneUse>(GameEnums.eMissionRecvUse, (StageMissioneUse mission)=> {
+        WriteMissionStageTemplate<StageMissionUse>(GameEnums.eMissionRecvUse, (StageMissionUse mission)=> {
             mission.OnWrite(useType);
         });
 

@@ -1,10 +1,10 @@
 using UnityEngine;
 
-public class StageMissioneUse : StageMission
+public class StageMissionUse : StageMission
 {
     GameEnums what = GameEnums.None;
 
-    public StageMissioneUse()
+    public StageMissionUse()
     {
     }
 

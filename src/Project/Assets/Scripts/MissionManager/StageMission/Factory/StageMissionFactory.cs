@@ -69,7 +69,7 @@ public static class StageMissionFactory
 				missionInstance = CheckSetParams( 2, missionData.args ) ? new StageMissionKickZombie() : null;
                 break;
 			case GameEnums.eMissionUse:
-				missionInstance = CheckSetParams( 2, missionData.args ) ? new StageMissioneUse() : null;
+				missionInstance = CheckSetParams( 2, missionData.args ) ? new StageMissionUse() : null;
                 break;
 			case GameEnums.eMissionClearTime:
 				missionInstance = CheckSetParams( 1, missionData.args ) ? new StageMissionClearTime() : null;
