@@ -1,5 +1,4 @@
 using UnityEngine;
-using EnumerableExtensions;
 
 public class ZombieStat
 {
